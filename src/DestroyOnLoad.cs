@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DestroyOnLoad : MonoBehaviour {
+
+    private void Awake () {
+        DestroyImmediate(gameObject);
+    }
+}
