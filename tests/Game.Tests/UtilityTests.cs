@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using MeltaRa.Utillities;
+using UnityEngine;
+using Xunit;
+
+public class UtilityTests : EngineTest
+{
+    [Fact]
+    public void U1_TimedActivationDeactivationAndDestruction()
+    {
+        GameObject target = new GameObject("Target");
+        target.SetActive(false);
+        Spawn<ActivateGODelayed>("Activator", a => { a.GO_toActivate = target; a.activationDelay = 1f; });
+        GameObject victim = new GameObject("Victim");
+        Spawn<DeactivateGODelayed>("Deactivator", d => { d.GO_toDeactivate = victim; d.deactivationDelay = 1f; });
+        FPSDisplay display = Spawn<FPSDisplay>("Display", f =>
+        {
+            f.enabled = false;
+            f.gameObject.AddComponent<ActivateComponentDelayed>().componentType = "FPSDisplay";
+            f.gameObject.AddComponent<DeactivateComponentDelayed>().componentType = "FPSDisplay";
+            f.GetComponent<DeactivateComponentDelayed>().deactivationDelay = 1f;
+        });
+        DestroyAfterTime doomed = Spawn<DestroyAfterTime>("Doomed", d => d.lifetime = 1.5f);
+        DeactivateOnLoad hidden = Spawn<DeactivateOnLoad>("Hidden");
+        Spawn<DestroyOnLoad>("Gone");
+        Transform parent = new GameObject("Parent").transform;
+        BecomeChild child = Spawn<BecomeChild>("Child", b => b.requestedParent = parent);
+
+        Host.Run(0.5f);
+        Assert.False(target.activeSelf);
+        Assert.False(hidden.gameObject.activeSelf);
+        Assert.Null(GameObject.Find("Gone"));
+        Assert.Equal(parent, child.transform.parent);
+        Assert.True(display.enabled);
+        Host.Run(0.6f);
+        Assert.False(display.enabled);
+        Assert.True(target.activeSelf);
+        Assert.False(victim.activeSelf);
+        Assert.True(doomed != null);
+        Host.Run(0.5f);
+        Assert.True(doomed == null);
+
+        List<GameObject> pages = new List<GameObject> { new GameObject("A"), new GameObject("B") };
+        ActivateGOsProgressively progressive = Spawn<ActivateGOsProgressively>("Pages", p => p.gameObjects = pages);
+        progressive.SwitchToNext();
+        Assert.True(pages[0].activeSelf && !pages[1].activeSelf);
+        progressive.SwitchToNext();
+        progressive.SwitchToNext();
+        Assert.True(pages[0].activeSelf && !pages[1].activeSelf);
+        progressive.loop = false;
+        progressive.SwitchToNext();
+        progressive.SwitchToNext();
+        Assert.True(!pages[0].activeSelf && pages[1].activeSelf);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void U4_DebugDisplaysLogFramesAndStamps()
+    {
+        Spawn<StartTimeCounter>("Counter");
+        Spawn<TimeStamper>("Stamper", s => { s.logStamp = true; s.stampKey = KeyCode.Q; });
+        FPSDisplay fps = Spawn<FPSDisplay>("Fps");
+        Host.Run(0.5f);
+        Host.Press(KeyCode.Q);
+        Host.Frame();
+        Host.Frame();
+        Host.Release(KeyCode.Q);
+        Host.Press(KeyCode.Q);
+        Host.Frame();
+
+        Assert.Single(Host.Logs, l => l.StartsWith("Startup Time : "));
+        Assert.Contains(Host.Logs, l => l.StartsWith("0 : 0.516"));
+        Assert.Contains(Host.Logs, l => l.StartsWith("1 : "));
+        Assert.Single(GUI.labels);
+        Assert.Contains("fps", GUI.labels[0]);
+        fps.ToggleEnable();
+        Host.Frame();
+        Assert.Empty(GUI.labels);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void U5_GizmoShapesAreLinesAndRangeIncludesItsBounds()
+    {
+        GizmosExtra.GizmosDrawCircle(Vector3.zero, Vector3.forward, 2f, 4);
+        Assert.Equal(4, Gizmos.lines.Count);
+        foreach (KeyValuePair<Vector3, Vector3> line in Gizmos.lines)
+            Assert.Equal(2f * Mathf.Sqrt(2f), Vector3.Distance(line.Key, line.Value), 3);
+
+        Gizmos.lines.Clear();
+        GizmosExtra.GizmosDrawArrow(Vector3.zero, new Vector3(4, 0, 0), 1f);
+        Assert.Equal(3, Gizmos.lines.Count);
+        Assert.Equal(new Vector3(4 - Mathf.Sqrt(0.5f), -Mathf.Sqrt(0.5f), 0), Gizmos.lines[1].Value);
+
+        Range range = new Range { Min = 2, Max = 5 };
+        Assert.True(range.WithinRange(2) && range.WithinRange(5));
+        Assert.False(range.WithinRange(5.01f) || range.WithinRange(1.99f));
+        Assert.False(new Range { Min = 5, Max = 2 }.WithinRange(3));
+    }
+
+    [Fact]
+    public void M9_SteamSwitchSetsTheManagerActive()
+    {
+        GameObject manager = new GameObject("SteamManager");
+        SteamEnabler enabler = Spawn<SteamEnabler>("SteamEnabler", s => s.steamManager_GO = manager);
+        enabler.DisableSteam();
+        Assert.False(manager.activeSelf || enabler.steam_enabled);
+        enabler.EnableSteam();
+        Assert.True(manager.activeSelf && enabler.steam_enabled);
+    }
+}
