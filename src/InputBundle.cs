@@ -6,6 +6,8 @@ public static class InputBundle {
         for (int i = 0; i < requested_keyCodeBundle.keyCodes.Count; i++)
             if (Input.GetKeyDown(requested_keyCodeBundle.keyCodes[i]))
                 return true;
+        if (requested_keyCodeBundle.hasAxisSupport && Input.GetAxis(requested_keyCodeBundle.axis) * requested_keyCodeBundle.axisDirection <= 0)
+            requested_keyCodeBundle.justTurnedDown = false;
         if (requested_keyCodeBundle.hasAxisSupport && !requested_keyCodeBundle.justTurnedDown) {
             if (Input.GetAxis(requested_keyCodeBundle.axis) * requested_keyCodeBundle.axisDirection > 0) {
                 requested_keyCodeBundle.Start_DownTimer();

@@ -31,4 +31,29 @@ public class PlayerTests : EngineTest
         Assert.Equal(Mathf.Sqrt(2f), ship.transform.position.y, 2);
         NoExceptions();
     }
+
+    [Fact]
+    public void InputBundles_EachPushOfTheAxisGivesOneKeyDown()
+    {
+        int downs = 0;
+        Host.SetAxis("Vertical", -1f);
+        for (int frame = 0; frame < 3; frame++) { Host.Frame(); if (InputBundle.GetKeyDown(KeyCodeBundles.Down)) downs++; }
+        Assert.True(InputBundle.GetKey(KeyCodeBundles.Down));
+        Assert.False(InputBundle.GetKey(KeyCodeBundles.Up));
+        Host.SetAxis("Vertical", 0f);
+        Host.Frame();
+        Assert.True(InputBundle.GetKeyUp(KeyCodeBundles.Down));
+        Assert.False(InputBundle.GetKeyDown(KeyCodeBundles.Down));
+        Host.SetAxis("Vertical", -0.5f);
+        Host.Frame();
+        if (InputBundle.GetKeyDown(KeyCodeBundles.Down)) downs++;
+        Assert.Equal(2, downs);
+
+        Host.Press(KeyCode.Z);
+        Host.Frame();
+        Assert.True(InputBundle.GetKeyDown(KeyCodeBundles.Fire));
+        Host.Frame();
+        Assert.False(InputBundle.GetKeyDown(KeyCodeBundles.Fire));
+        Assert.True(InputBundle.GetKey(KeyCodeBundles.Fire));
+    }
 }

@@ -109,3 +109,21 @@ public class UtilityTests : EngineTest
         Assert.True(manager.activeSelf && enabler.steam_enabled);
     }
 }
+
+public class EventTests : EngineTest
+{
+    [Fact]
+    public void U2_KeyPressEventsFireOnDownWhileHeldAndOnUp()
+    {
+        int down = 0, stay = 0, up = 0;
+        Spawn<OnKeyPressEvent>("Down", e => { e.key = KeyCode.Q; e.onKeyPressEvent.AddListener(() => down++); });
+        Spawn<OnKeyPressEvent>("Stay", e => { e.key = KeyCode.Q; e.keyPressType = KeyPressType.Stay; e.onKeyPressEvent.AddListener(() => stay++); });
+        Spawn<OnKeyPressEvent>("Up", e => { e.key = KeyCode.Q; e.keyPressType = KeyPressType.Up; e.onKeyPressEvent.AddListener(() => up++); });
+        Host.Press(KeyCode.Q);
+        Host.Run(0.05f);
+        Host.Release(KeyCode.Q);
+        Host.Run(0.05f);
+        Assert.Equal(new[] { 1, 3, 1 }, new[] { down, stay, up });
+        NoExceptions();
+    }
+}
