@@ -55,6 +55,81 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
+    public void U3_TransformHelpersMoveFollowLockAndMeasure()
+    {
+        GameObject target = new GameObject("Target");
+        target.transform.position = new Vector3(10, 0, 0);
+        FollowTarget follower = Spawn<FollowTarget>("Follower", f => { f.target = target; f.followingSpeed = 2f; });
+        EllipticalMovement orbiter = Spawn<EllipticalMovement>("Orbiter", e => e.speed = 90f);
+        StickToTarget sticker = Spawn<StickToTarget>("Sticker", s => { s.targetName = "Target"; s.rotation = true; });
+        LockTransform locked = Spawn<LockTransform>("Locked", l => { l.lockPosition = l.lockRotation = l.lockScale = true; l.enabled = false; });
+        LockOtherOnSpawn locker = Spawn<LockOtherOnSpawn>("Locker", l => l.target = locked.gameObject);
+        LimitScale limited = Spawn<LimitScale>("Limited", l => l.transform.localScale = new Vector3(2, 0.5f, 3));
+        OpposeTargetPosition opposite = Spawn<OpposeTargetPosition>("Opposite", o => { o.target = target; o.maxRadius = 2f; });
+        IncreasePositionThroughCommand stepper = Spawn<IncreasePositionThroughCommand>("Stepper", i => { i.keyCode = KeyCode.Q; i.offset = new Vector3(1, 0, 0); i.logLocalPosition = true; });
+        VelocityCalculator meter = Spawn<VelocityCalculator>("Meter");
+
+        Host.Run(1f);
+        Assert.Equal(2f, follower.transform.position.x, 2);
+        Assert.Equal(new Vector3(0, 11, 0), orbiter.transform.localPosition);
+        Assert.Equal(new Vector3(1, 0.5f, 1), limited.transform.localScale);
+        Assert.Equal(new Vector3(-2, 0, 0), opposite.transform.localPosition);
+        Assert.True(locked.enabled);
+
+        target.transform.position = new Vector3(3, 4, 0);
+        target.transform.eulerAngles = new Vector3(0, 0, 90);
+        locked.transform.position = new Vector3(5, 5, 0);
+        locked.transform.localScale = new Vector3(3, 3, 3);
+        meter.transform.position = new Vector3(1, 0, 0);
+        Host.Press(KeyCode.Q);
+        Host.Frame();
+        Assert.Equal(new Vector3(-1.2f, -1.6f, 0), opposite.transform.localPosition);
+        Assert.Equal(new Vector3(3, -6, 0), sticker.transform.position);
+        Assert.Equal(Vector3.zero, locked.transform.position);
+        Assert.Equal(Vector3.one, locked.transform.localScale);
+        Assert.Equal(-60f, meter.velocity.x, 2);
+        Assert.Contains("1, 0", Host.Logs);
+        Object.Destroy(locker.gameObject);
+        Host.Frame();
+        Assert.False(locked.enabled);
+
+        TransformExtensions extensions = Spawn<TransformExtensions>("Extensions");
+        new GameObject("Child").transform.SetParent(extensions.transform);
+        extensions.SetLocalPosition_x(3f);
+        extensions.OffsetLocalPosition_y(2f);
+        extensions.SetLocalRotation_z(30f);
+        extensions.SetLocalScale_y(4f);
+        extensions.DestroyChild();
+        extensions.gameObject.AddComponent<GameObjectExtensions>().SetLayer("Enemy");
+        Host.Frame();
+        Assert.Equal(new Vector3(3, 2, 0), extensions.transform.localPosition);
+        Assert.Equal(30f, extensions.transform.localEulerAngles.z, 3);
+        Assert.Equal(new Vector3(1, 4, 1), extensions.transform.localScale);
+        Assert.Equal(0, extensions.transform.childCount);
+        Assert.Equal(LayerMask.NameToLayer("Enemy"), extensions.gameObject.layer);
+        follower.gameObject.SetLayer("Enemy", true);
+        Assert.Equal(8, follower.gameObject.layer);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void U3_DragTransformFollowsTheMouseWhileTheButtonIsHeld()
+    {
+        Camera camera = Spawn<Camera>("Main Camera", c => c.tag = "MainCamera");
+        camera.transform.position = new Vector3(0, 0, -10);
+        DragTransform dragged = Spawn<DragTransform>("Dragged", d => d.gameObject.AddComponent<BoxCollider2D>());
+        Host.SetMouse(camera.WorldToScreenPoint(new Vector3(0.2f, 0, 0)), true);
+        Host.Frame();
+        Host.SetMouse(camera.WorldToScreenPoint(new Vector3(2.2f, 1, 0)), true);
+        Host.Frame();
+        Assert.Equal(new Vector3(2, 1, 0), dragged.transform.position);
+        Host.SetMouse(camera.WorldToScreenPoint(new Vector3(4, 4, 0)), false);
+        Host.Run(0.1f);
+        Assert.Equal(new Vector3(2, 1, 0), dragged.transform.position);
+        NoExceptions();
+    }
+
+    [Fact]
     public void U4_DebugDisplaysLogFramesAndStamps()
     {
         Spawn<StartTimeCounter>("Counter");
