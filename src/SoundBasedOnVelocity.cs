@@ -30,20 +30,62 @@ public class SoundBasedOnVelocity : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
+        lastPosition = transform.position;
+
+        if (onStart)
+        {
+            PlaySound();
+        }
+    }
+
+    void Update ()
+    {
+        //The speed is how far the object went since the last frame, per second.
+        speed = (transform.position - lastPosition).magnitude / Time.deltaTime;
+        lastPosition = transform.position;
+
+        if (logSpeed)
+        {
+            Debug.Log(speed);
+        }
+
+        //The pitch goes from defaultPitch when still up to velocitySoundMaxPitch at velocitySoundMaxSpeed and stays there above it.
+        if (updateSpeed && velocitySoundState != null)
+        {
+            velocitySoundState.ActingVariation.VarAudio.pitch = HelperFunctions.ImageOf(speed, new Vector2(0f, defaultPitch), new Vector2(velocitySoundMaxSpeed, velocitySoundMaxPitch), true, Mathf.Max(defaultPitch, velocitySoundMaxPitch), true, Mathf.Min(defaultPitch, velocitySoundMaxPitch));
+        }
     }
 
     public void PlaySound()
     {
+        //The group is the one of the assigned sound group object, or else the one named.
+        string soundGroupName = velocitySoundGroup ? velocitySoundGroup.name : velocitySoundGroup_name;
+        velocitySoundState = MasterAudio.PlaySound(soundGroupName, velocitySoundVolume, defaultPitch);
 
+        if (fadeOnStart && velocitySoundState != null)
+        {
+            velocitySoundState.ActingVariation.VarAudio.volume = 0;
+            velocitySoundState.ActingVariation.VarAudio.DOFade(velocitySoundVolume, startFade_duration).SetEase(startFade_easeType);
+        }
     }
 
     public void EnableSound()
     {
+        updateSpeed = true;
 
+        if (velocitySoundState != null)
+        {
+            velocitySoundState.ActingVariation.VarAudio.UnPause();
+        }
     }
 
     public void DisableSound()
     {
+        updateSpeed = false;
 
+        if (velocitySoundState != null)
+        {
+            velocitySoundState.ActingVariation.Pause();
+        }
     }
 }

@@ -1,3 +1,4 @@
+using DarkTonic.MasterAudio;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -112,6 +113,157 @@ public class EffectsTests : EngineTest
         Object.Destroy(materialTween.gameObject);
         Host.Frame();
         Assert.Equal(0.25f, material.GetFloat("_Alpha"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void X2_ShakeTimeFreezeAndFastForward()
+    {
+        Shaker shaker = CamerasShaker();
+        ShakeOrderer orderer = Spawn<ShakeOrderer>("Orderer", o => { o.shaker = shaker; o.shakeIntensity = 0.5f; o.shakeDuration = 0.5f; });
+        Shaker endless = Spawn<Shaker>("Endless", e => { e.shakeOnStart = e.shakeInfinitely = e.ignoreTimeScale = true; e.intensity = 1f; });
+        orderer.ShakeOrder();
+        Host.Run(0.25f);
+        Assert.NotEqual(Vector3.zero, shaker.transform.localPosition);
+        Assert.InRange(shaker.transform.localPosition.magnitude, 0f, 0.5f);
+        Assert.True(shaker.currentlyUsingCustomIntensity);
+        Host.Run(0.3f);
+        Assert.Equal(Vector3.zero, shaker.transform.localPosition);
+        Assert.Equal(0.1f, shaker.intensity);
+
+        // The freeze stops game time for real seconds and pauses the music meanwhile.
+        Audio();
+        MusicManager music = Spawn<MusicManager>("MusicManager", m => m.musicProfiles.Add(new MusicManager.MusicProfile { tag = "Level", soundGroupName = "Music" }));
+        music.PlayMusic("Level");
+        TimeFreeze freeze = Spawn<TimeFreeze>("Systems", f => { f.pauseBGM_onFreeze = true; f.musicManager = music; });
+        freeze.FreezeTimeFor(0.5f);
+        float frozenAt = Time.time;
+        Vector3 shaking = endless.transform.localPosition;
+        Host.Run(0.3f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(frozenAt, Time.time);
+        Assert.False(music.currentMusic_soundState.ActingVariation.IsPlaying);
+        Assert.NotEqual(shaking, endless.transform.localPosition);
+        Host.Run(0.3f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(music.currentMusic_soundState.ActingVariation.IsPlaying);
+        endless.StopShaking();
+        Host.Frame();
+        Assert.Equal(Vector3.zero, endless.transform.localPosition);
+
+        // Fast forward while the key is held, the ship untouchable meanwhile.
+        Invincibility ship = Spawn<Invincibility>("Aircraft", i => { i.gameObject.AddComponent<CircleCollider2D>(); i.gameObject.AddComponent<SpriteRenderer>(); });
+        Spawn<FastForward>("FastForward", f => { f.fastForwardKey = KeyCode.Q; f.enableAircraftInvincibility = true; f.aircraftInvincibility = ship; });
+        Host.Press(KeyCode.Q);
+        Host.Frame();
+        Assert.Equal(15f, Time.timeScale);
+        Assert.False(ship.GetComponent<CircleCollider2D>().enabled);
+        Host.Release(KeyCode.Q);
+        Host.Frame();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(ship.GetComponent<CircleCollider2D>().enabled);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void X5_BackgroundPartsScrollingDustAndPixelScale()
+    {
+        Camera camera = Spawn<Camera>("Main Camera", c => c.tag = "MainCamera");
+        camera.transform.position = new Vector3(0, 0, -10);
+
+        // In edit mode only the edit-mode scripts run: the background grid is built and scaled.
+        Application.isPlaying = false;
+        GameObject part = Prefab("BGPart", typeof(SpriteRenderer));
+        part.GetComponent<SpriteRenderer>().sprite = Sprite.Create(new Rect(0, 0, 20, 10), 10f);
+        part.transform.position = new Vector3(0, 0, 5);
+        CreateBGParts builder = Spawn<CreateBGParts>("Background", b =>
+        {
+            b.create = true; b.BGPartPrefab = part; b.requestedPartsX = 2; b.requestedPartsY = 3; b.maintainPixelPerfectScale = true;
+            b.xGradient = BlackToWhite();
+            b.gameObject.AddComponent<MaintainPixelPerfectScale_EditMode>();
+            b.gameObject.AddComponent<PixelSnap2>();
+        });
+        builder.transform.position = new Vector3(0, 0, 4);
+        builder.transform.position = new Vector3(0.012f, 0, 4);
+        Host.Frame();
+        Application.isPlaying = true;
+        Transform grid = builder.transform.GetChild(0);
+        Assert.Equal("Background Accumulator", grid.name);
+        Assert.Equal(6, grid.childCount);
+        Assert.Equal(new Vector3(1.4f, 1.4f, 1.4f), builder.transform.localScale);
+        Assert.Equal(new Vector3(0.012f, 3.8f, 9f), grid.GetChild(2).position);
+        Assert.Equal(new Vector3(3.812f, 0f, 9f), grid.GetChild(3).position);
+        Assert.Equal(new Vector3(1.9f, 1.9f, 1.9f), grid.GetChild(3).localScale);
+        Assert.Equal(0.5f, grid.GetChild(3).GetComponent<SpriteRenderer>().color.r, 3);
+        Assert.Equal(0.012f, builder.transform.position.x, 4);
+
+        // At play time: pixel snapping, scrolling, depth scale, the native resolution.
+        GameObject ship = new GameObject("Aircraft");
+        PixelSnap2 snapped = Spawn<PixelSnap2>("Snapped");
+        snapped.transform.position = new Vector3(0.012f, 0.138f, 0.07f);
+        GameObject threshold = new GameObject("Threshold");
+        threshold.transform.position = new Vector3(0, 10, 0);
+        GameObject sky = new GameObject("Sky");
+        Spawn<InfiniteScrolling>("Scrolling", i => { i.tracked_GO_name = "Aircraft"; i.affected_GO = sky; i.delimiter_positioner = new GameObject("Positioner"); i.delimiter_threshold = threshold; i.scrollsNumber = 1; });
+        Renderer quad = Spawn<Renderer>("Quad");
+        Spawn<TextureScrolling>("Texture", t => { t.quad = quad.gameObject; t.referenceGO = ship; t.trackedHeightGO = ship; t.movementFactorAtHeight = AnimationCurve.Linear(0, 1, 1, 1); t.scrollFactor = 0.1f; });
+        MaintainPixelPerfectScale deep = Spawn<MaintainPixelPerfectScale>("Deep");
+        deep.transform.position = new Vector3(0, 0, 5);
+        Camera native = Spawn<Camera>("NativeCamera", c => c.gameObject.AddComponent<NativeResolutionRenderer>());
+        Host.Frame();
+        Assert.Equal(new Vector3(0f, 0.15f, 0.05f), snapped.transform.position);
+        Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), deep.transform.localScale);
+        Assert.Equal(new Rect(0, 0, 0.5f, 0.5f).width, native.rect.width);
+        ship.transform.position = new Vector3(3, 12, 0);
+        Host.Frame();
+        Assert.Equal(new Vector3(0, 10, 0), sky.transform.position);
+        Assert.Equal(new Vector2(0.3f, 0.2f), quad.material.mainTextureOffset);
+        ship.transform.position = new Vector3(3, 30, 0);
+        Host.Frame();
+        Assert.Equal(new Vector3(0, 10, 0), sky.transform.position);
+
+        // Dust moves against the reference and is put back inside the radius when it leaves.
+        GameObject dust = Prefab("Dust", typeof(DustInstanceController));
+        dust.GetComponent<DustInstanceController>().velocityScale = -1f;
+        GameObject tail = new GameObject("Tail");
+        tail.transform.SetParent(dust.transform);
+        dust.GetComponent<DustInstanceController>().setRandomScale_tail = tail.AddComponent<SetRandomScale_Vect>();
+        AtmosphereDustController atmosphere = Spawn<AtmosphereDustController>("Atmosphere", a => { a.dustAmount = 3; a.dustSpawningRadius = 5f; a.dustPrefab = dust; a.dustAccumulator = new GameObject("DustAccumulator"); a.referenceVelocityGO = ship; });
+        Host.Frame();
+        DustInstanceController[] motes = atmosphere.dustAccumulator.GetComponentsInChildren<DustInstanceController>();
+        Assert.Equal(3, motes.Length);
+        Assert.All(motes, m => Assert.InRange(m.transform.position.magnitude, 0f, 5f));
+        Assert.All(motes, m => Assert.Same(m.transform, m.setRandomScale_tail.transform.parent));
+        Vector3 before = motes[0].transform.position;
+        ship.transform.position += new Vector3(0, 0.05f, 0);
+        Host.Frame();
+        Assert.Equal(before.y - 0.05f, motes[0].transform.position.y, 3);
+        ship.transform.position += new Vector3(0, 20f, 0);
+        Host.Frame();
+        Assert.All(motes, m => Assert.InRange(m.transform.position.magnitude, 3.4f, 5.01f));
+        Assert.All(motes, m => Assert.True(m.transform.position.y > 0f));
+
+        // Inside an open area the overlay takes the area's colour, then the lights follow.
+        Audio();
+        SpriteRenderer overlay = Spawn<SpriteRenderer>("Overlay");
+        SpriteRenderer[] lights = { Spawn<SpriteRenderer>("Light1", l => l.color = Color.clear), Spawn<SpriteRenderer>("Light2", l => l.color = Color.clear) };
+        OpenObject open = Spawn<OpenObject>("Opener", o =>
+        {
+            o.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0f;
+            o.opennessOverlaySprite = overlay; o.lightSpriteRenderer_1 = lights[0]; o.lightSpriteRenderer_2 = lights[1];
+            o.speedAtMaxAlpha = 0f; o.speedAtMinAlpha = 10f; o.opennessColorGradient = BlackToWhite(); o.lightMaxAlpha = 1f;
+            o.transitionDuration = 0.1f; o.overlayStayingDuration = 0.2f; o.fadeOutDuration = 0.2f; o.lightUpdateDelay = 0.1f;
+            o.lightTriggerSound = new GameObject("LightOn");
+        });
+        open.transform.position = new Vector3(50, 0, 0);
+        Spawn<OpenArea>("Area", a => { a.opennessValue = 0.2f; a.gameObject.AddComponent<BoxCollider2D>().isTrigger = true; }).transform.position = new Vector3(50, 0, 0);
+        Host.Run(0.15f);
+        Assert.Equal(0.2f, overlay.color.r, 2);
+        Assert.Equal(0.8f, overlay.color.a, 2);
+        Host.Run(0.5f);
+        Assert.Equal(0f, overlay.color.a, 2);
+        Assert.All(lights, l => Assert.Equal(0.8f, l.color.a, 3));
+        Assert.Equal(0.8f, MasterAudio.Played.Find(p => p.group == "LightOn").volume, 3);
         NoExceptions();
     }
 }

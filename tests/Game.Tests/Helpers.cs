@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,25 @@ public abstract class EngineTest
         go.SetActive(true);
         return component;
     }
+
+    // The scene objects that scripts find by name.
+    protected static MasterAudio Audio() { return Spawn<MasterAudio>("MasterAudio"); }
+
+    protected static TemporaryObjectsCreator Systems()
+    {
+        return Spawn<TemporaryObjectsCreator>("Systems", s => s.temporaryObjectsAccumulator = new GameObject("TemporaryObjects"));
+    }
+
+    protected static Shaker CamerasShaker() { return Spawn<Shaker>("CamerasShaker"); }
+
+    protected static GameObject Prefab(string name, params System.Type[] components)
+    {
+        GameObject prefab = Host.Prefab(name);
+        foreach (System.Type type in components) prefab.AddComponent(type);
+        return prefab;
+    }
+
+    protected static int PlayCount(string group) { return MasterAudio.Played.FindAll(p => p.group == group).Count; }
 
     protected static void NoExceptions()
     {

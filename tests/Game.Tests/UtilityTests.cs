@@ -188,17 +188,90 @@ public class UtilityTests : EngineTest
 public class EventTests : EngineTest
 {
     [Fact]
-    public void U2_KeyPressEventsFireOnDownWhileHeldAndOnUp()
+    public void U2_EventsFireOnTimeOnKeysAndOnTouch()
     {
-        int down = 0, stay = 0, up = 0;
+        Audio();
+        Systems();
+        Shaker shaker = CamerasShaker();
+        int down = 0, stay = 0, up = 0, delayed = 0, realtime = 0, frequent = 0, repeated = 0, same = 0, touched = 0, transformed = 0;
         Spawn<OnKeyPressEvent>("Down", e => { e.key = KeyCode.Q; e.onKeyPressEvent.AddListener(() => down++); });
         Spawn<OnKeyPressEvent>("Stay", e => { e.key = KeyCode.Q; e.keyPressType = KeyPressType.Stay; e.onKeyPressEvent.AddListener(() => stay++); });
         Spawn<OnKeyPressEvent>("Up", e => { e.key = KeyCode.Q; e.keyPressType = KeyPressType.Up; e.onKeyPressEvent.AddListener(() => up++); });
+        Spawn<DelayedEvent>("Delayed", d => { d.delay = 0.5f; d.waves = 3; d.waitTime = 0.25f; d.delayedEvent.AddListener(() => delayed++); });
+        Spawn<DelayedEvent>("Realtime", d => { d.delay = 0.5f; d.ignoreTimeScale = true; d.delayedEvent.AddListener(() => realtime++); });
+        Spawn<FrequentEvent>("Frequent", f => { f.invokeCount = 4; f.timeSpan = 1f; f.tamer = 0.5f; f.requestedEvent.AddListener(() => frequent++); });
+        Spawn<RepeatedEvent>("Repeated", r =>
+        {
+            r.onStart = true;
+            for (int i = 1; i <= 2; i++)
+            {
+                RepeatedEvent.DelayedEventWithSound entry = new RepeatedEvent.DelayedEventWithSound { delay = 0.1f * i, sound_name = "Boom" + i, shake_intensity = 0.3f, shake_duration = 1f };
+                entry.firedEvent = new UnityEngine.Events.UnityEvent();
+                entry.firedEvent.AddListener(() => repeated++);
+                r.delayedEventsWithSound.Add(entry);
+            }
+        });
+        Spawn<RepeatedSameEvent>("Same", r => { r.onStart = true; r.delay = 0.1f; r.delays.AddRange(new[] { 0f, 0.1f, 0.2f }); r.sound_name = "Tock"; r.firedEvent.AddListener(() => same++); });
+        EventCaller caller = Spawn<EventCaller>("Caller", c =>
+        {
+            c.awake.AddListener(() => Debug.Log("awake"));
+            c.start.AddListener(() => Debug.Log("start"));
+            c.onDestroy.AddListener(() => Debug.Log("destroyed"));
+            c.customEvents.Add(new UnityEngine.Events.UnityEvent());
+            c.customEvents[0].AddListener(() => Debug.Log("custom"));
+        });
+
         Host.Press(KeyCode.Q);
         Host.Run(0.05f);
         Host.Release(KeyCode.Q);
-        Host.Run(0.05f);
+        Time.timeScale = 0.5f;
+        Host.Run(0.5f);
         Assert.Equal(new[] { 1, 3, 1 }, new[] { down, stay, up });
+        Assert.Equal(1, realtime);
+        Assert.Equal(0, delayed);
+        Assert.Equal(1, frequent);
+        Assert.Equal(2, repeated);
+        Assert.Equal(new[] { 1, 1 }, new[] { PlayCount("Boom1"), PlayCount("Boom2") });
+        Assert.Equal(0.3f, shaker.intensity);
+        Time.timeScale = 1f;
+        Host.Run(1f);
+        Assert.Equal(3, delayed);
+        Assert.Equal(2, frequent);
+        Assert.Equal(3, same);
+        Assert.Equal(3, PlayCount("Tock"));
+        caller.CallEvent(0);
+        caller.CallEvent(1);
+        Object.Destroy(caller.gameObject);
+        Host.Frame();
+        Assert.Equal(new[] { "awake", "start", "custom", "destroyed" }, Host.Logs.ToArray());
+
+        // Touches: a layer or a name, with the fired prefab, sound, event and shake.
+        GameObject spark = Prefab("Spark");
+        OnTouchEvent wall = Spawn<OnTouchEvent>("Wall", t =>
+        {
+            t.gameObject.AddComponent<BoxCollider2D>();
+            t.firedPrefab = spark; t.firedSound = new GameObject("Clang"); t.actorName = "Ball";
+            t.shakeIntensity = 0.5f; t.shakeDuration = 2f;
+            t.firedEvent.AddListener(() => touched++);
+        });
+        ProjectileBehavior_TransformOnTouch shell = Spawn<ProjectileBehavior_TransformOnTouch>("Shell", p =>
+        {
+            p.toucherTag = "Enemy";
+            p.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+            p.onTouchEvents.AddListener(() => transformed++);
+        });
+        shell.transform.position = new Vector3(0, 20, 0);
+        Rigidbody2D ball = Spawn<Rigidbody2D>("Ball", b => { b.gravityScale = 0f; b.velocity = new Vector2(0, 2); b.gameObject.AddComponent<CircleCollider2D>(); b.tag = "Enemy"; });
+        ball.transform.position = new Vector3(0, -1.5f, 0);
+        Host.Run(0.5f);
+        Assert.Equal(1, touched);
+        Assert.Equal(1, PlayCount("Clang"));
+        Assert.Single(GameObject.Find("TemporaryObjects").GetComponentsInChildren<Transform>(), t => t.name == "Spark(Clone)");
+        Assert.Equal(0.5f, shaker.intensity);
+        Assert.Equal(0, transformed);
+        ball.transform.position = new Vector3(0, 20, 0);
+        Host.Frame();
+        Assert.Equal(1, transformed);
         NoExceptions();
     }
 }
