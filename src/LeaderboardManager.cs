@@ -85,7 +85,7 @@ public class LeaderboardManager : MonoBehaviour {
                             // the log is in that phase, which confirms the placement.
                             UpdateHighScoreEntriesList_withRegistration();
                         } else {
-                            elitesLog.Screen35_StopOKLoading(score_push_OK: false);
+                            elitesLog.Screen35_StopOKLoading(isSuccess: false);
 
                             Debug.Log("Error Posting Score...");
                         }
@@ -138,7 +138,7 @@ public class LeaderboardManager : MonoBehaviour {
                         }
                     } else {
                         // Screen 35
-                        elitesLog.Screen35_StopOKLoading(score_push_OK: true);
+                        elitesLog.Screen35_StopOKLoading(isSuccess: true);
 
                         // The placement counts only if the row at the expected rank holds exactly
                         // the submitted score; for rank 3 that is highscore_entries[2]. If the
@@ -167,7 +167,7 @@ public class LeaderboardManager : MonoBehaviour {
                 if (elitesLog.phase != ElitesLog.ElitesLog_Phase.Screen_35) {
                     elitesLog.ShowFailureScreen();
                 } else {
-                    elitesLog.Screen35_StopOKLoading(score_push_OK: false);
+                    elitesLog.Screen35_StopOKLoading(isSuccess: false);
                 }
 
                 Debug.Log("Error Retrieving Leaderboard Data...");

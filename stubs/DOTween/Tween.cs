@@ -226,7 +226,7 @@ namespace DG.Tweening
 
         static DOTween()
         {
-            Host.Tweens += Step;
+            Host.Updating += Step;
             Host.Resetting += () => tweens.Clear();
         }
 

@@ -13,8 +13,9 @@ namespace UnityEngine
 
         // Other stand-ins empty their own state here.
         internal static event Action Resetting;
-        // The stand-in tween engine advances here, after the scripts' Update.
-        internal static event Action<float, float> Tweens;
+        // The other stand-ins advance here, after the scripts' Update, with the scaled and the
+        // unscaled frame time.
+        internal static event Action<float, float> Updating;
 
         static float fixedTime;
 
@@ -50,7 +51,7 @@ namespace UnityEngine
             if (Input.mouseDown) Physics2D.SendMouseDown();
             World.RunStarts();
             World.Broadcast("Update");
-            if (Tweens != null) Tweens(scaled, deltaTime);
+            if (Updating != null) Updating(scaled, deltaTime);
             World.RunInvokes();
             World.RunCoroutines();
             World.Broadcast("LateUpdate");

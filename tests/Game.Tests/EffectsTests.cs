@@ -84,6 +84,8 @@ public class EffectsTests : EngineTest
         JumpByOffset jumper = Spawn<JumpByOffset>("Jumper", j => { j.onStart = true; j.jump_offset = new Vector2(0, 2); j.jump_duration = 0.5f; });
         RotateToRandomAngle rotator = Spawn<RotateToRandomAngle>("Rotator", r => { r.minRotationAngle = r.maxRotationAngle = 270f; r.rotation_duration = 1f; r.rotation_easeType = Ease.InOutQuad; r.rotation_mode = RotateMode.FastBeyond360; });
         rotator.transform.eulerAngles = new Vector3(0, 0, 45);
+        KvantTunnelTween tunnel = Spawn<KvantTunnelTween>("Tunnel", k => { k.target_kvantTunnel = k.gameObject.AddComponent<Kvant.Tunnel>(); k.loops = 1; k.easeType = Ease.Linear; k.returnBackToInitalValues = true; });
+        tunnel.target_kvantTunnel.noiseOffset = new Vector2(0f, 7f);
 
         Host.Run(0.5f);
         Assert.Equal(1, variableEvents);
@@ -94,12 +96,17 @@ public class EffectsTests : EngineTest
         Assert.Equal(2f, chaser.transform.position.x, 1);
         Assert.Equal(new Vector3(0, 2, 0), jumper.transform.localPosition);
         Assert.Equal(180f, rotator.transform.eulerAngles.z, 0);
+        Assert.Equal(0.5f, tunnel.target_kvantTunnel.offset, 1);
+        Assert.Equal(new Vector2(0.25f, 7f).y, tunnel.target_kvantTunnel.noiseOffset.y);
+        Assert.Equal(0.25f, tunnel.target_kvantTunnel.noiseOffset.x, 1);
         Host.Run(0.6f);
         Assert.Equal(11, variableEvents);
         Assert.Equal(10f, fieldOwner.impulsiveStartingVelocity);
         Assert.Equal(Color.black, particles.startColor);
         Assert.Equal(2.8f, trail.startWidth, 1);
         Assert.Equal(315f, rotator.transform.eulerAngles.z, 2);
+        Assert.Equal(new Vector2(0f, 7f), tunnel.target_kvantTunnel.noiseOffset);
+        Assert.Equal(0f, tunnel.target_kvantTunnel.offset);
         Host.Run(1f);
         Assert.Equal(0.25f, material.GetFloat("_Alpha"), 2);
         Assert.Equal(1f, trail.startWidth);
