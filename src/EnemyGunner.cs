@@ -145,7 +145,7 @@ public class EnemyGunner : MonoBehaviour {
             cameraShaker.ShakeOrder(cameraShaker_intensity, cameraShaker_duration);
 
             if (cartridge_prefab) {
-                GameObject cartridge_instance = temporaryObjectsCreator.Create(cartridge_prefab, cartridgesAccumulator.transform.position, cartridgesAccumulator.transform.eulerAngles.z, cartridgesAccumulator.transform.localScale, cartridgesAccumulator.transform);
+                GameObject cartridge_instance = temporaryObjectsCreator.Create(cartridge_prefab, cartridgesAccumulator.transform.position, cartridgesAccumulator.transform.eulerAngles.z, cartridgesAccumulator.transform.localScale, cartridgesAccumulator.transform, TemporaryObjectsCreator.DestructionMethod.EternalTime);
                 cartridge_instance.transform.parent = cartridgesAccumulator.transform;
             }
         }

@@ -140,6 +140,7 @@ namespace DG.Tweening
     {
         public abstract Tweener ChangeStartValue(object newStartValue, float newDuration = -1f);
         public abstract Tweener ChangeEndValue(object newEndValue, bool snapStartValue = false);
+        public abstract Tweener ChangeEndValue(object newEndValue, float newDuration, bool snapStartValue = false);
         public abstract Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration = -1f);
     }
 
@@ -210,6 +211,13 @@ namespace DG.Tweening
             if (snapStartValue) { startValue = getter(); startValueSet = true; }
             if (started) FitDuration();
             Rewind();
+            return this;
+        }
+
+        public override Tweener ChangeEndValue(object newEndValue, float newDuration, bool snapStartValue = false)
+        {
+            ChangeEndValue(newEndValue, snapStartValue);
+            if (newDuration > 0f) duration = newDuration;
             return this;
         }
 

@@ -85,10 +85,28 @@ namespace UnityEngine
         }
     }
 
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 extents;
+    }
+
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
+
+        // The sprite's world-space box: its size in units times the object's scale.
+        public Bounds bounds
+        {
+            get
+            {
+                if (sprite == null) return new Bounds { center = transform.position };
+                Vector3 scale = transform.lossyScale;
+                Vector3 half = new Vector3(sprite.rect.width * Mathf.Abs(scale.x), sprite.rect.height * Mathf.Abs(scale.y), 0f) / (2f * sprite.pixelsPerUnit);
+                return new Bounds { center = transform.position, extents = half };
+            }
+        }
     }
 
     public sealed class TrailRenderer : Renderer

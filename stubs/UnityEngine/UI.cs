@@ -22,6 +22,9 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
+
+        // One font size a line; nothing is laid out.
+        public float preferredHeight { get { return text.Split('\n').Length * fontSize; } }
     }
 
     public class Shadow : MonoBehaviour
