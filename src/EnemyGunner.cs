@@ -216,6 +216,13 @@ public class EnemyGunner : MonoBehaviour {
                 fireBursts[ejectorSlotIndex].transform.eulerAngles = new Vector3(fireBursts[ejectorSlotIndex].transform.eulerAngles.x, fireBursts[ejectorSlotIndex].transform.eulerAngles.y, HelperFunctions.UnifyAngle(instanceBulletController.GetPropulsionAngle()));
         }
         else if (instanceMissileController) {
+            instanceMissileController.SetPower(instanceProjectileIdentifier.power);
+            instanceMissileController.SetSpeed(instanceProjectileIdentifier.speed);
+            instanceMissileController.SetPropulsionAngle(propulsionAngle_radian);
+            instanceMissileController.SetSender(gameObject);
+            instanceMissileController.SetSourcePosition(projectileInstance.transform.position);
+            instanceMissileController.SetLifeDistance(instanceProjectileIdentifier.speed * instanceProjectileIdentifier.lifeSpan);
+            instanceMissileController.SetOffScreenDestroy(true);
         }
 
         if (instanceProjectileCollisionSystem) {

@@ -388,6 +388,16 @@ public class PlayerGunner : MonoBehaviour
 
             instanceBulletCtrl.SetOffScreenDestroy(true);
         }
+        else if (instanceMissileCtrl)
+        {
+            instanceMissileCtrl.SetPower(instanceProjectileIdentifier.power);
+            instanceMissileCtrl.SetSpeed(instanceProjectileIdentifier.speed);
+            instanceMissileCtrl.SetPropulsionAngle(visualPropulsionAngle);
+            instanceMissileCtrl.SetSender(this.gameObject);
+            instanceMissileCtrl.SetSourcePosition(instanceProjectile.transform.position);
+            instanceMissileCtrl.SetLifeDistance(instanceProjectileIdentifier.speed * instanceProjectileIdentifier.lifeSpan);
+            instanceMissileCtrl.SetOffScreenDestroy(true);
+        }
 
         instanceProjectileCollisionSystem.systems = systems;
         instanceProjectileCollisionSystem.referencer = systems.GetComponent<Referencer>();

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.SceneManagement.SceneManager and AsyncOperation: a scene is code
-// that the host registers with Host.AddScene; loading one runs that code.
+// that the host registers with Host.AddScene; loading one runs that code, and the scene's scripts
+// are awoken once it has run, as in a loaded scene.
 using System;
 using System.Collections.Generic;
 
@@ -64,6 +65,7 @@ namespace UnityEngine.SceneManagement
             World.buildingScene = sceneName;
             try { build(); }
             finally { World.buildingScene = previous; }
+            World.AwakenScene(sceneName);
         }
     }
 }

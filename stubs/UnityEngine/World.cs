@@ -106,6 +106,23 @@ namespace UnityEngine
             }
         }
 
+        // While a scene is built, its scripts wait, as in Unity, where they are awoken only once
+        // the whole scene is loaded; then they get Awake and OnEnable in the order of creation.
+        static bool Deferred(GameObject go) { return buildingScene != null && go.sceneName == buildingScene; }
+
+        internal static void AwakenScene(string sceneName)
+        {
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (go.destroyed || go.sceneName != sceneName || !go.InScene || !go.activeInHierarchy) continue;
+                foreach (Component c in go.components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    if (mb != null && !mb.destroyed && !mb.awoken && go.activeInHierarchy) Awaken(mb);
+                }
+            }
+        }
+
         static bool Live(MonoBehaviour mb)
         {
             return !mb.destroyed && mb.enabledValue && mb.gameObject.InScene && mb.gameObject.activeInHierarchy && GetsMessages(mb);
@@ -170,7 +187,7 @@ namespace UnityEngine
             Serialization.ApplyDefaults(c);
             go.components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null && go.InScene && go.activeInHierarchy) Awaken(mb);
+            if (mb != null && go.InScene && go.activeInHierarchy && !Deferred(go)) Awaken(mb);
             return c;
         }
 
@@ -204,7 +221,7 @@ namespace UnityEngine
             {
                 GameObject g = hierarchy[i];
                 bool now = g.InScene && g.activeInHierarchy;
-                if (now == before[i]) continue;
+                if (now == before[i] || Deferred(g)) continue;
                 foreach (Component c in g.components.ToArray())
                 {
                     MonoBehaviour mb = c as MonoBehaviour;
@@ -224,7 +241,7 @@ namespace UnityEngine
         {
             b.enabledValue = value;
             MonoBehaviour mb = b as MonoBehaviour;
-            if (mb == null || !mb.gameObject.InScene || !mb.gameObject.activeInHierarchy) return;
+            if (mb == null || !mb.gameObject.InScene || !mb.gameObject.activeInHierarchy || Deferred(mb.gameObject)) return;
             if (value)
             {
                 if (!mb.awoken) Awaken(mb);
@@ -467,7 +484,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableElement(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
             if (t.IsValueType && IsEngineType(t)) return true;
-            return t.IsSerializable && !t.IsGenericTypeDefinition;
+            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericTypeDefinition;
         }
 
         static bool IsSerializableElement(Type t)
@@ -486,7 +503,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     bool engine = IsEngineType(t);
                     if (!engine && !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
                     if (!engine && !IsSerializableType(f.FieldType)) continue;
@@ -558,7 +575,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(CopyValue(item, map, depth + 1));
                 return copy;
             }
-            if (!t.IsSerializable || (t.IsValueType && IsEngineType(t))) return value;
+            if (!t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && IsEngineType(t))) return value;
             object clone = Activator.CreateInstance(t, true);
             foreach (FieldInfo f in Fields(t))
                 f.SetValue(clone, CopyValue(f.GetValue(value), map, depth + 1));
