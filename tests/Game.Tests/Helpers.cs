@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using DarkTonic.MasterAudio;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,6 +27,15 @@ public abstract class EngineTest
         if (setup != null) setup(component);
         go.SetActive(true);
         return component;
+    }
+
+    // The example's level, without its enemy spawner; returns the ship.
+    protected static GameObject LoadLevel()
+    {
+        Level.Register();
+        SceneManager.LoadScene(Level.Name);
+        UnityEngine.Object.DestroyImmediate(GameObject.Find("EnemySpawner"));
+        return GameObject.Find("Aircraft");
     }
 
     // The scene objects that scripts find by name.

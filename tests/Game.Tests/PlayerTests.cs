@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using DarkTonic.MasterAudio;
+using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
@@ -55,5 +58,59 @@ public class PlayerTests : EngineTest
         Host.Frame();
         Assert.False(InputBundle.GetKeyDown(KeyCodeBundles.Fire));
         Assert.True(InputBundle.GetKey(KeyCodeBundles.Fire));
+    }
+
+    [Fact]
+    public void P2_FireShootsWavesOfBulletsAndMissilesThatMove()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        PlayerGunner gunner = GameObject.Find("Aircraft/Gunners/Gunners_ShieldON/Gunner_0").GetComponent<PlayerGunner>();
+        GameObject missile = Prefab("Missile", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(MissileController), typeof(ProjectileIdentifier), typeof(ProjectileCollisionSystem));
+        missile.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        ProjectileIdentifier missileIdentity = missile.GetComponent<ProjectileIdentifier>();
+        missileIdentity.rate = 1f; missileIdentity.speed = 5f; missileIdentity.power = 40f; missileIdentity.lifeSpan = 2f;
+        gunner.ejectorSlots.Add(new PlayerGunner.EjectorSlot { projectile = missile, propulsionAngle = -90f, spawnAngle = 0f, spawnRadius = 0.5f });
+        MovementModule movement = ship.GetComponent<MovementModule>();
+        Transform bullets = GameObject.Find("BulletsAccumulator_Player").transform;
+
+        Host.Press(KeyCode.Z);
+        Host.Run(0.2f);
+        Assert.Equal(2.5f, movement.GetSpeed());
+        BulletController first = bullets.GetChild(0).GetComponent<BulletController>();
+        MissileController rocket = bullets.GetComponentInChildren<MissileController>();
+        Assert.Equal(10f, first.GetPower());
+        Assert.Equal(90f, first.GetPropulsionAngle());
+        Assert.Equal(40f, rocket.GetPower());
+        Assert.Equal(new Vector2(5f, 0f), rocket.GetVelocity());
+        Vector3 bulletAt = first.transform.position, rocketAt = rocket.transform.position;
+        Host.Run(0.4f);
+        Assert.Equal(bulletAt.y + 18f * 0.4f, first.transform.position.y, 0);
+        Assert.Equal(rocketAt.x + 5f * 0.4f, rocket.transform.position.x, 0);
+        Assert.Equal(0f, first.transform.position.x - bulletAt.x, 3);
+        // One wave of 0.4 s at 8 a second: the first shot and three more; one missile.
+        Assert.Equal(4, bullets.GetComponentsInChildren<BulletController>().Length);
+        Assert.Single(bullets.GetComponentsInChildren<MissileController>());
+        Assert.Equal(4, PlayCount("Shot"));
+        Assert.Equal(5f, movement.GetSpeed());
+
+        // Pressing again during a wave queues the next one; the bullets die after their lifespan.
+        Host.Release(KeyCode.Z);
+        Host.Frame();
+        Host.Press(KeyCode.Z);
+        Host.Run(0.3f);
+        Host.Release(KeyCode.Z);
+        Host.Frame();
+        Host.Press(KeyCode.Z);
+        Host.Run(0.8f);
+        Assert.True(first == null);
+        Assert.InRange(PlayCount("Shot"), 10, 12);
+
+        // The ejectors lean against the ship's movement.
+        GunnerInheritVelocity inherit = Spawn<GunnerInheritVelocity>("Inherit", g => { g.targetGunner = gunner; g.targetRigidbody = ship.GetComponent<Rigidbody2D>(); g.maxPropulsionAngleOffset = 20f; g.interpolation_duration = 0.2f; });
+        Host.SetAxis("Horizontal", 1f);
+        Host.Run(0.5f, 0.02f);
+        Assert.Equal(new[] { -20f, 70f }, new[] { gunner.ejectorSlots[0].propulsionAngle, gunner.ejectorSlots[1].propulsionAngle });
+        NoExceptions();
     }
 }
