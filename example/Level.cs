@@ -212,7 +212,7 @@ public static class Level
         flow.levelEnd_playerMovement_duration = 2f;
         flow.positionIndicator_activationIndicator = Make("PositionIndicator").transform;
         flow.positionIndicator_activationIndicator.localScale = Vector3.zero;
-        flow.levelRecapScreen = Make("LevelRecap");
+        flow.levelRecapScreen = Make("LevelRecapScreen", flow.transform);
         flow.levelRecapScreen.SetActive(false);
         flow.audioMixerFadeOutLevel_transition = Add<AudioMixerSnapshotTransition>(flow.gameObject);
         flow.audioMixerFadeOutLevel_transition.audioMixer = new AudioMixer();

@@ -55,6 +55,46 @@ public abstract class EngineTest
         return prefab;
     }
 
+    // An AchievementsManager with its scene references and `count` achievements, each with its
+    // world log entry, under it so that its Start runs first and numbers them.
+    protected static AchievementsManager Achievements(int count)
+    {
+        if (GameObject.Find("MusicManager") == null) Spawn<MusicManager>("MusicManager");
+        GameObject camera = GameObject.Find("Main Camera");
+        GameObject notificationCamera = new GameObject("AchievementNotificationCamera");
+        notificationCamera.transform.SetParent(camera.transform);
+        notificationCamera.AddComponent<Colorful.Grayscale>();
+        notificationCamera.SetActive(false);
+        GameObject notification = Host.Prefab("AchievementNotification");
+        notification.AddComponent<DelayedEvent>().onStart = false;
+        foreach (string path in new[] { "Entry_Title/Entry_Title_TextMesh_FG", "Entry_Condition/Entry_Condition_TextMesh_FG" })
+        {
+            GameObject holder = new GameObject(path.Split('/')[0]);
+            holder.transform.SetParent(notification.transform);
+            GameObject text = new GameObject(path.Split('/')[1]);
+            text.transform.SetParent(holder.transform);
+            text.AddComponent<TextMesh>();
+        }
+        return Spawn<AchievementsManager>("AchievementsManager", m =>
+        {
+            m.achievementNotification_FG = notification;
+            m.achievementNotifications_accumulator = new GameObject("AchievementNotifications");
+            m.worldLogEntriesManager = m.gameObject.AddComponent<WorldLogEntriesManager>();
+            for (int i = 0; i < count; i++)
+            {
+                GameObject entry = new GameObject("Achievement_" + i);
+                entry.transform.SetParent(m.transform);
+                Achievement achievement = entry.AddComponent<Achievement>();
+                achievement.condition_text = "Condition " + i;
+                achievement.associated_worldLog = entry.AddComponent<WorldLogEntry>();
+                achievement.associated_worldLog.associated_achievement = achievement;
+                achievement.associated_worldLog.title = "Log " + i;
+                m.achievements.Add(achievement);
+                m.worldLogEntriesManager.entries.Add(achievement.associated_worldLog);
+            }
+        });
+    }
+
     protected static int PlayCount(string group) { return MasterAudio.Played.FindAll(p => p.group == group).Count; }
 
     protected static void NoExceptions()

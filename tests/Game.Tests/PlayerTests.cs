@@ -113,4 +113,63 @@ public class PlayerTests : EngineTest
         Assert.Equal(new[] { -20f, 70f }, new[] { gunner.ejectorSlots[0].propulsionAngle, gunner.ejectorSlots[1].propulsionAngle });
         NoExceptions();
     }
+
+    static GameObject ShipPart(string path) { return GameObject.Find("Aircraft/" + path); }
+
+    [Fact]
+    public void P3_TouchingAProviderSwitchesTheGunnerAndTellsTheAchievements()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        AchievementsManager achievements = Achievements(25);
+        GunnerSwitcher switcher = ShipPart("Gunners/Gunners_ShieldON/GunnerSwitcher").GetComponent<GunnerSwitcher>();
+        GameObject second = new GameObject("Gunner_1");
+        second.transform.SetParent(switcher.transform.parent);
+        second.SetActive(false);
+        switcher.gunners_GO.Add(second);
+        GameObject loadUp = Prefab("LoadUp");
+
+        GunnerProvider first = null;
+        for (int i = 0; i < 8; i++)
+        {
+            GunnerProvider provider = Spawn<GunnerProvider>("Provider_" + i, p =>
+            {
+                p.targetGunnerName = "Gunner_1"; p.sucking_duration = 0.2f; p.loadUp_prefab = p.screenLoadUp_prefab = loadUp; p.loadUp_soundGroupName = "LoadUp";
+                p.gameObject.AddComponent<SpriteRenderer>();
+                p.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+                p.transform.position = ship.transform.position;
+            });
+            if ((object)first == null) first = provider;
+            Host.Run(0.1f);
+            Assert.True(second.activeSelf && !switcher.gunners_GO[0].activeSelf);
+            Assert.Equal(1, switcher.activated_gunner_index);
+            Assert.InRange(provider.transform.localScale.x, 0.1f, 0.9f);
+            Assert.InRange(provider.GetComponent<SpriteRenderer>().color.a, 0.1f, 0.9f);
+        }
+        Host.Run(0.2f);
+        Assert.True(first == null);
+        Assert.Equal(8, PlayCount("LoadUp"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Achievement24_Unlocked"));
+        achievements.Achievement6_Level_5_Finished(new LevelStartEndTriggerer.AchievementTriggered_Boolean());
+        Assert.Equal(0, PlayerPrefs.GetInt("Achievement7_HasntChangedDefaultGunner"));
+
+        // A wrapper matures when another wrapper touches it, and releases its provider.
+        GameObject wrapped = Prefab("WrappedProvider");
+        GunnerProviderWrapper[] wrappers = new GunnerProviderWrapper[2];
+        for (int i = 0; i < 2; i++)
+            wrappers[i] = Spawn<GunnerProviderWrapper>("Wrapper_" + i, w =>
+            {
+                w.tag = "GunnerProviderWrapper"; w.mature_collisionLayerName = "MatureWrappers"; w.gunnerProvider_prefab = wrapped;
+                w.immature_GO = new GameObject("Immature"); w.mature_GO = new GameObject("Mature"); w.mature_GO.SetActive(false);
+                w.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0f;
+                w.gameObject.AddComponent<CircleCollider2D>();
+                w.transform.position = new Vector3(20f + 0.5f * i, 0f, 0f);
+            });
+        Host.Run(0.5f);
+        Assert.True(wrappers[0].mature_GO.activeSelf && !wrappers[0].immature_GO.activeSelf);
+        Assert.Equal(LayerMask.NameToLayer("MatureWrappers"), wrappers[1].gameObject.layer);
+        wrappers[0].InstantiateGunnerProvider();
+        Assert.Equal(new Vector3(20f, 0f, 0f), GameObject.Find("WrappedProvider(Clone)").transform.position);
+        NoExceptions();
+    }
 }
