@@ -172,4 +172,194 @@ public class PlayerTests : EngineTest
         Assert.Equal(new Vector3(20f, 0f, 0f), GameObject.Find("WrappedProvider(Clone)").transform.position);
         NoExceptions();
     }
+
+    [Fact]
+    public void P4_HitsLowerHealthFlashAndProtectUntilTheShipDies()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        Host.Frame();
+        PlayerCollisionSystem collisions = ship.GetComponent<PlayerCollisionSystem>();
+        PlayerHealthSystem health = ship.GetComponent<PlayerHealthSystem>();
+        PlayerShield shield = ShipPart("Shields").GetComponent<PlayerShield>();
+        SpriteRenderer flash = ShipPart("Aircraft [FlashVersion]").GetComponent<SpriteRenderer>();
+        Collider2D collider = ship.GetComponent<Collider2D>();
+        GameObject gunners = ShipPart("Gunners");
+        Camera camera = Camera.main;
+        Assert.False(shield.transform.GetChild(0).gameObject.activeSelf);
+
+        collisions.Hit(1f, camera.gameObject);
+        Assert.Equal(2f, health.health);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(camera.GetComponent<Colorful.Glitch>().enabled);
+        Assert.False(collider.enabled);
+        Host.Frame();
+        Assert.Equal(1f, flash.color.a);
+        collisions.Hit(1f, camera.gameObject);
+        Assert.Equal(2f, health.health);
+        Host.Run(0.5f);
+        Assert.Equal(0f, flash.color.a);
+        Assert.False(collider.enabled);
+        Host.Run(1.2f);
+        Assert.True(collider.enabled);
+        Assert.Equal(1f, ship.GetComponent<SpriteRenderer>().color.a);
+
+        // The shield takes the next hit.
+        shield.EnableShield();
+        Assert.True(shield.transform.GetChild(0).gameObject.activeSelf);
+        collisions.Hit(1f, camera.gameObject);
+        Assert.Equal(2f, health.health);
+        Assert.False(shield.shieldActivated || shield.transform.GetChild(0).gameObject.activeSelf);
+
+        // The last hit: the ship explodes, the final score shows, the ship goes.
+        Host.Run(2f);
+        collisions.Hit(5f, camera.gameObject);
+        Assert.Equal(0f, health.health);
+        Assert.False(gunners.activeSelf);
+        Host.Run(0.5f);
+        Assert.True(ship == null);
+        Assert.NotNull(GameObject.Find("TemporaryObjectsAccumulator/AircraftExplosion(Clone)"));
+        Assert.Equal(1, PlayCount("ShipExplosion"));
+        Assert.Equal(39, GameObject.Find("ScoreText").GetComponent<UnityEngine.UI.Text>().fontSize);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void P5_ShieldPickupsHomeOnTheShipAndTurnTheShieldOn()
+    {
+        GameObject ship = LoadLevel();
+        PlayerShield shield = ShipPart("Shields").GetComponent<PlayerShield>();
+        GameObject pickup = Prefab("ShieldProvider", typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(Kick), typeof(GoToTarget), typeof(ShieldProvider));
+        pickup.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        Kick kick = pickup.GetComponent<Kick>();
+        kick.kick = true; kick.impulsiveStartingVelocity = 6f; kick.rotationRelativeGameObject_name = "Aircraft";
+        pickup.GetComponent<GoToTarget>().targetName = "Aircraft";
+        ShieldProvider provider = pickup.GetComponent<ShieldProvider>();
+        provider.spawningRadius = 3f; provider.distanceFromAircraft_1 = 1f; provider.velocityShift_1 = 720f; provider.distanceFromAircraft_2 = 5f; provider.velocityShift_2 = 90f;
+        provider.sucking_duration = 0.3f;
+        provider.worldCollider = pickup.AddComponent<CircleCollider2D>();
+        provider.worldCollider.isTrigger = true;
+        provider.attachedSpriteRenderers.Add(pickup.GetComponent<SpriteRenderer>());
+        ShieldSpawner spawner = Spawn<ShieldSpawner>("ShieldSpawner", s => { s.shieldProvider_prefab = pickup; s.spawnPeriod = 1f; });
+
+        Host.Run(1.05f);
+        GameObject spawned = GameObject.Find("ShieldProvider(Clone)");
+        Assert.InRange(((Vector2)spawned.transform.position).magnitude, 2.5f, 3f);
+        spawner.PauseSpawner();
+        Host.Run(1.5f);
+        Assert.True(spawned == null);
+        Assert.True(shield.shieldActivated);
+        Assert.Null(GameObject.Find("ShieldProvider(Clone)"));
+        Host.Run(1.5f);
+        Assert.Null(GameObject.Find("ShieldProvider(Clone)"));
+        spawner.ResumeSpawner();
+        Host.Run(0.9f);
+        Assert.Null(GameObject.Find("ShieldProvider(Clone)"));
+        Host.Run(0.2f);
+        Assert.NotNull(GameObject.Find("ShieldProvider(Clone)"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void P6_EngineThrustAndLeanFollowTheShip()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        PlayerEngineThrust thrust = ship.GetComponent<PlayerEngineThrust>();
+        GameObject flame = new GameObject("Flame"), trail = new GameObject("Trail");
+        flame.transform.localScale = trail.transform.localScale = Vector3.zero;
+        thrust.tweenedObjects_1.Add(flame);
+        thrust.tweenedObjects_2.Add(trail);
+        thrust.enable_duration = thrust.disable_duration = 0.2f;
+        thrust.shakeIntensity = 0.3f;
+        Host.Frame();
+        thrust.engineEnable_soundGroup = new GameObject("EngineOn");
+        thrust.engineIdle_soundGroup = new GameObject("EngineIdle");
+        thrust.engineDisable_soundGroup = new GameObject("EngineOff");
+        thrust.engineDisable_idleSoundFadeOutDuration = 0.5f;
+        Shaker shaker = GameObject.Find("CamerasShaker").GetComponent<Shaker>();
+        MovementChangeLean lean = ship.AddComponent<MovementChangeLean>();
+        lean.goingBackTween_duration = 0.5f;
+        lean.goingBackTween_easeType = Ease.Linear;
+        ship.transform.localEulerAngles = new Vector3(0, 0, 90);
+
+        thrust.Enable();
+        Host.Run(0.3f);
+        Assert.True(thrust.accumulator.activeSelf);
+        Assert.Equal(new Vector3(1, 1, 0), flame.transform.localScale);
+        Assert.NotEqual(Vector3.zero, shaker.transform.localPosition);
+        Assert.Equal(new[] { 1, 1 }, new[] { PlayCount("EngineOn"), PlayCount("EngineIdle") });
+        AudioSource idle = GameObject.Find("MasterAudio/EngineIdle").GetComponent<AudioSource>();
+        thrust.Disable();
+        Host.Run(0.3f);
+        Assert.Equal(Vector3.zero, shaker.transform.localPosition);
+        Assert.Equal(new Vector3(0, 0, 0), flame.transform.localScale);
+        Assert.Equal(new Vector3(1, 0, 0), trail.transform.localScale);
+        Assert.False(thrust.accumulator.activeSelf);
+        Assert.Equal(1, PlayCount("EngineOff"));
+        Host.Run(0.3f);
+        Assert.False(idle.isPlaying);
+        Assert.Equal(0f, idle.volume);
+
+        // Moving right, stopping and turning left tilts the ship, which then turns back to 90.
+        Host.SetAxis("Horizontal", 1f);
+        Host.Run(0.5f, 0.02f);
+        Host.SetAxis("Horizontal", 0f);
+        Host.Run(0.04f, 0.02f);
+        Host.SetAxis("Horizontal", -1f);
+        Host.Run(0.02f, 0.02f);
+        Host.SetAxis("Horizontal", 0f);
+        Host.Run(0.04f, 0.02f);
+        Assert.InRange(ship.transform.localEulerAngles.z, 60f, 80f);
+        Host.Run(0.6f);
+        Assert.Equal(90f, ship.transform.localEulerAngles.z, 2);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void P7_FocusModeShowsWhileShootingWhenTheOptionIsOn()
+    {
+        LoadLevel();
+        OptionsUserPreferences options = Spawn<OptionsUserPreferences>("Options");
+        _2dxFX_CompressionFX compression = Spawn<_2dxFX_CompressionFX>("Compression", c => c.enabled = false);
+        FocusMode focus = Spawn<FocusMode>("FocusMode", f =>
+        {
+            f.grid = new GameObject("Grid"); f.grid.SetActive(false);
+            f.show_duration = f.hide_duration = 0.2f; f.show_easeType = f.hide_easeType = Ease.Linear;
+            f.focusMode_stoppedShooting_disableDelay = 0.3f;
+            f.compressionEffects.Add(compression);
+        });
+        Host.Frame();
+        Host.Press(KeyCode.Z);
+        Host.Run(0.1f);
+        Assert.True(focus.grid.activeSelf && compression.enabled);
+        Assert.InRange(compression._Alpha, 0.3f, 0.6f);
+        Host.Run(0.15f);
+        Assert.InRange(compression._Alpha, 0.9f, 1f);
+        Assert.InRange(compression.Parasite, 7f, 8f);
+        Host.Run(0.6f);
+        Assert.True(focus.grid.activeSelf);
+        Host.Run(0.2f);
+        Assert.False(focus.grid.activeSelf || compression.enabled);
+        Assert.InRange(compression.Parasite, 110f, 128f);
+
+        // Projectile lights start white with the option on; the option off leaves them to the gunner.
+        GameObject white = new GameObject("White"), black = new GameObject("Black");
+        ProjectileBGLightChanger light = Spawn<ProjectileBGLightChanger>("Light", l => { l.BGLight_white = white; l.BGLight_black = black; });
+        Host.Frame();
+        Assert.True(white.activeSelf && !black.activeSelf);
+        light.ChangeLight_toBlack();
+        Assert.True(light.isWhite);
+        light.ChangeToBlack();
+        Assert.True(black.activeSelf && !white.activeSelf && !light.isWhite);
+
+        options.focusMode = false;
+        FocusMode hidden = Spawn<FocusMode>("FocusMode2", f => f.grid = new GameObject("Grid2"));
+        ProjectileBGLightChanger follower = Spawn<ProjectileBGLightChanger>("Light2", l => { l.BGLight_white = new GameObject("White2"); l.BGLight_black = new GameObject("Black2"); });
+        Host.Frame();
+        Assert.False(hidden.gameObject.activeSelf);
+        follower.ChangeLight_toBlack();
+        Assert.False(follower.isWhite);
+        NoExceptions();
+    }
 }
