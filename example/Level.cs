@@ -220,7 +220,7 @@ public static class Level
         aircraft.GetComponent<PlayerHealthSystem>().levelStartEndTriggerer = flow;
     }
 
-    static GameObject BulletPrefab()
+    public static GameObject BulletPrefab()
     {
         GameObject bullet = Host.Prefab("Bullet");
         bullet.tag = "PlayerBullet";
@@ -237,7 +237,7 @@ public static class Level
         return bullet;
     }
 
-    static GameObject EnemyPrefab()
+    public static GameObject EnemyPrefab()
     {
         GameObject enemy = Host.Prefab("Enemy");
         enemy.tag = "Enemy";

@@ -48,6 +48,7 @@ public class EnemySpawner_RandomPositionAndTime : MonoBehaviour {
     public void StopSpawning()
     {
         CancelInvoke("SpawnEnemy");
+        spawning = false;
     }
 
     private void SpawnEnemy()

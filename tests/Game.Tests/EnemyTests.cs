@@ -91,4 +91,87 @@ public class EnemyTests : EngineTest
         Assert.Equal(0f, other.transform.eulerAngles.z, 2);
         NoExceptions();
     }
+
+    static GameObject Child(string name, Transform parent, float x = 0f, float y = 0f)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        child.transform.localPosition = new Vector3(x, y, 0f);
+        return child;
+    }
+
+    [Fact]
+    public void E1_SpawnersBringEnemiesInAndThePortalMarksTheirEntry()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        GameObject enemy = Level.EnemyPrefab();
+        RadarSystem radar = Spawn<RadarSystem>("RadarSystem", r => r.arrow_prefab = Prefab("Arrow"));
+
+        // By position: when the ship passes the spawner's height, at the camera-relative place.
+        EnemySpawner_PositionBased byPosition = Spawn<EnemySpawner_PositionBased>("ByPosition", p =>
+        {
+            p.enemy_prefab = enemy;
+            p.gameObject.AddComponent<SpriteRenderer>();
+            Child("Positioner", p.transform, 1f, 3f).AddComponent<SpriteRenderer>();
+        });
+        byPosition.transform.position = new Vector3(0f, -1f, 0f);
+        // By random time: at once, then every second; stopped and started again.
+        EnemySpawner_RandomPositionAndTime byTime = Spawn<EnemySpawner_RandomPositionAndTime>("ByTime", r =>
+        {
+            r.onStart = true; r.enemy_prefabs.Add(enemy); r.spawnPosition_x_offsetMin = -2f; r.spawnPosition_x_offsetMax = 2f;
+        });
+        byTime.transform.position = new Vector3(0f, 30f, 0f);
+        // By a set time: 1 + 0.5 s; the radar arrow comes half a second before, for the positioner.
+        EnemySpawner_TimeBased timed = Spawn<EnemySpawner_TimeBased>("Timed", t =>
+        {
+            t.enemy_prefab = enemy; t.delay = 1f; t.offsets = new[] { 0.5f };
+            Child("Positioner", t.transform, 0f, 20f);
+        });
+
+        Host.Run(0.1f);
+        Assert.Equal(0, GameObject.Find("EnemiesAccumulator").transform.childCount);
+        Assert.Single(byTime.GetComponentsInChildren<EnemyIdentity>());
+        Assert.All(byTime.GetComponentsInChildren<EnemyIdentity>(), e => Assert.InRange(e.transform.position.x, -2f, 2f));
+        Assert.False(timed.GetComponentsInChildren<EnemyIdentity>(true)[0].gameObject.activeSelf);
+        ship.transform.position = new Vector3(0f, -0.5f, 0f);
+        Host.Frame();
+        Assert.Equal(new Vector3(1f, 3f, 0f), GameObject.Find("EnemiesAccumulator").transform.GetChild(0).position);
+        Host.Run(1f);
+        Assert.Equal(2, byTime.GetComponentsInChildren<EnemyIdentity>().Length);
+        GameObject arrow = radar.transform.GetChild(0).gameObject;
+        Assert.True(arrow.activeSelf);
+        Assert.Equal(new Vector3(0f, 4.5f, 0f), arrow.transform.position);
+        Assert.Equal(90f, arrow.transform.eulerAngles.z, 2);
+        byTime.StopSpawning();
+        Host.Run(0.5f);
+        Assert.True(timed.EnemySpawned());
+        Assert.True(timed.GetComponentsInChildren<EnemyIdentity>()[0].gameObject.activeSelf);
+        Host.Run(1f);
+        Assert.Equal(2, byTime.GetComponentsInChildren<EnemyIdentity>().Length);
+        byTime.StartSpawning();
+        Assert.Equal(3, byTime.GetComponentsInChildren<EnemyIdentity>().Length);
+        timed.transform.GetChild(0).position = new Vector3(1f, 1f, 0f);
+        Host.Frame();
+        Assert.False(arrow.activeSelf);
+
+        // The portal: an enemy that starts beyond the right edge leaves a portal there as it
+        // comes through the off-screen border.
+        GameObject portal = Prefab("Portal");
+        GameObject border = Spawn<BoxCollider2D>("Border", b => { b.isTrigger = true; b.size = new Vector2(1f, 20f); b.tag = "OffscreenDestroyer"; }).gameObject;
+        border.transform.position = new Vector3(4.25f, 0f, 0f);
+        Rigidbody2D entering = Spawn<Rigidbody2D>("Entering", r =>
+        {
+            r.gravityScale = 0f; r.velocity = new Vector2(-4f, 0f);
+            r.gameObject.AddComponent<CircleCollider2D>().radius = 0.2f;
+            r.gameObject.AddComponent<EnemyPortal>().portalPrefab = portal;
+        });
+        entering.transform.position = new Vector3(5f, 2f, 0f);
+        Host.Run(1f);
+        GameObject placedPortal = GameObject.Find("Portal(Clone)");
+        Assert.Equal(new Vector3(3.75f, 2f, 0f), placedPortal.transform.position);
+        Assert.Equal(90f, placedPortal.transform.eulerAngles.z, 2);
+        Assert.Equal(1, PlayCount("Trigger_22"));
+        NoExceptions();
+    }
 }
