@@ -159,6 +159,7 @@ public static class Level
         GameObject shieldOn = Make("Gunners_ShieldON", gunners.transform);
         GunnerSwitcher switcher = Add<GunnerSwitcher>(Make("GunnerSwitcher", shieldOn.transform));
         GameObject gunnerGO = Make("Gunner_0", shieldOn.transform);
+        gunnerGO.tag = "PlayerGunner";
         switcher.gunners_GO.Add(gunnerGO);
         switcher.activated_gunner = gunnerGO;
         PlayerGunner gunner = Add<PlayerGunner>(gunnerGO);

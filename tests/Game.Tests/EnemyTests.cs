@@ -1,3 +1,4 @@
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
@@ -172,6 +173,223 @@ public class EnemyTests : EngineTest
         Assert.Equal(new Vector3(3.75f, 2f, 0f), placedPortal.transform.position);
         Assert.Equal(90f, placedPortal.transform.eulerAngles.z, 2);
         Assert.Equal(1, PlayCount("Trigger_22"));
+        NoExceptions();
+    }
+
+    // An enemy of the example's level, placed in the scene.
+    static GameObject Enemy(Vector3 position)
+    {
+        GameObject enemy = Object.Instantiate(Level.EnemyPrefab(), position, Quaternion.identity);
+        enemy.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        return enemy;
+    }
+
+    [Fact]
+    public void E2_HitsLowerEnemyHealthByResistanceAndContactHurtsTheShip()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        GameObject outline = new GameObject("DamageOutline");
+        Child("Outline", outline.transform).AddComponent<SpriteRenderer>().color = Color.clear;
+        outline.transform.GetChild(0).gameObject.SetActive(false);
+        GameObject enemy = Enemy(new Vector3(3f, 3f, 0f));
+        EnemyCollisionSystem collisions = enemy.GetComponent<EnemyCollisionSystem>();
+        EnemyHealthSystem health = enemy.GetComponent<EnemyHealthSystem>();
+        health.damageOutlineTransitionDuration = 0.1f;
+        health.damageOutlineStayDuration = 0.2f;
+        ChangeColorBasedOnHealth color = enemy.AddComponent<ChangeColorBasedOnHealth>();
+        color.colorGradient.SetKeys(new[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.red, 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
+        ChangeScaleBasedOnHealth scale = enemy.AddComponent<ChangeScaleBasedOnHealth>();
+        scale.scale_maxHealth = 1f;
+        scale.scale_zeroHealth = 0.5f;
+        Host.Frame();
+
+        collisions.Hit(10f, true);
+        Host.Frame();
+        Assert.Equal(20f, health.health);
+        Assert.Equal(1f, GameObject.Find("Enemy(Clone) [FlashVersion]").GetComponent<SpriteRenderer>().color.a);
+        Assert.True(outline.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(new Color(1f, 2f / 3f, 2f / 3f, 1f), enemy.GetComponent<SpriteRenderer>().color);
+        Assert.Equal(5f / 6f, enemy.transform.localScale.x, 4);
+        collisions.resistance = 0.5f;
+        collisions.Hit(10f, true);
+        Assert.Equal(15f, health.health);
+        collisions.immuneToBullets = true;
+        collisions.Hit(10f, true);
+        Assert.Equal(15f, health.health);
+        Host.Run(0.5f);
+        Assert.False(outline.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(0f, GameObject.Find("Enemy(Clone) [FlashVersion]").GetComponent<SpriteRenderer>().color.a);
+
+        // Touching the ship hurts it by the contact damage.
+        enemy.transform.position = ship.transform.position;
+        Host.Run(0.1f);
+        Assert.Equal(2f, ship.GetComponent<PlayerHealthSystem>().health);
+
+        // At zero health the enemy destroys itself.
+        collisions.immuneToBullets = false;
+        collisions.resistance = 0f;
+        collisions.Hit(100f, true);
+        Host.Run(0.5f);
+        Assert.True(enemy == null);
+        Assert.Equal(1, PlayCount("Explosion"));
+        NoExceptions();
+    }
+
+    // A bullet of the example's level, fired from a sender as a gunner fires it.
+    static BulletController Fire(Vector3 from, float angle, float speed, GameObject sender)
+    {
+        GameObject bullet = Object.Instantiate(Level.BulletPrefab(), from, Quaternion.identity);
+        BulletController controller = bullet.GetComponent<BulletController>();
+        controller.SetPower(10f);
+        controller.SetSpeed(speed);
+        controller.SetPropulsionAngle(angle);
+        ProjectileCollisionSystem collisions = bullet.GetComponent<ProjectileCollisionSystem>();
+        collisions.systems = GameObject.Find("Systems");
+        collisions.referencer = collisions.systems.GetComponent<Referencer>();
+        collisions.sender = sender;
+        return controller;
+    }
+
+    [Fact]
+    public void E3_ProjectilesHitWhatTheyPassThroughOrTouch()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        GameObject gunner = GameObject.Find("Aircraft/Gunners/Gunners_ShieldON/Gunner_0");
+        EnemyHealthSystem passed = Enemy(new Vector3(5f, 0f, 0f)).GetComponent<EnemyHealthSystem>();
+        EnemyHealthSystem touched = Enemy(new Vector3(-5f, 0f, 0f)).GetComponent<EnemyHealthSystem>();
+        Host.Frame();
+
+        // Fast enough to jump over the enemy between two physics steps.
+        BulletController fast = Fire(new Vector3(5f, -2f, 0f), 90f, 150f, gunner);
+        BulletController slow = Fire(new Vector3(-5f, -1f, 0f), 90f, 5f, gunner);
+        Object.DestroyImmediate(slow.GetComponent<TwoFramesRay>());
+        Host.Run(0.1f);
+        Assert.Equal(20f, passed.health);
+        Assert.Equal(20f, touched.health);
+        Assert.True(fast == null && slow == null);
+        Transform effects = GameObject.Find("TemporaryObjectsAccumulator").transform;
+        Assert.Equal(2, System.Array.FindAll(effects.GetComponentsInChildren<Transform>(), t => t.name == "BulletImpact(Clone)").Length);
+        Assert.Equal(2, System.Array.FindAll(effects.GetComponentsInChildren<Transform>(), t => t.name == "BulletSpark_1[Prefab](Clone)").Length);
+        Assert.Equal(2, PlayCount("Impact_1"));
+        Assert.NotEqual(Vector3.zero, GameObject.Find("CamerasShaker").transform.localPosition);
+
+        // An enemy's bullet hits the ship, and a player's bullet passes it by.
+        GameObject enemyGunner = new GameObject("EnemyGunner");
+        enemyGunner.tag = "EnemyGunner";
+        Fire(ship.transform.position + new Vector3(0f, 0.1f, 0f), 270f, 1f, gunner);
+        Host.Run(0.1f);
+        Assert.Equal(3f, ship.GetComponent<PlayerHealthSystem>().health);
+        Fire(ship.transform.position + new Vector3(0f, 0.1f, 0f), 270f, 1f, enemyGunner);
+        Host.Run(0.1f);
+        Assert.Equal(0f, ship.GetComponent<PlayerHealthSystem>().health);
+        NoExceptions();
+    }
+
+    static int Count(string accumulator, string name)
+    {
+        return System.Array.FindAll(GameObject.Find(accumulator).GetComponentsInChildren<Transform>(), t => t.name == name).Length;
+    }
+
+    [Fact]
+    public void E4_DestroyedEnemiesExplodeShakeScoreAndTellTheAchievements()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        Achievements(1);
+        EnemyDestroyer[] enemies = new EnemyDestroyer[3];
+        GameObject attached = new GameObject("Attached");
+        for (int i = 0; i < 3; i++)
+        {
+            enemies[i] = Enemy(new Vector3(-3f + 3f * i, 3f, 0f)).GetComponent<EnemyDestroyer>();
+            enemies[i].achievementsManager_onDestruction_message = "Achievement0_CrusherKilled";
+        }
+        enemies[0].attachedGameObjects.Add(attached);
+        enemies[1].useMiniExplosionsForStandardDestroy = true;
+        enemies[1].miniExplosionsTime = 0.3f;
+        EnemyIdentity harmful = enemies[2].GetComponent<EnemyIdentity>();
+        harmful.harmfulDestruction = true; harmful.harmfulDestructionRadius = 4f; harmful.harmfulDestructionDamage = 1;
+        enemies[2].transform.position = ship.transform.position + new Vector3(3f, 0f, 0f);
+        Host.Frame();
+
+        enemies[0].DestroySelf();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Camera.main.GetComponent<Colorful.Grayscale>().enabled);
+        Host.Frame();
+        Assert.True(enemies[0] == null && attached == null);
+        Assert.Equal(3, Count("TemporaryObjectsAccumulator", "EnemyExplosion_1[Prefab](Clone)"));
+        Assert.Equal(5, GameObject.Find("ScorePointsAccumulator").transform.childCount);
+        Assert.Equal("15", GameObject.Find("DestroyedScoreEmittersAccumulator").GetComponentInChildren<TextMesh>().text);
+        Assert.Equal(0.5f, GameObject.Find("CamerasShaker").GetComponent<Shaker>().intensity);
+        Assert.Equal(1, PlayCount("Explosion"));
+
+        // The mini explosions come first, the collider off; the real destruction follows.
+        Host.Run(0.2f);
+        enemies[1].DestroySelf();
+        Assert.False(enemies[1].GetComponent<Collider2D>().enabled);
+        Host.Run(0.15f);
+        Assert.True(enemies[1] != null);
+        Assert.Equal(new[] { 2, 1 }, new[] { PlayCount("Explosion_1"), PlayCount("Explosion") });
+        Host.Run(0.4f);
+        Assert.True(enemies[1] == null);
+        Assert.Equal(new[] { 3, 2 }, new[] { PlayCount("Explosion_1"), PlayCount("Explosion") });
+
+        // Harmful destruction hits a ship within its radius; the third x3 kill unlocks the log.
+        enemies[2].DestroySelf();
+        Assert.Equal(2f, ship.GetComponent<PlayerHealthSystem>().health);
+        Host.Frame();
+        Assert.Equal(1, PlayerPrefs.GetInt("Achievement0_Unlocked"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void E5_EnemyGunnersFireWavesOnTheirControllersTimer()
+    {
+        Audio();
+        LoadLevel();
+        GameObject bullet = Level.BulletPrefab();
+        bullet.GetComponent<ProjectileIdentifier>().imprecision = 10f;
+        bullet.GetComponent<ProjectileIdentifier>().rate = 10f;
+        GameObject missile = Prefab("EnemyMissile", typeof(Rigidbody2D), typeof(MissileController), typeof(ProjectileIdentifier), typeof(ProjectileCollisionSystem));
+        missile.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        missile.GetComponent<ProjectileIdentifier>().speed = 4f;
+        missile.GetComponent<ProjectileIdentifier>().rate = 1f;
+        EnemyGunner gunner = Spawn<EnemyGunner>("Shooter", g =>
+        {
+            g.tag = "EnemyGunner";
+            g.targetRigidbody = g.gameObject.AddComponent<Rigidbody2D>();
+            g.targetRigidbody.gravityScale = 0f;
+            g.ejectorSlots.Add(new EnemyGunner.EjectorSlot { projectile = bullet, propulsionAngle = 270f, spawnAngle = 270f, spawnRadius = 0.5f });
+            g.ejectorSlots.Add(new EnemyGunner.EjectorSlot { projectile = missile, propulsionAngle = 180f, spawnAngle = 180f, spawnRadius = 0.5f });
+        });
+        gunner.transform.position = new Vector3(6f, 4f, 0f);
+        int waves = 0;
+        Spawn<EnemyGunnerController>("Controller", c =>
+        {
+            c.gunner = gunner; c.delay = 0.2f; c.shootTime = 0.3f; c.loopTime = 0.5f; c.wavesNumber = 2;
+            c.onStartShooting_event.AddListener(() => waves++);
+        });
+        Transform fired = GameObject.Find("BulletsAccumulator_Enemies").transform;
+
+        Host.Run(0.15f);
+        Assert.Equal(0, fired.childCount);
+        Host.Run(0.4f);
+        int firstWave = fired.GetComponentsInChildren<BulletController>().Length;
+        Assert.InRange(firstWave, 3, 5);
+        Assert.All(fired.GetComponentsInChildren<BulletController>(), b => Assert.InRange(b.GetPropulsionAngle(), 260f, 280f));
+        Assert.Equal(firstWave, PlayCount("Shot"));
+        MissileController rocket = fired.GetComponentInChildren<MissileController>();
+        Assert.Equal(new Vector2(-4f, 0f), rocket.GetVelocity());
+        Host.Run(0.4f);
+        Assert.Equal(firstWave, fired.GetComponentsInChildren<BulletController>().Length);
+        Assert.InRange(rocket.transform.position.x, 1.5f, 3f);
+        Host.Run(0.5f);
+        Assert.Equal(2, waves);
+        int total = PlayCount("Shot");
+        Assert.InRange(total, 2 * firstWave - 1, 2 * firstWave + 1);
+        Host.Run(0.5f);
+        Assert.Equal(total, PlayCount("Shot"));
         NoExceptions();
     }
 }
