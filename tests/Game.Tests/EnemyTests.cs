@@ -392,4 +392,134 @@ public class EnemyTests : EngineTest
         Assert.Equal(total, PlayCount("Shot"));
         NoExceptions();
     }
+
+    [Fact]
+    public void E6_EnemyKindsRunTheirPatterns()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        GameObject marker = Prefab("EnemyTarget", typeof(EnemyTarget));
+        Host.AddResource("EnemyTarget", marker);
+        new GameObject("EnemiesTargetsAccumulator_World");
+        Child("EnemiesTargetsAccumulator_Aircraft", ship.transform);
+        new GameObject("EnemiesHelperObjectsAccumulator");
+
+        // The bomber: tinted and grown as it nears the ship, then it detonates beside it.
+        GameObject bomber = Enemy(new Vector3(0f, 2f, 0f));
+        bomber.GetComponent<Rigidbody2D>().velocity = new Vector2(0f, -2f);
+        bomber.GetComponent<EnemyIdentity>().harmfulDestruction = true;
+        bomber.GetComponent<EnemyIdentity>().harmfulDestructionRadius = 1.5f;
+        bomber.GetComponent<EnemyIdentity>().harmfulDestructionDamage = 1;
+        Child("FlickeringLight_1", bomber.transform);
+        Child("FlickeringLight_2", bomber.transform);
+        bomber.AddComponent<GoToTarget>();
+        BomberBehavior bombing = bomber.AddComponent<BomberBehavior>();
+        bombing.minDistance = 2f; bombing.maxDistance = 5f; bombing.proximityFinalScale = 2f; bombing.flickeringLightSoundGroupName = "Beep";
+        bombing.proximityGradient.SetKeys(new[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.red, 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
+        // The tracer: it homes once level with the ship, until it passes it.
+        GameObject tracer = Enemy(new Vector3(4f, -1f, 0f));
+        tracer.GetComponent<Rigidbody2D>().velocity = new Vector2(0f, -4f);
+        tracer.GetComponent<EnemyIdentity>().contactDamage = 0;
+        GoToTarget homing = tracer.AddComponent<GoToTarget>();
+        homing.velocityDriftAngularSpeed = 720f;
+        homing.enabled = false;
+        tracer.AddComponent<TracerBehavior>().verticalDistanceToTriggerGoToTarget = 0.5f;
+        Host.Frame();
+        Assert.Equal("Enemy(Clone)_Target", GameObject.Find("EnemiesTargetsAccumulator_World").transform.GetChild(0).name);
+        Host.Run(0.5f);
+        Assert.InRange(bomber.transform.localScale.x, 1.2f, 1.5f);
+        Assert.InRange(bomber.GetComponent<SpriteRenderer>().color.g, 0.5f, 0.8f);
+        Assert.True(PlayCount("Beep") >= 1);
+        Assert.True(homing.enabled);
+        Host.Run(1.2f);
+        Assert.False(homing.enabled);
+        Assert.True(tracer.transform.position.x < 0f);
+        Host.Run(1f);
+        Assert.True(bomber == null);
+        Assert.Equal(2f, ship.GetComponent<PlayerHealthSystem>().health);
+
+        // The ringer closes its fragments on the ship, dashes across and falls apart.
+        GameObject ringer = Enemy(new Vector3(0f, 0f, 0f));
+        RingerBehavior ring = ringer.AddComponent<RingerBehavior>();
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject fragment = Child("Fragment_" + i, ringer.transform);
+            fragment.transform.localPosition = 3f * (Vector3)HelperFunctions.GetVector(90f * i);
+            fragment.transform.localEulerAngles = new Vector3(0f, 0f, 90f * i);
+            fragment.AddComponent<SpriteRenderer>();
+            ring.fragments.Add(fragment);
+        }
+        ring.offsetFromCenter = 1f; ring.gettingNear_duration = 0.3f; ring.moving_delay = 0.2f; ring.moving_radius = 4f; ring.moving_speed = 20f;
+        ring.disappearing_delay = 0.1f; ring.disappearing_duration = 0.3f; ring.disappearing_offset = 2f;
+        ring.movementLine = Child("MovementLine", ringer.transform); ring.movementDestination = Child("MovementDestination", ringer.transform);
+        ring.movementLine.SetActive(false); ring.movementDestination.SetActive(false);
+        ring.attaching_soundGroupName = "Attach"; ring.moving_soundGroupName = "Dash"; ring.detaching_soundGroupName = "Detach";
+        // The spiral pulses its fragments out and back, then goes.
+        GameObject spiral = Enemy(new Vector3(0f, 0f, 0f));
+        SpiralBehavior spiralling = spiral.AddComponent<SpiralBehavior>();
+        spiralling.spiralFragment_prefab = Prefab("SpiralFragment");
+        spiralling.fragmentsNumber = 4; spiralling.spawnRadius = 2f; spiralling.offsetFromCenter = 1f; spiralling.fragmentsMovement_duration = 0.3f;
+        Host.Run(0.35f);
+        Assert.Equal(new Vector3(1f, 0f, 0f), ring.fragments[0].transform.localPosition);
+        Assert.Equal(new Vector3(0f, -3f, 0f), ringer.transform.position);
+        Assert.True(ring.movementDestination.activeSelf);
+        Assert.Equal(new Vector3(0f, 4f, 0f), ring.movementDestination.transform.position);
+        Assert.Equal(4, System.Array.FindAll(spiral.GetComponentsInChildren<Transform>(), t => t.name == "SpiralFragment(Clone)").Length);
+        Assert.InRange(spiral.transform.Find("SpiralFragment(Clone)").localPosition.magnitude, 1f, 1.2f);
+        Host.Run(0.3f);
+        Assert.Equal(new[] { 1, 1 }, new[] { PlayCount("Attach"), PlayCount("Dash") });
+        Host.Run(0.8f);
+        Assert.True(spiral == null);
+        Assert.Equal(1, PlayCount("Detach"));
+        Assert.True(ringer == null);
+
+        // The radical bouncer lays rays between the borders until a cast misses.
+        int borders = LayerMask.NameToLayer("Borders");
+        foreach (float x in new[] { -4f, 4f })
+        {
+            BoxCollider2D wall = Spawn<BoxCollider2D>("Wall", w => { w.size = new Vector2(1f, 10f); w.gameObject.layer = borders; });
+            wall.transform.position = new Vector3(x, 0f, 0f);
+        }
+        new GameObject("Rays");
+        RadicalBouncerBehavior bouncer = Spawn<RadicalBouncerBehavior>("Bouncer", b => { b.bordersLayerMask = 1 << borders; b.rayPrefab = Prefab("Ray"); b.raysAccumulatorName = "Rays"; b.rayCreation_delay = 0.1f; });
+        bouncer.transform.eulerAngles = new Vector3(0f, 0f, 30f);
+        Host.Run(1f);
+        Transform rays = GameObject.Find("Rays").transform;
+        Assert.Equal(3, rays.childCount);
+        Assert.Equal(3.5f, rays.GetChild(1).position.x, 3);
+        Assert.Equal(2.5f * Mathf.Sin(30f * Mathf.Deg2Rad) / Mathf.Cos(30f * Mathf.Deg2Rad), rays.GetChild(1).position.y, 3);
+        Assert.Equal(150f, rays.GetChild(1).eulerAngles.z, 2);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void E7_OffscreenBordersLayerProjectilesAndDestroyLeavingEnemies()
+    {
+        Audio();
+        LoadLevel();
+        OffscreenDestroyer border = Spawn<OffscreenDestroyer>("TopBorder", b => { b.tag = "OffscreenDestroyer"; BoxCollider2D box = b.gameObject.AddComponent<BoxCollider2D>(); box.isTrigger = true; box.size = new Vector2(20f, 1f); });
+        border.transform.position = new Vector3(0f, 6f, 0f);
+        GameObject enemy = Enemy(new Vector3(0f, 8f, 0f));
+        enemy.GetComponent<Rigidbody2D>().velocity = new Vector2(0f, -4f);
+        enemy.AddComponent<OffscreenDestroyFlag>().offscreenDestructionDelay = 0.2f;
+        BulletController bullet = Fire(new Vector3(3f, 4f, 0f), 90f, 4f, GameObject.Find("Aircraft/Gunners/Gunners_ShieldON/Gunner_0"));
+        bullet.tag = "PlayerBullet";
+
+        Host.Run(0.5f);
+        Assert.Equal(LayerMask.NameToLayer("OffscreenCollisionOnly"), bullet.gameObject.layer);
+        Assert.False(bullet.GetComponent<TwoFramesRay>().enabled);
+        Host.Run(0.5f);
+        Assert.True(enemy.GetComponent<OffscreenDestroyFlag>().GetFlag());
+        Assert.Equal(LayerMask.NameToLayer("PlayerProjectiles"), bullet.gameObject.layer);
+        Assert.True(bullet.GetComponent<TwoFramesRay>().enabled);
+
+        // Back out through the border: destroyed after the delay.
+        enemy.GetComponent<Rigidbody2D>().velocity = new Vector2(0f, 4f);
+        Host.Run(0.35f);
+        Assert.True(enemy != null);
+        Assert.True(enemy.GetComponent<OffscreenDestroyFlag>().IsOffscreen());
+        Host.Run(0.2f);
+        Assert.True(enemy == null);
+        NoExceptions();
+    }
 }
