@@ -110,7 +110,8 @@ public class LeaderboardManager : MonoBehaviour {
                             // is found on a board that is not full, rank is set to the last rank
                             // plus one. For scores 900, 700 and 400 at ranks 1 to 3, a player with
                             // 500 gets 4 and then 3. On an empty board the loop does not run, and
-                            // rank keeps its earlier value.
+                            // the rank is the first.
+                            requested_highscoreEntry.rank = highscore_entries.Count + 1;
                             for (int i = 0; i < highscore_entries.Count; i++) {
                                 bool search_high_rank = false;
                                 if (requested_highscoreEntry.score > highscore_entries[i].score) {
