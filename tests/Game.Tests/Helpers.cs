@@ -7,12 +7,15 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Every test starts from an empty engine, with PlayerPrefs kept in a folder of its own.
+// Every test starts from an empty engine and fresh input bundles, with PlayerPrefs kept in a
+// folder of its own.
 public abstract class EngineTest
 {
     protected EngineTest()
     {
         Host.Reset();
+        foreach (KeyCodeBundle bundle in new[] { KeyCodeBundles.Up, KeyCodeBundles.Down, KeyCodeBundles.Left, KeyCodeBundles.Right, KeyCodeBundles.Fire, KeyCodeBundles.Exit })
+            bundle.justTurnedDown = bundle.axis_isBeingPressed = false;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
     }

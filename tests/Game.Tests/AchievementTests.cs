@@ -1,0 +1,167 @@
+using System;
+using DarkTonic.MasterAudio;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+public class AchievementTests : EngineTest
+{
+    static AchievementsManager Manager(out GameObject ship)
+    {
+        Audio();
+        ship = LoadLevel();
+        AchievementsManager manager = Achievements(29);
+        manager.achievementNotification_FG_disappearDelay = 0.05f;
+        manager.achievementNotification_cameraGrayscale_duration = 0.2f;
+        Host.Frame();
+        return manager;
+    }
+
+    static bool Unlocked(int index) { return PlayerPrefs.GetInt("Achievement" + index + "_Unlocked") == 1; }
+
+    // Lets the queued notifications go one by one.
+    static void Settle() { Host.Run(3f); }
+
+    [Fact]
+    public void O2_AnUnlockIsShownInSlowMotionAndGrayThenEverythingIsRestored()
+    {
+        AchievementsManager manager = Manager(out GameObject ship);
+        MusicManager music = GameObject.Find("MusicManager").GetComponent<MusicManager>();
+        music.musicProfiles.Add(new MusicManager.MusicProfile { tag = "Level", soundGroupName = "Music" });
+        music.PlayMusic("Level");
+        GameObject notificationCamera = GameObject.Find("Main Camera").transform.Find("AchievementNotificationCamera").gameObject;
+        LevelStartEndTriggerer.AchievementTriggered_Boolean triggered = new LevelStartEndTriggerer.AchievementTriggered_Boolean();
+
+        manager.Achievement2_Level_1_Finished(triggered);
+        Assert.True(triggered.achievementTriggered && Unlocked(2));
+        Assert.Equal(0.1f, Time.timeScale);
+        Assert.True(notificationCamera.activeSelf);
+        Assert.Equal(1f, notificationCamera.GetComponent<Colorful.Grayscale>().Amount);
+        Assert.False(ship.transform.Find("Gunners").gameObject.activeSelf);
+        Assert.Equal(new[] { 0.1f, 0f }, new[] { music.currentMusic_soundState.ActingVariation.VarAudio.pitch, music.currentMusic_soundState.ActingVariation.VarAudio.volume });
+        Transform notification = GameObject.Find("AchievementNotifications").transform.GetChild(0);
+        Assert.Equal("LOG 2", notification.Find("Entry_Title/Entry_Title_TextMesh_FG").GetComponent<TextMesh>().text);
+        Assert.Equal("Condition 2", notification.Find("Entry_Condition/Entry_Condition_TextMesh_FG").GetComponent<TextMesh>().text);
+        Assert.Contains("achievement_unlocked: 2", Host.Logs);
+        Assert.False(GameObject.Find("PauseGame").GetComponent<PauseGame>().enabled);
+
+        Settle();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(notificationCamera.activeSelf);
+        Assert.True(ship.transform.Find("Gunners").gameObject.activeSelf);
+        Assert.Equal(new[] { 1f, 1f }, new[] { music.currentMusic_soundState.ActingVariation.VarAudio.pitch, music.currentMusic_soundState.ActingVariation.VarAudio.volume });
+        Assert.True(GameObject.Find("PauseGame").GetComponent<PauseGame>().enabled);
+        Assert.Equal(0, GameObject.Find("AchievementNotifications").transform.childCount);
+
+        // An unlocked achievement is not unlocked again, and its level end no longer waits for it.
+        triggered = new LevelStartEndTriggerer.AchievementTriggered_Boolean();
+        manager.Achievement2_Level_1_Finished(triggered);
+        Assert.False(triggered.achievementTriggered);
+        Assert.Equal(1f, Time.timeScale);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void O2_EachRuleUnlocksItsAchievementAtItsCondition()
+    {
+        AchievementsManager manager = Manager(out GameObject ship);
+        manager.achievementNotification_timeScale = 1f;
+        GameObject crusher = UnityEngine.Object.Instantiate(Level.EnemyPrefab());
+        Action<int, Action> times = (n, step) => { for (int i = 0; i < n; i++) step(); };
+        LevelStartEndTriggerer.AchievementTriggered_Boolean triggered = new LevelStartEndTriggerer.AchievementTriggered_Boolean();
+
+        // Conditions broken: hit by a bomber, trapped, hit by the boss, too slow, border touched.
+        manager.Achievement1_PlayerHitByBomber();
+        times(6, manager.Achievement1_BomberDestroyed);
+        manager.Achievement9_PlayerTrapped();
+        manager.Achievement9_TriggerAchievement_IfNotTrapped();
+        manager.Achievement16_PlayerHitByBoss();
+        manager.Achievement16_BossDestroyed();
+        manager.Achievement25_TouchedBorder();
+        manager.Achievement5_Level_4_Finished(triggered);
+        times(5, () => manager.Achievement10_PopcornKilled(crusher));
+        manager.Achievement22_SpiralDestroyed();
+        Settle();
+        Assert.Equal(new[] { false, false, false, false, true }, new[] { Unlocked(1), Unlocked(9), Unlocked(16), Unlocked(25), Unlocked(5) });
+        Assert.False(Unlocked(10) || Unlocked(22));
+
+        // Conditions met; the crusher still at x3.
+        crusher = UnityEngine.Object.Instantiate(Level.EnemyPrefab());
+        Host.Frame();
+        manager.Reset_CounterVariables_OnFirstLevelRestart();
+        times(3, () => manager.Achievement0_CrusherKilled(crusher));
+        times(6, manager.Achievement1_BomberDestroyed);
+        manager.Achievement2_Level_1_Finished(triggered);
+        manager.Achievement3_Level_2_Finished(triggered);
+        manager.Achievement4_Level_3_Finished(triggered);
+        manager.Achievement6_Level_5_Finished(triggered);
+        manager.Achievement6_Level_5_Finished_Check();
+        times(81, manager.General_EnemyKilled);
+        manager.Achievement8_PlayerHasHit_Level1Obstacles();
+        manager.Achievement9_ResetTrap();
+        manager.Achievement9_TriggerAchievement_IfNotTrapped();
+        times(94, () => manager.Achievement10_PopcornKilled(crusher));
+        times(86, manager.Achievement11_PopcornKilled);
+        times(60, manager.Achievement12_PopcornKilled);
+        times(101, manager.Achievement13_PopcornKilled);
+        times(6, manager.Achievement14_DetonatingShooterKilled);
+        times(44, manager.Achievement15_TargeterKilled);
+        manager.Achievement16_BossDestroyed();
+        manager.Achievement17_BossDestroyed();
+        manager.Achievement18_BossDestroyed();
+        manager.Achievement19_BossDestroyed();
+        manager.Achievement20_BossDestroyed();
+        manager.Achievement21_StartTimer();
+        manager.Achievement21_BossDestroyed();
+        times(60, manager.Achievement22_FragmentDestroyed);
+        manager.Achievement22_SpiralDestroyed();
+        times(3, () => manager.Achievement23_RangerIsKilled(crusher));
+        times(8, () => manager.Achievement24_AbsorbedGunnerProvider(new GameObject("Provider_" + Time.frameCount + "_" + UnityEngine.Random.value)));
+        manager.Achievement5_Level_4_Finished(triggered);
+        manager.Achievement26_FailedAtLoading();
+        manager.Achievement26_CheckLoadingFailure();
+        Host.Run(9f);
+        for (int i = 0; i <= 26; i++) Assert.True(Unlocked(i), "achievement " + i);
+        Assert.Equal(0, PlayerPrefs.GetInt("Achievement6_EndGame_Queued"));
+        manager.Achievement28_CheckIfAllAchievementsUnlocked();
+        Settle();
+        Assert.False(Unlocked(28));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void O2_AnUnsafeQuitIsNoticedOnTheNextRunAndSteamAchievementsReset()
+    {
+        Manager(out GameObject ship).Achievement27_CheckSafeQuit();
+        Settle();
+        Assert.False(Unlocked(27));
+        PlayerPrefs.Save();
+
+        // The game stopped without quitting: the next run unlocks the safe-quit log... 
+        Host.Reset();
+        AchievementsManager manager = Manager(out ship);
+        manager.Achievement27_CheckSafeQuit();
+        Settle();
+        Assert.True(Unlocked(27));
+        Host.Quit();
+
+        // ...and after a proper quit it stays quiet.
+        PlayerPrefs.DeleteKey("Achievement27_Unlocked");
+        PlayerPrefs.Save();
+        Host.Reset();
+        manager = Manager(out ship);
+        manager.Achievement27_CheckSafeQuit();
+        Settle();
+        Assert.False(Unlocked(27));
+
+        SteamUserStats.Achieved.UnionWith(new[] { "Achievement_1", "Achievement_29" });
+        manager.ResetSteamAchievements();
+        Assert.Empty(SteamUserStats.Achieved);
+        SteamUserStats.Achieved.Add("Achievement_1");
+        Application.isPlaying = false;
+        manager.ResetSteamAchievements();
+        Assert.Contains("This command only works in Play mode", Host.Logs);
+        Assert.Single(SteamUserStats.Achieved);
+        NoExceptions();
+    }
+}
