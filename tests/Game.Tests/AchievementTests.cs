@@ -164,4 +164,164 @@ public class AchievementTests : EngineTest
         Assert.Single(SteamUserStats.Achieved);
         NoExceptions();
     }
+
+    static GameObject Go(string name, Transform parent = null, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    static TextMesh TextChild(string name, Transform parent) { return Go(name, parent).AddComponent<TextMesh>(); }
+
+    static WorldLog.EntryContent_TextWithTween Text(string name) { return new WorldLog.EntryContent_TextWithTween { entryContent_text_GO_name = name }; }
+
+    // The world log screen with its prefabs, over the level and three achievements' log entries.
+    int lockedPresses, refusals;
+
+    WorldLog WorldLogScene()
+    {
+        Audio();
+        LoadLevel();
+        PlayerPrefs.SetInt("Achievement0_Unlocked", 1);
+        AchievementsManager achievements = Achievements(3);
+        achievements.achievements[0].associated_worldLog.text = "A {*link*} and [*more*].";
+        achievements.achievements[0].associated_worldLog.useColor = true;
+        Spawn<WorldLogEntriesManager>("WorldLogEntriesManager", m => m.entries.AddRange(achievements.worldLogEntriesManager.entries));
+        GameObject camera = Go("UI Camera NoEffects");
+        camera.AddComponent<Colorful.Glitch>().enabled = false;
+        camera.AddComponent<AlpacaSound.RetroPixel>().enabled = false;
+        foreach (string accumulator in new[] { "WorldLog_Text_Accumulator", "WorldLog_Text_Alternative_Accumulator" })
+        {
+            GameObject texts = Go(accumulator);
+            Go("Text", texts.transform).AddComponent<UnityEngine.UI.Text>();
+            Go("NonColored", texts.transform).AddComponent<UnityEngine.UI.Text>();
+        }
+        Go("WorldLog_Text_Scroller");
+
+        GameObject strip = Host.Prefab("Strip");
+        WorldLogStripEntryReferencer stripTexts = strip.AddComponent<WorldLogStripEntryReferencer>();
+        stripTexts.entry_minus_textMesh = TextChild("Minus", strip.transform);
+        stripTexts.entry_center_textMesh = TextChild("Center", strip.transform);
+        stripTexts.entry_plus_textMesh = TextChild("Plus", strip.transform);
+        foreach (string name in new[] { "Disappear_ToUp", "Disappear_ToDown" }) Go(name, strip.transform).AddComponent<DelayedEvent>().onStart = false;
+        GameObject unlocked = Host.Prefab("UnlockedDescription"), lockedDescription = Host.Prefab("LockedDescription");
+        foreach (GameObject description in new[] { unlocked, lockedDescription })
+        {
+            WorldLogEntryDescriptionReferencer refs = description.AddComponent<WorldLogEntryDescriptionReferencer>();
+            refs.title_textMesh = TextChild("Title", description.transform);
+            refs.title_tweenAnimation = refs.title_textMesh.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+            refs.title_tweenAnimation.autoPlay = false;
+            refs.achievement_textMesh = TextChild("Achievement", description.transform);
+        }
+        WorldLogEntryDescriptionReferencer pressZ = unlocked.GetComponent<WorldLogEntryDescriptionReferencer>();
+        pressZ.pressZ_idle = Go("Idle", unlocked.transform);
+        pressZ.pressZ_press = Go("Press", unlocked.transform, false);
+        pressZ.pressZ_release = Go("Release", unlocked.transform, false);
+        GameObject content = Host.Prefab("Content");
+        WorldLogEntryContentReferencer contentRefs = content.AddComponent<WorldLogEntryContentReferencer>();
+        contentRefs.title_textMesh = TextChild("Title", content.transform);
+        contentRefs.title_textMesh_disappearEvent = contentRefs.title_textMesh.gameObject.AddComponent<DelayedEvent>();
+        contentRefs.image_SP = Go("Image", content.transform).AddComponent<SpriteRenderer>();
+        contentRefs.intro_overlays_disappearEvent = contentRefs.image_SP.gameObject.AddComponent<DelayedEvent>();
+        foreach (DelayedEvent e in content.GetComponentsInChildren<DelayedEvent>()) e.onStart = false;
+
+        WorldLog log = Spawn<WorldLog>("WorldLog", w =>
+        {
+            w.strip_mover = w.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+            w.strip_mover.autoPlay = false;
+            w.strip_arrowUp_OFF = Go("UpOff", w.transform); w.strip_arrowUp_ON = Go("UpOn", w.transform, false);
+            w.strip_arrowDown_OFF = Go("DownOff", w.transform); w.strip_arrowDown_ON = Go("DownOn", w.transform, false);
+            w.strip_entries_accumulator = Go("StripEntries", w.transform);
+            w.strip_entries_upToDown_prefab = w.strip_entries_downToUp_prefab = strip;
+            w.entryDescription_accumulator = Go("Descriptions", w.transform);
+            w.entryDescription_unlocked_prefab = unlocked;
+            w.entryDescription_locked_prefab = lockedDescription;
+            w.entryContent_accumulator = Go("Contents", w.transform);
+            w.entryContent_prefab = content;
+            w.entryContent_texts.Add(Text("Text"));
+            w.entryContent_texts_alternative.Add(Text("Text"));
+            w.entryContent_text_nonColored = Text("NonColored");
+            w.entryContent_text_nonColored_alternative = Text("NonColored");
+            w.entryContent_text_delay = w.entryContent_textMovement_delay = w.entryContent_textMovement_duration = w.entryContent_text_scramble_duration = 0.1f;
+            w.entryContent_scroll_heightThreshold = -3f;
+            w.onPressLockedEntry_event.AddListener(() => lockedPresses++);
+            w.onStripMovementPrevention_event.AddListener(() => refusals++);
+        });
+        Host.Frame();
+        log.Strip_ShowEntries();
+        log.Strip_AllowInput(true);
+        return log;
+    }
+
+    [Fact]
+    public void O3_TheWorldLogIsBrowsedAndItsUnlockedEntriesRead()
+    {
+        WorldLog log = WorldLogScene();
+        Transform strip = log.strip_entries_accumulator.transform;
+        Transform descriptions = log.entryDescription_accumulator.transform;
+        Assert.Equal("#1", strip.GetChild(0).Find("Center").GetComponent<TextMesh>().text);
+        Assert.False(strip.GetChild(0).Find("Minus").gameObject.activeSelf);
+        Assert.Equal("LOG 0".ToLower(), descriptions.GetChild(descriptions.childCount - 1).Find("Title").GetComponent<TextMesh>().text.ToLower());
+
+        // Right to the locked second entry: its condition shows, and Fire is refused.
+        Host.Press(KeyCode.RightArrow);
+        Host.Frame();
+        Host.Release(KeyCode.RightArrow);
+        Host.Run(0.3f);
+        Transform description = descriptions.GetChild(descriptions.childCount - 1);
+        Assert.Equal("LockedDescription(Clone)", description.name);
+        Assert.Equal("Condition 1", description.Find("Achievement").GetComponent<TextMesh>().text);
+        Assert.Equal("#2", strip.GetChild(strip.childCount - 1).Find("Center").GetComponent<TextMesh>().text);
+        int childrenBefore = log.entryContent_accumulator.transform.childCount;
+        Host.Press(KeyCode.Z);
+        Host.Frame();
+        Host.Release(KeyCode.Z);
+        Host.Run(0.3f);
+        Assert.Equal(childrenBefore, log.entryContent_accumulator.transform.childCount);
+        Assert.Equal(1, lockedPresses);
+
+        // Back left to the first entry; one more Left is refused with a shake.
+        Host.Press(KeyCode.LeftArrow);
+        Host.Frame();
+        Host.Release(KeyCode.LeftArrow);
+        Host.Run(0.3f);
+        Host.Press(KeyCode.LeftArrow);
+        Host.Frame();
+        Host.Release(KeyCode.LeftArrow);
+        Assert.Equal(0.15f, GameObject.Find("CamerasShaker").GetComponent<Shaker>().intensity);
+        Assert.Equal(1, refusals);
+        Host.Run(0.3f);
+
+        // Fire opens the unlocked entry, its colour markers turned into colour tags.
+        Host.Press(KeyCode.Z);
+        Host.Frame();
+        Host.Release(KeyCode.Z);
+        Host.Run(0.6f);
+        Transform opened = log.entryContent_accumulator.transform.GetChild(0);
+        Assert.Equal("Log 0", opened.Find("Title").GetComponent<TextMesh>().text);
+        UnityEngine.UI.Text text = GameObject.Find("WorldLog_Text_Accumulator/Text").GetComponent<UnityEngine.UI.Text>();
+        Assert.Equal("A <color=#00e756>link</color> and <color=#008751>more</color>.", text.text);
+
+        // Down scrolls the text, Up brings it back, Exit closes the entry.
+        Host.Press(KeyCode.DownArrow);
+        Host.Run(0.2f);
+        Host.Release(KeyCode.DownArrow);
+        Host.Frame();
+        Assert.InRange(opened.localPosition.y, 0.5f, 1.1f);
+        Host.Press(KeyCode.UpArrow);
+        Host.Run(0.4f);
+        Host.Release(KeyCode.UpArrow);
+        Host.Frame();
+        Assert.True(opened.localPosition.y <= 0f);
+        Host.Press(KeyCode.Escape);
+        Host.Frame();
+        Assert.Equal("A link and [*more*].", GameObject.Find("WorldLog_Text_Accumulator/NonColored").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("", text.text);
+        Host.Run(0.5f);
+        Assert.True(opened == null);
+        Assert.True(GameObject.Find("UI Camera NoEffects").GetComponent<AlpacaSound.RetroPixel>().enabled == false);
+        NoExceptions();
+    }
 }
