@@ -273,4 +273,144 @@ public class EffectsTests : EngineTest
         Assert.Equal(0.8f, MasterAudio.Played.Find(p => p.group == "LightOn").volume, 3);
         NoExceptions();
     }
+
+    [Fact]
+    public void X1_CameraEffectsRunForTheirDurationAndRipplesAge()
+    {
+        Camera camera = Spawn<Camera>("Main Camera", c => { c.tag = "MainCamera"; c.backgroundColor = Color.black; });
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        CameraEffectsTriggerer effects = camera.gameObject.AddComponent<CameraEffectsTriggerer>();
+        effects.glitchComponent = camera.gameObject.AddComponent<Colorful.Glitch>();
+        effects.negativeComponent = camera.gameObject.AddComponent<Colorful.Negative>();
+        effects.grayscaleComponent = camera.gameObject.AddComponent<Colorful.Grayscale>();
+        effects.glitchComponent.enabled = effects.negativeComponent.enabled = effects.grayscaleComponent.enabled = false;
+        CameraExtensions extensions = camera.gameObject.AddComponent<CameraExtensions>();
+        extensions.registeredColor = Color.red;
+        RippleEffect ripple = Spawn<RippleEffect>("RippleCamera_3", r => { r.gameObject.AddComponent<Camera>(); r.rippleLifetime = 0.5f; });
+        ripple.transform.position = new Vector3(0f, 0f, -10f);
+        Host.Frame();
+
+        effects.UseEffect("Blur", 1f);
+        effects.UseEffect("GLITCH", 0.5f);
+        effects.UseEffect("grayscale", 0f);
+        effects.UseEffectDelayed("Negative", 0.3f, 0.2f);
+        Assert.True(effects.glitchComponent.enabled);
+        Assert.False(effects.grayscaleComponent.enabled || effects.negativeComponent.enabled);
+        Assert.Contains("No Matching Effect", Host.Logs);
+        Host.Run(0.3f);
+        Assert.True(effects.glitchComponent.enabled && effects.negativeComponent.enabled);
+        Host.Run(0.25f);
+        Assert.False(effects.glitchComponent.enabled || effects.negativeComponent.enabled);
+
+        extensions.SwitchTo_RegisteredColor();
+        Assert.Equal(Color.red, camera.backgroundColor);
+
+        ripple.EmitRipple(new Vector3(1f, 1f, 0f));
+        Assert.Equal((Vector2)camera.WorldToScreenPoint(new Vector3(1f, 1f, 0f)), ripple.ripples[0].screenPosition);
+        Host.Run(0.3f);
+        Assert.Equal(0.3f, ripple.ripples[0].age, 2);
+        Host.Run(0.3f);
+        Assert.Empty(ripple.ripples);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void X4_SpriteHelpersFlashTrailAttachAndRandomize()
+    {
+        new GameObject("SpriteTrailsAccumulator");
+        Sprite sprite = Sprite.Create(new Rect(0, 0, 10, 10), 10f), other = Sprite.Create(new Rect(0, 0, 20, 20), 10f);
+        SpriteFlash flash = Spawn<SpriteFlash>("Flashing", f => { f.gameObject.AddComponent<SpriteRenderer>().sprite = sprite; f.flashColor = new Color(1f, 1f, 1f, 0.8f); f.animated = true; });
+        SpriteRenderer flashed = flash.GetFlashVersionSpriteRenderer();
+        Assert.Equal("GUI/Text Shader", flashed.material.shader.name);
+        flash.FlashByDorrorel(0.5f);
+        Assert.Equal(0.4f, flashed.color.a, 4);
+        flash.flashNow = true;
+        flash.GetComponent<SpriteRenderer>().sprite = other;
+        Host.Frame();
+        Assert.Equal(0.8f, flashed.color.a, 4);
+        Assert.Same(other, flashed.sprite);
+        flash.flashNow = false;
+        Host.Frame();
+        Assert.Equal(0f, flashed.color.a);
+
+        // A silhouette every half unit travelled, coloured like the sprite.
+        SpriteTrail trail = Spawn<SpriteTrail>("Trailing", t => { t.gameObject.AddComponent<SpriteRenderer>().color = Color.red; t.silhouette_prefab = Prefab("Silhouette", typeof(SpriteRenderer)); });
+        Host.Frame();
+        trail.transform.position = new Vector3(1.2f, 0f, 0f);
+        Host.Frame();
+        Transform silhouettes = GameObject.Find("SpriteTrailsAccumulator/Trailing[SpriteTrail]").transform;
+        Assert.Equal(2, silhouettes.childCount);
+        Assert.Equal(new Vector3(0.5f, 0f, 0f), silhouettes.GetChild(1).position);
+        Assert.Equal(Color.red, silhouettes.GetChild(0).GetComponent<SpriteRenderer>().color);
+
+        // Changed channels and sorting are pushed to the attached renderers.
+        SpriteRenderer attached = Spawn<SpriteRenderer>("Attached", a => a.color = new Color(0.2f, 0.3f, 0.4f, 1f));
+        AttachedSpriteRenderers pusher = Spawn<AttachedSpriteRenderers>("Pusher", p =>
+        {
+            p.gameObject.AddComponent<SpriteRenderer>();
+            p.attached_SP.Add(attached); p.g = p.b = false; p.sortingOrder = true;
+        });
+        pusher.GetComponent<SpriteRenderer>().color = new Color(1f, 0f, 0f, 0.5f);
+        pusher.GetComponent<SpriteRenderer>().sortingOrder = 7;
+        Host.Frame();
+        Assert.Equal(new Color(1f, 0.3f, 0.4f, 0.5f), attached.color);
+        Assert.Equal(7, attached.sortingOrder);
+
+        // Setters and fades of one renderer.
+        SpriteRendererExtensions extensions = Spawn<SpriteRendererExtensions>("Extended", e => { e.gameObject.AddComponent<SpriteRenderer>(); e.fade_duration = 0.5f; e.fade_easeType = DG.Tweening.Ease.Linear; e.registeredColor = Color.black; });
+        SpriteRenderer extended = extensions.GetComponent<SpriteRenderer>();
+        extensions.SetColor_red();
+        extensions.SetAlpha(0.5f);
+        extensions.SetSortingLayer("Front");
+        Assert.Equal(new Color(1f, 0f, 0f, 0.5f), extended.color);
+        Assert.Equal("Front", extended.sortingLayerName);
+        extensions.FadeToAlpha_withoutDelay(1f);
+        Host.Run(0.25f);
+        extensions.FadeToAlphaZero_withCustomDuration(0.25f);
+        Host.Run(0.3f);
+        Assert.Equal(0f, extended.color.a);
+        extensions.SetColor_registeredColor();
+        Assert.Equal(Color.black, extended.color);
+
+        // Random picks stay within their ranges.
+        PickRandomSprite picked = Spawn<PickRandomSprite>("Picked", p => { p.gameObject.AddComponent<SpriteRenderer>(); p.sprites.Add(sprite); p.sprites.Add(other); });
+        SetRandomColor colored = Spawn<SetRandomColor>("Colored", c => { c.gameObject.AddComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.5f); c.colorSpan = BlackToWhite(); });
+        SetRandomScale_Vect scaled = Spawn<SetRandomScale_Vect>("Scaled", c => { c.minScale = new Vector3(2f, 2f, 1f); c.maxScale = new Vector3(3f, 4f, 1f); });
+        Host.Frame();
+        Assert.Contains(picked.GetComponent<SpriteRenderer>().sprite, new[] { sprite, other });
+        Color c = colored.GetComponent<SpriteRenderer>().color;
+        Assert.True(c.r == c.g && c.g == c.b && c.a == 0.5f);
+        Assert.InRange(scaled.transform.localScale.x, 2f, 3f);
+        Assert.InRange(scaled.transform.localScale.y, 2f, 4f);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void X4_AnAnimationIsTriggeredAtRandomWaitsAndPausesForItsLength()
+    {
+        SpriteAnimator animator = Spawn<SpriteAnimator>("Animated", a =>
+        {
+            a.gameObject.AddComponent<SpriteRenderer>();
+            a.playOnEnable = false;
+            SpriteAnimator.SpriteAnimation blink = new SpriteAnimator.SpriteAnimation { name = "Blink", framesPerSecond = 10f };
+            for (int i = 0; i < 4; i++) blink.frames.Add(Sprite.Create(new Rect(0, 0, i + 1, 1), 10f));
+            a.animations.Add(blink);
+        });
+        Assert.Equal(0.4f, animator.GetAnimationTime("Blink", false), 4);
+        Spawn<TriggerAnimationRandomly>("Trigger", t => { t.spriteAnimator = animator; t.animationName = "Blink"; t.waitTime = new RandomFloat { min = 1f, max = 1f }; });
+        SpriteRenderer renderer = animator.GetComponent<SpriteRenderer>();
+        Host.Frame();
+        Host.Frame();
+        Assert.Equal(1f, renderer.sprite.rect.width);
+        Host.Run(0.2f);
+        Assert.Equal(3f, renderer.sprite.rect.width);
+        Host.Run(0.3f);
+        Assert.Equal(4f, renderer.sprite.rect.width);
+        // Paused for the 0.4 s of the animation, then a one-second wait: the next play at 1.4 s.
+        Host.Run(0.8f);
+        Assert.Equal(4f, renderer.sprite.rect.width);
+        Host.Run(0.15f);
+        Assert.Equal(1f, renderer.sprite.rect.width);
+        NoExceptions();
+    }
 }
