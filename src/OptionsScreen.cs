@@ -128,7 +128,7 @@ public class OptionsScreen : MonoBehaviour
     public float volume_gaugeBar_length = 1;
     public float volume_gaugeCursor_volumeOffset = 0.1f;
 
-    public void AllowSwiping(bool allow = true) { allowSwiping = false; }
+    public void AllowSwiping(bool allow = true) { allowSwiping = allow; }
     public bool PlayerIsAllowedToSwipe() { return allowSwiping; }
     public void AllowSwiping_WithExitKey(bool allow = true) { allowSwiping_withExitKey = allow; }
     public bool PlayerIsAllowedToSwipe_WithExitKey() { return allowSwiping_withExitKey; }

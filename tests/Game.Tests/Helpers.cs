@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using DG.Tweening;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,6 +32,27 @@ public abstract class EngineTest
         if (setup != null) setup(component);
         go.SetActive(true);
         return component;
+    }
+
+    // Gives each unset reference of a screen script (objects, texts, sprites, tween animations,
+    // delayed events) an object of its own under the script, named after the field, as the
+    // screen's prefab wires them; the ON, hover and press states of its buttons start hidden.
+    protected static T Fill<T>(T script) where T : MonoBehaviour
+    {
+        Type[] wired = { typeof(GameObject), typeof(TextMesh), typeof(SpriteRenderer), typeof(DOTweenAnimation), typeof(DelayedEvent), typeof(UnityEngine.UI.Text) };
+        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+        {
+            if (Array.IndexOf(wired, f.FieldType) < 0 || f.GetValue(script) as UnityEngine.Object != null) continue;
+            GameObject go = new GameObject(f.Name);
+            go.transform.SetParent(script.transform, false);
+            object value = f.FieldType == typeof(GameObject) ? go : (object)go.AddComponent(f.FieldType);
+            if (value is DOTweenAnimation) ((DOTweenAnimation)value).autoPlay = false;
+            if (value is DelayedEvent) ((DelayedEvent)value).onStart = false;
+            string n = f.Name.ToLowerInvariant();
+            go.SetActive(!(f.Name.EndsWith("_ON") || n.EndsWith("press") || n.EndsWith("hover")));
+            f.SetValue(script, value);
+        }
+        return script;
     }
 
     // The example's level, without its enemy spawner; returns the ship.
