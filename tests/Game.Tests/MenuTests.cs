@@ -1,6 +1,7 @@
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.Audio;
 using Xunit;
 
 public class MenuTests : EngineTest
@@ -99,5 +100,156 @@ public class MenuTests : EngineTest
     {
         public bool Equals(float a, float b) { return Mathf.Abs(a - b) < 1e-4f; }
         public int GetHashCode(float f) { return 0; }
+    }
+
+    static MusicManager Music()
+    {
+        MusicManager music = Spawn<MusicManager>("MusicManager", m => m.musicProfiles.Add(new MusicManager.MusicProfile { tag = "Menu", soundGroupName = "MenuMusic" }));
+        music.PlayMusic("Menu");
+        return music;
+    }
+
+    [Fact]
+    public void M3_TheQuitDialogOpensChoosesAndQuits()
+    {
+        Audio();
+        MusicManager music = Music();
+        GameObject screen = Host.Prefab("QuitGameScreen");
+        Fill(screen.AddComponent<QuitGameReferencer>());
+        screen.transform.Find("quitGame_input_NO_ON").gameObject.SetActive(true);
+        screen.transform.Find("quitGame_input_NO_OFF").gameObject.SetActive(false);
+        MainMenuControls controls = Spawn<MainMenuControls>("MainMenuControls", c => c.enabled = false);
+        QuitGame quit = Spawn<QuitGame>("QuitGame", q =>
+        {
+            q.quitGameScreen_prefab = screen; q.musicManager = music; q.mainMenuControls = controls;
+            q.musicVolume_destiantion = 0.2f; q.musicPitch_destiantion = 0.5f;
+            q.quitGame_launchControl_gradientOverlay = new GameObject("Gradient").AddComponent<DOTweenAnimation>();
+        });
+        quit.AllowTakingInput(true);
+        AudioSource musicSource = music.currentMusic_soundState.ActingVariation.VarAudio;
+
+        Tap(KeyCode.DownArrow);
+        Assert.True(quit.hasAppeared);
+        Host.Run(0.3f);
+        Assert.Equal(0.25f, Time.timeScale, 3);
+        Assert.Equal(new[] { 0.2f, 0.5f }, new[] { musicSource.volume, musicSource.pitch }, new FloatEquality());
+        Transform dialog = quit.transform.GetChild(0);
+        Tap(KeyCode.LeftArrow);
+        Assert.True(dialog.Find("quitGame_input_YES_ON").gameObject.activeSelf && dialog.Find("quitGame_input_NO_OFF").gameObject.activeSelf);
+        Tap(KeyCode.RightArrow);
+        Assert.True(dialog.Find("quitGame_input_NO_ON").gameObject.activeSelf);
+
+        // Fire on NO closes the dialog and gives time and music back.
+        Tap(KeyCode.Z);
+        Host.Run(0.4f);
+        Assert.False(quit.hasAppeared);
+        Assert.True(dialog == null);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(new[] { 1f, 1f }, new[] { musicSource.volume, musicSource.pitch });
+        Assert.False(Host.QuitRequested);
+
+        // Exit opens it again; YES fades to black and quits.
+        Tap(KeyCode.Escape);
+        Host.Run(0.3f);
+        Tap(KeyCode.LeftArrow);
+        Host.Press(KeyCode.Z);
+        Host.Frame();
+        Assert.True(quit.transform.GetChild(0).Find("quitGame_input_YES_PRESS").gameObject.activeSelf);
+        Host.Run(3.5f);
+        Assert.False(Host.QuitRequested);
+        Host.Run(0.6f);
+        Assert.True(Host.QuitRequested);
+        NoExceptions();
+    }
+
+    // A tween of a float field, here a lo-fi palette's amount.
+    static VariableTween Variable(string name)
+    {
+        return Spawn<VariableTween>(name, v =>
+        {
+            v.gameObject.AddComponent<Colorful.LoFiPalette>();
+            v.referenceComponentName = "LoFiPalette"; v.variableName = "Amount";
+            v.launch = false; v.loops = 1; v.duration = 0.2f;
+        });
+    }
+
+    static AudioMixerSnapshotTransition Transition(string snapshot)
+    {
+        return Spawn<AudioMixerSnapshotTransition>(snapshot, t => { t.audioMixer = new AudioMixer(); t.destinationSnapshot = snapshot; });
+    }
+
+    [Fact]
+    public void M4_PauseStopsTheLevelAndHoldingDownQuitsToTheRecap()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        new GameObject("UI Camera");
+        Transform indicator = GameObject.Find("PositionIndicator").transform;
+        new GameObject("Arrows").transform.SetParent(indicator);
+        new GameObject("Arrow (1)").transform.SetParent(indicator.Find("Arrows"));
+        new GameObject("Events").transform.SetParent(indicator);
+        new GameObject("DisappearPermanently").AddComponent<DelayedEvent>().transform.SetParent(indicator.Find("Events"));
+        PauseGame pause = Fill(GameObject.Find("PauseGame").GetComponent<PauseGame>());
+        pause.takeInput = true;
+        pause.pauseResume_duration = pause.pauseTextTween_pauseDuration = pause.pauseTextTween_resumeDuration = pause.pauseBarsPauseResumeTween_duration = 0.2f;
+        pause.lofiPalette_pauseVariableTween = Variable("LofiPause");
+        pause.lofiPalette_resumeVariableTween = Variable("LofiResume");
+        pause.cameraEffectsTriggerer = Camera.main.GetComponent<CameraEffectsTriggerer>();
+        pause.audioMixerTransition_fadeOut = Transition("Paused");
+        pause.audioMixerTransition_fadeIn = Transition("Playing");
+        LevelRecap recap = null;
+        pause.quitButton = Spawn<QuitButton>("QuitButton", q =>
+        {
+            q.pauseGame = pause;
+            q.showTween_position = 2f; q.showTween_duration = q.hideTween_duration = 0.1f; q.showTween_startScale = Vector2.one;
+            q.progressBar = new GameObject("ProgressBar");
+            q.progressBar.transform.localScale = new Vector3(1f, 0f, 1f);
+            q.progressBar.AddComponent<SpriteRenderer>();
+            q.progressBar.AddComponent<ColorGradientTween>().launch = false;
+            q.quitBG_shaker = Spawn<Shaker>("QuitBackground", b => { b.gameObject.AddComponent<SpriteRenderer>(); b.gameObject.AddComponent<ColorGradientTween>().launch = false; });
+            q.progressBarStartTween_duration = 0.3f; q.progressBarStartTween_easeType = Ease.Linear;
+            q.quitDelay = 0.2f; q.showLevelQuitRecap_delay = 0.3f;
+            q.fadeToBlack_variableTweener = Variable("FadeToBlack");
+            q.masterMixer_fadeOutLevelTransition = Transition("LevelQuit");
+            q.levelQuitRecap_GO = new GameObject("LevelQuitRecapScreen");
+            q.levelQuitRecap_GO.SetActive(false);
+            recap = Fill(q.levelQuitRecap_GO.AddComponent<LevelRecap>());
+            recap.fastForwardFeature = false;
+        });
+        Host.Frame();
+
+        Tap(KeyCode.Escape);
+        Host.Run(0.3f);
+        Assert.True(pause.IsPaused());
+        Assert.Equal(0.001f, Time.timeScale, 4);
+        Assert.False(ship.GetComponent<MovementModule>().enabled || ship.transform.Find("Gunners").gameObject.activeSelf);
+        Assert.Equal(0.4f, MasterAudio.MasterVolumeLevel, 3);
+        Assert.Equal("Paused", pause.audioMixerTransition_fadeOut.audioMixer.transitionedTo.name);
+        Assert.Equal(2f, pause.quitButton.transform.localPosition.y, 3);
+        Assert.Equal(0f, pause.pauseText_1.transform.localPosition.y, 3);
+
+        Tap(KeyCode.Return);
+        Host.Run(0.3f);
+        Assert.False(pause.IsPaused());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(ship.GetComponent<MovementModule>().enabled && ship.transform.Find("Gunners").gameObject.activeSelf);
+        Assert.Equal(1f, MasterAudio.MasterVolumeLevel, 3);
+        Assert.Equal(0f, pause.quitButton.transform.localPosition.y, 3);
+
+        // Paused again, Down held fills the bar and quits to the recap with the score registered.
+        GameObject.Find("ScoreSucker").GetComponent<ScorePointsAccumulator>().IncrementScore(null);
+        Tap(KeyCode.Escape);
+        Host.Run(0.3f);
+        Host.Press(KeyCode.DownArrow);
+        Host.Run(0.2f);
+        Assert.InRange(pause.quitButton.progressBar.transform.localScale.y, 0.5f, 0.8f);
+        Host.Run(0.7f);
+        Assert.True(recap.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1, PlayerPrefs.GetInt("HighScore"));
+        Assert.Equal("0", recap.initialTotalScore_textMesh.text);
+        Assert.Equal("1", recap.addedScore_textMesh.text);
+        Assert.False(pause.takeInput);
+        NoExceptions();
     }
 }
