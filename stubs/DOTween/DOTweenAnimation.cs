@@ -2,6 +2,7 @@
 // played or restarted by id) and DOTweenPath (moves its object along waypoints).
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace DG.Tweening
@@ -23,6 +24,8 @@ namespace DG.Tweening
         public Vector3 endValueV3;
         public float endValueFloat;
         public Color endValueColor = Color.white;
+        // Called each time the animation completes, as the Inspector wires it.
+        public UnityEvent onComplete = new UnityEvent();
 
         Tween tween;
 
@@ -48,7 +51,8 @@ namespace DG.Tweening
                     t = GetComponent<SpriteRenderer>() != null ? GetComponent<SpriteRenderer>().DOColor(endValueColor, duration) : GetComponent<Text>().DOColor(endValueColor, duration);
                     break;
             }
-            tween = t.SetEase(easeType).SetDelay(delay).SetLoops(loops, loopType).SetRelative(isRelative).SetUpdate(isIndependentUpdate).SetAutoKill(false);
+            tween = t.SetEase(easeType).SetDelay(delay).SetLoops(loops, loopType).SetRelative(isRelative).SetUpdate(isIndependentUpdate).SetAutoKill(false)
+                .OnComplete(onComplete.Invoke);
         }
 
         IEnumerable<DOTweenAnimation> WithId(string requestedId)

@@ -165,100 +165,17 @@ public class AchievementTests : EngineTest
         NoExceptions();
     }
 
-    static GameObject Go(string name, Transform parent = null, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
-    }
-
-    static TextMesh TextChild(string name, Transform parent) { return Go(name, parent).AddComponent<TextMesh>(); }
-
-    static WorldLog.EntryContent_TextWithTween Text(string name) { return new WorldLog.EntryContent_TextWithTween { entryContent_text_GO_name = name }; }
-
-    // The world log screen with its prefabs, over the level and three achievements' log entries.
-    int lockedPresses, refusals;
-
-    WorldLog WorldLogScene()
-    {
-        Audio();
-        LoadLevel();
-        PlayerPrefs.SetInt("Achievement0_Unlocked", 1);
-        AchievementsManager achievements = Achievements(3);
-        achievements.achievements[0].associated_worldLog.text = "A {*link*} and [*more*].";
-        achievements.achievements[0].associated_worldLog.useColor = true;
-        Spawn<WorldLogEntriesManager>("WorldLogEntriesManager", m => m.entries.AddRange(achievements.worldLogEntriesManager.entries));
-        GameObject camera = Go("UI Camera NoEffects");
-        camera.AddComponent<Colorful.Glitch>().enabled = false;
-        camera.AddComponent<AlpacaSound.RetroPixel>().enabled = false;
-        foreach (string accumulator in new[] { "WorldLog_Text_Accumulator", "WorldLog_Text_Alternative_Accumulator" })
-        {
-            GameObject texts = Go(accumulator);
-            Go("Text", texts.transform).AddComponent<UnityEngine.UI.Text>();
-            Go("NonColored", texts.transform).AddComponent<UnityEngine.UI.Text>();
-        }
-        Go("WorldLog_Text_Scroller");
-
-        GameObject strip = Host.Prefab("Strip");
-        WorldLogStripEntryReferencer stripTexts = strip.AddComponent<WorldLogStripEntryReferencer>();
-        stripTexts.entry_minus_textMesh = TextChild("Minus", strip.transform);
-        stripTexts.entry_center_textMesh = TextChild("Center", strip.transform);
-        stripTexts.entry_plus_textMesh = TextChild("Plus", strip.transform);
-        foreach (string name in new[] { "Disappear_ToUp", "Disappear_ToDown" }) Go(name, strip.transform).AddComponent<DelayedEvent>().onStart = false;
-        GameObject unlocked = Host.Prefab("UnlockedDescription"), lockedDescription = Host.Prefab("LockedDescription");
-        foreach (GameObject description in new[] { unlocked, lockedDescription })
-        {
-            WorldLogEntryDescriptionReferencer refs = description.AddComponent<WorldLogEntryDescriptionReferencer>();
-            refs.title_textMesh = TextChild("Title", description.transform);
-            refs.title_tweenAnimation = refs.title_textMesh.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
-            refs.title_tweenAnimation.autoPlay = false;
-            refs.achievement_textMesh = TextChild("Achievement", description.transform);
-        }
-        WorldLogEntryDescriptionReferencer pressZ = unlocked.GetComponent<WorldLogEntryDescriptionReferencer>();
-        pressZ.pressZ_idle = Go("Idle", unlocked.transform);
-        pressZ.pressZ_press = Go("Press", unlocked.transform, false);
-        pressZ.pressZ_release = Go("Release", unlocked.transform, false);
-        GameObject content = Host.Prefab("Content");
-        WorldLogEntryContentReferencer contentRefs = content.AddComponent<WorldLogEntryContentReferencer>();
-        contentRefs.title_textMesh = TextChild("Title", content.transform);
-        contentRefs.title_textMesh_disappearEvent = contentRefs.title_textMesh.gameObject.AddComponent<DelayedEvent>();
-        contentRefs.image_SP = Go("Image", content.transform).AddComponent<SpriteRenderer>();
-        contentRefs.intro_overlays_disappearEvent = contentRefs.image_SP.gameObject.AddComponent<DelayedEvent>();
-        foreach (DelayedEvent e in content.GetComponentsInChildren<DelayedEvent>()) e.onStart = false;
-
-        WorldLog log = Spawn<WorldLog>("WorldLog", w =>
-        {
-            w.strip_mover = w.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
-            w.strip_mover.autoPlay = false;
-            w.strip_arrowUp_OFF = Go("UpOff", w.transform); w.strip_arrowUp_ON = Go("UpOn", w.transform, false);
-            w.strip_arrowDown_OFF = Go("DownOff", w.transform); w.strip_arrowDown_ON = Go("DownOn", w.transform, false);
-            w.strip_entries_accumulator = Go("StripEntries", w.transform);
-            w.strip_entries_upToDown_prefab = w.strip_entries_downToUp_prefab = strip;
-            w.entryDescription_accumulator = Go("Descriptions", w.transform);
-            w.entryDescription_unlocked_prefab = unlocked;
-            w.entryDescription_locked_prefab = lockedDescription;
-            w.entryContent_accumulator = Go("Contents", w.transform);
-            w.entryContent_prefab = content;
-            w.entryContent_texts.Add(Text("Text"));
-            w.entryContent_texts_alternative.Add(Text("Text"));
-            w.entryContent_text_nonColored = Text("NonColored");
-            w.entryContent_text_nonColored_alternative = Text("NonColored");
-            w.entryContent_text_delay = w.entryContent_textMovement_delay = w.entryContent_textMovement_duration = w.entryContent_text_scramble_duration = 0.1f;
-            w.entryContent_scroll_heightThreshold = -3f;
-            w.onPressLockedEntry_event.AddListener(() => lockedPresses++);
-            w.onStripMovementPrevention_event.AddListener(() => refusals++);
-        });
-        Host.Frame();
-        log.Strip_ShowEntries();
-        log.Strip_AllowInput(true);
-        return log;
-    }
-
     [Fact]
     public void O3_TheWorldLogIsBrowsedAndItsUnlockedEntriesRead()
     {
-        WorldLog log = WorldLogScene();
+        WorldLogWorld();
+        WorldLog log = UnityEngine.Object.Instantiate(WorldLogPrefab()).GetComponent<WorldLog>();
+        int lockedPresses = 0, refusals = 0;
+        log.onPressLockedEntry_event.AddListener(() => lockedPresses++);
+        log.onStripMovementPrevention_event.AddListener(() => refusals++);
+        Host.Frame();
+        log.Strip_ShowEntries();
+        log.Strip_AllowInput(true);
         Transform strip = log.strip_entries_accumulator.transform;
         Transform descriptions = log.entryDescription_accumulator.transform;
         Assert.Equal("#1", strip.GetChild(0).Find("Center").GetComponent<TextMesh>().text);

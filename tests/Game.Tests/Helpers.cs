@@ -11,7 +11,7 @@ using Xunit;
 
 // Every test starts from an empty engine and fresh input bundles, with PlayerPrefs kept in a
 // folder of its own.
-public abstract class EngineTest
+public abstract partial class EngineTest
 {
     protected EngineTest()
     {

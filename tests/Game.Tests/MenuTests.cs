@@ -14,16 +14,6 @@ public class MenuTests : EngineTest
         Host.Frame();
     }
 
-    static CameraEffectsTriggerer MainCamera()
-    {
-        Camera camera = Spawn<Camera>("Main Camera", c => c.tag = "MainCamera");
-        CameraEffectsTriggerer effects = camera.gameObject.AddComponent<CameraEffectsTriggerer>();
-        effects.glitchComponent = camera.gameObject.AddComponent<Colorful.Glitch>();
-        effects.negativeComponent = camera.gameObject.AddComponent<Colorful.Negative>();
-        effects.grayscaleComponent = camera.gameObject.AddComponent<Colorful.Grayscale>();
-        return effects;
-    }
-
     // The user's preferences, their editable copy and the graphics manager with its cameras.
     static OptionsUserPreferences Options()
     {
