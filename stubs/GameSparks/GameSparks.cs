@@ -37,7 +37,8 @@ namespace GameSparks
             foreach (Action answer in answers.ToArray())
             {
                 answers.Remove(answer);
-                answer();
+                try { answer(); }
+                catch (Exception e) { Host.LogException(e); }
             }
         }
 

@@ -15,11 +15,8 @@ public class MenuTests : EngineTest
     }
 
     // The user's preferences, their editable copy and the graphics manager with its cameras.
-    static OptionsUserPreferences Options()
+    static OptionsUserPreferences OptionsWorld()
     {
-        Audio().gameObject.AddComponent<MasterAudioExtensions_Runtime>();
-        CamerasShaker();
-        MainCamera();
         GameObject cameras = new GameObject("Cameras");
         new GameObject("GameCamera").AddComponent<Camera>().transform.SetParent(cameras.transform);
         GraphicsManager graphics = Spawn<GraphicsManager>("GraphicsManager", g => g.adjustCamerasFromOptions_overlay = new GameObject("Overlay"));
@@ -30,7 +27,10 @@ public class MenuTests : EngineTest
     [Fact]
     public void M2_OptionsAreChangedOnTheCopyAppliedAndReverted()
     {
-        OptionsUserPreferences options = Options();
+        Audio().gameObject.AddComponent<MasterAudioExtensions_Runtime>();
+        CamerasShaker();
+        MainCamera();
+        OptionsUserPreferences options = OptionsWorld();
         OptionsScreen screen = Spawn<OptionsScreen>("OptionsScreen", o => { Fill(o); o.sfxVolume_soundGroupName = "Tick"; o.sfxVolume_soundGroupName_excess = "Bump"; });
         Host.Frame();
         screen.AllowToSelectHeader();
@@ -240,6 +240,104 @@ public class MenuTests : EngineTest
         Assert.Equal("0", recap.initialTotalScore_textMesh.text);
         Assert.Equal("1", recap.addedScore_textMesh.text);
         Assert.False(pause.takeInput);
+        NoExceptions();
+    }
+
+    // Two tween animations on one object, played by id; the one going back calls `back` at its end.
+    static DOTweenAnimation Fade(string name, System.Action back)
+    {
+        GameObject fade = new GameObject(name);
+        foreach (string id in new[] { "MoveForth", "MoveBack" })
+        {
+            DOTweenAnimation animation = fade.AddComponent<DOTweenAnimation>();
+            animation.id = id; animation.autoPlay = false; animation.duration = 0.2f; animation.isRelative = true;
+            animation.animationType = DOTweenAnimationType.LocalMove;
+            if (id == "MoveBack") animation.onComplete.AddListener(back);
+        }
+        return fade.GetComponent<DOTweenAnimation>();
+    }
+
+    static T Screen<T>(Transform spawner) { return spawner.GetComponentInChildren<T>(); }
+
+    [Fact]
+    public void M1_TheMainMenuOpensTheLogsTheOptionsAndLaunches()
+    {
+        WorldLogWorld();
+        ElitesLogWorld();
+        OptionsWorld();
+        int launches = 0;
+        LevelLoader loader = Spawn<LevelLoader>("LevelLoader", l => { Fill(l); l.isInMainMenu = true; l.onLaunchStart_event.AddListener(() => launches++); });
+        QuitGame quit = Spawn<QuitGame>("QuitGame");
+        GameObject controls = Host.Prefab("Controls");
+        Fill(controls.AddComponent<MainMenuControlsReferencer>());
+        foreach (Transform t in controls.transform) t.gameObject.SetActive(false);
+        GameObject options = Host.Prefab("OptionsScreen");
+        Fill(options.AddComponent<OptionsScreen>());
+        MainMenuControls menu = null;
+        menu = Spawn<MainMenuControls>("MainMenu", m =>
+        {
+            m.controlsAccumulator_prefab = controls; m.levelLoader = loader; m.quitGame = quit;
+            m.camerasShaker = GameObject.Find("CamerasShaker").GetComponent<Shaker>(); m.cameraEffectsTriggerer = MainCamera();
+            m.launchControls_show_delay = m.logsControls_show_delay = m.optionsControls_show_delay = m.quitControls_show_delay = 0.1f;
+            m.logsControl_elitesLogSpawn_delayFromFade = m.logsControl_worldLogSpawn_delayFromFade = m.worldLog_elitesLogSpawn_delayFromFade = m.optionsControl_optionsScreenSpawn_delayFromFade = 0.2f;
+            m.logsControl_fadeRectangleTween = Fade("LogsFade", () => menu.Finish_ReturnToMainMenu());
+            m.worldLog_fadeRectangleTween = Fade("WorldLogFade", () => menu.Destroy_WorldLog());
+            m.optionsControl_fadeRectangleTween = Fade("OptionsFade", () => menu.Finish_ReturnToMainMenu());
+            m.elitesLog_prefab = ElitesLogPrefab(); m.worldLog_prefab = WorldLogPrefab(); m.optionsScreen_prefab = options;
+            m.elitesLog_spawner = Spawn<ObjectSpawner>("ElitesLogSpawner");
+            m.worldLog_spawner = Spawn<ObjectSpawner>("WorldLogSpawner");
+            m.optionsScreen_spawner = Spawn<ObjectSpawner>("OptionsSpawner");
+        });
+        Transform logs = menu.elitesLog_spawner.transform, world = menu.worldLog_spawner.transform, settings = menu.optionsScreen_spawner.transform;
+        menu.CreateControls();
+        MainMenuControlsReferencer shown = menu.GetComponentInChildren<MainMenuControlsReferencer>();
+        Assert.False(shown.launchControl_idle.activeSelf);
+        Host.Run(0.2f);
+        Assert.True(shown.launchControl_idle.activeSelf && shown.logsControl_idle.activeSelf && shown.optionsControl_idle.activeSelf);
+
+        // Left: the elites log; from it, Left again: the world log; Exit there: back to the elites log.
+        Tap(KeyCode.LeftArrow);
+        Assert.True(shown.logsControl_press.activeSelf);
+        Host.Run(0.3f);
+        ElitesLog elites = Screen<ElitesLog>(logs);
+        Assert.True(elites.screen1_moon_fromLeft_GO.activeSelf);
+        elites.AllowSwiping(true);
+        Tap(KeyCode.LeftArrow);
+        Host.Run(0.3f);
+        WorldLog worldLog = Screen<WorldLog>(world);
+        Assert.False(elites.enabled);
+        worldLog.Strip_ShowEntries();
+        Tap(KeyCode.Escape);
+        Host.Run(0.3f);
+        Assert.True(worldLog == null);
+        elites = System.Array.Find(logs.GetComponentsInChildren<ElitesLog>(), e => e.enabled);
+        Assert.True(elites.screen1_moon_fromRight_GO.activeSelf);
+
+        // Right from the elites log goes back to the menu.
+        elites.AllowSwiping(true);
+        Tap(KeyCode.RightArrow);
+        Host.Run(0.3f);
+        Assert.True(elites == null);
+
+        // Right: the options; Left there goes back.
+        menu.CreateControls();
+        Host.Run(0.2f);
+        shown = menu.GetComponentInChildren<MainMenuControlsReferencer>();
+        Tap(KeyCode.RightArrow);
+        Host.Run(0.3f);
+        OptionsScreen optionsScreen = Screen<OptionsScreen>(settings);
+        optionsScreen.AllowSwiping(true);
+        Tap(KeyCode.LeftArrow);
+        Host.Run(0.3f);
+        Assert.True(optionsScreen == null);
+
+        // Up, or Fire: launch.
+        menu.CreateControls();
+        Host.Run(0.2f);
+        shown = menu.GetComponentInChildren<MainMenuControlsReferencer>();
+        Tap(KeyCode.UpArrow);
+        Assert.True(shown.launchControl_press.activeSelf);
+        Assert.Equal(1, launches);
         NoExceptions();
     }
 }

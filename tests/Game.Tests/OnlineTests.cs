@@ -6,11 +6,14 @@ using Xunit;
 
 public class OnlineTests : EngineTest
 {
-    // The elites log screen as the menu spawns it, over the scene objects it finds.
+    // The elites log screen as the menu spawns it, with the online service's manager, over the
+    // scene objects it finds.
     static ElitesLog ElitesLogScene()
     {
-        ElitesLogWorld();
-        return Object.Instantiate(ElitesLogPrefab()).GetComponent<ElitesLog>();
+        LeaderboardManager leaderboard = ElitesLogWorld();
+        ElitesLog log = Object.Instantiate(ElitesLogPrefab()).GetComponent<ElitesLog>();
+        Spawn<GameSparksManager>("GameSparksManager", g => g.leaderboardManager = leaderboard);
+        return log;
     }
 
     static void Tap(KeyCode key)

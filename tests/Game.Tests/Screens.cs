@@ -46,14 +46,16 @@ public abstract partial class EngineTest
         return effects;
     }
 
-    // The leaderboard manager under the global high score manager, and the online service's manager.
-    protected static void ElitesLogWorld()
+    // The leaderboard manager under the global high score manager.
+    protected static LeaderboardManager ElitesLogWorld()
     {
         MainCamera();
-        GlobalHighScoreManager global = Spawn<GlobalHighScoreManager>("GlobalHighScoreManager", g => g.highScore_textMesh = g.gameObject.AddComponent<TextMesh>());
+        GameObject found = GameObject.Find("GlobalHighScoreManager");
+        GlobalHighScoreManager global = found != null ? found.GetComponent<GlobalHighScoreManager>()
+            : Spawn<GlobalHighScoreManager>("GlobalHighScoreManager", g => g.highScore_textMesh = g.gameObject.AddComponent<TextMesh>());
         LeaderboardManager leaderboard = Spawn<LeaderboardManager>("Leaderboard_Manager", l => l.globalHighScoreManager = global, global.transform);
         leaderboard.gameObject.SetActive(false);
-        Spawn<GameSparksManager>("GameSparksManager", g => g.leaderboardManager = leaderboard);
+        return leaderboard;
     }
 
     protected static GameObject ElitesLogPrefab()
