@@ -340,4 +340,179 @@ public class MenuTests : EngineTest
         Assert.Equal(1, launches);
         NoExceptions();
     }
+
+    // A playable level: its accumulator with the inactive activator, and the ship with two gunners.
+    static void PlayableLevel(string name)
+    {
+        Host.AddScene(name, () =>
+        {
+            GameObject accumulator = new GameObject("LevelAccumulator");
+            GameObject activator = Go("LevelActivator", accumulator.transform, false);
+            Go("LevelCamera", activator.transform).AddComponent<Camera>();
+            GameObject ship = Go("Aircraft", accumulator.transform);
+            Transform gunners = Go("Gunners_ShieldON", Go("Gunners", ship.transform).transform).transform;
+            GunnerSwitcher switcher = Go("GunnerSwitcher", gunners).AddComponent<GunnerSwitcher>();
+            switcher.gunners_GO.Add(Go("Gunner_0", gunners, false));
+            switcher.gunners_GO.Add(Go("Gunner_1", gunners, false));
+            Go(name + "Marker", accumulator.transform);
+        });
+    }
+
+    [Fact]
+    public void M5_TheLevelLoaderLaunchesLoadsRestartsAndGoesOn()
+    {
+        Audio();
+        CamerasShaker();
+        CameraEffectsTriggerer effects = MainCamera();
+        Achievements(0);
+        foreach (string level in new[] { "Level_A", "Level_B" }) PlayableLevel(level);
+        Host.AddScene("Menu", () => new GameObject("MenuMarker"));
+        int launchStarts = 0, launches = 0;
+        GameObject menuOnly = new GameObject("MenuOnly");
+        LevelLoader loader = Spawn<LevelLoader>("LevelLoader", l =>
+        {
+            Fill(l);
+            l.isInMainMenu = true; l.camerasShaker = GameObject.Find("CamerasShaker").GetComponent<Shaker>(); l.cameraEffectsTriggerer = effects;
+            l.playableLevels = new System.Collections.Generic.List<string> { "Level_A", "Level_B" };
+            l.wrapperScene_name = "Menu";
+            l.launchDelayFromLaunchStart = 1f; l.whoosh_sound_delayFromLaunchStart = 0.5f;
+            l.aircraftLaunchStart_sound = "LaunchStart"; l.aircraftLaunch_sound_1 = "Launch"; l.whoosh_sound = "Whoosh";
+            l.onLaunchStart_event.AddListener(() => launchStarts++); l.onLaunch_event.AddListener(() => launches++);
+            l.fadeToBlack_variableTween = Variable("FadeToBlack"); l.fadeFromBlack_variableTween = Variable("FadeFromBlack");
+            l.globalHighScoreManager = Spawn<GlobalHighScoreManager>("GlobalHighScoreManager", g => g.highScore_textMesh = g.gameObject.AddComponent<TextMesh>());
+            l.graphicsManager = Spawn<GraphicsManager>("GraphicsManager");
+            l.achievementsManager = GameObject.Find("AchievementsManager").GetComponent<AchievementsManager>();
+            l.audioListener_toDisable = l.gameObject.AddComponent<AudioListener>();
+            l.toDeactivateOnLevelLoad.Add(menuOnly);
+            l.loading_GO.SetActive(false);
+            l.playerDestruction_resetDelay = 0.2f;
+        });
+
+        loader.LaunchPressed();
+        Assert.Equal(new[] { 1, 0 }, new[] { launchStarts, launches });
+        Host.Run(1.1f);
+        Assert.Equal(1, launches);
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayCount("LaunchStart"), PlayCount("Whoosh"), PlayCount("Launch") });
+        Assert.True(effects.grayscaleComponent.enabled && loader.loading_GO.activeSelf);
+        Host.Run(0.6f);
+        Assert.Equal(1f, loader.loading_SP.color.a);
+
+        // The first level loads beside the menu and starts with gunner 0.
+        loader.LoadLevel();
+        Assert.False(menuOnly.activeSelf || loader.audioListener_toDisable.enabled);
+        Host.Frame();
+        Assert.Null(GameObject.Find("MasterAudio"));
+        Assert.NotNull(GameObject.Find("Level_AMarker"));
+        Assert.True(GameObject.Find("LevelAccumulator/LevelActivator").activeSelf);
+        GunnerSwitcher switcher = GameObject.Find("Aircraft/Gunners/Gunners_ShieldON/GunnerSwitcher").GetComponent<GunnerSwitcher>();
+        Assert.Equal(0, switcher.activated_gunner_index);
+        Assert.True(switcher.gunners_GO[0].activeSelf);
+        Host.Run(0.6f);
+        Assert.False(loader.loading_GO.activeSelf);
+
+        // The ship destroyed: the level comes again, in restart mode.
+        GameObject firstShip = GameObject.Find("Aircraft");
+        Object.Destroy(firstShip);
+        Host.Run(1.5f);
+        Assert.True(loader.restartMode);
+        Assert.True(GameObject.Find("Aircraft") != null && GameObject.Find("LevelAccumulator/Level_AMarker") != null);
+
+        // The next level keeps the gunner in use.
+        GameObject.Find("Aircraft/Gunners/Gunners_ShieldON/GunnerSwitcher").GetComponent<GunnerSwitcher>().SwitchToGunner(1);
+        loader.LoadNextLevel("Level_B");
+        Host.Run(0.6f);
+        Assert.False(loader.restartMode);
+        Assert.Null(GameObject.Find("Level_AMarker"));
+        Assert.NotNull(GameObject.Find("Level_BMarker"));
+        Assert.Equal(1, GameObject.Find("Aircraft/Gunners/Gunners_ShieldON/GunnerSwitcher").GetComponent<GunnerSwitcher>().activated_gunner_index);
+
+        // Back to the menu: everything goes, the menu scene comes.
+        loader.ResetToMainMenu();
+        Host.Frame();
+        Assert.NotNull(GameObject.Find("MenuMarker"));
+        Assert.True(loader == null);
+        Assert.Null(GameObject.Find("Level_BMarker"));
+        NoExceptions();
+    }
+
+    // The level's recap screen, its logs and fast-forward audio, as the level's scene holds it.
+    static LevelRecap Recap(GameObject screen)
+    {
+        LevelRecap recap = Fill(screen.AddComponent<LevelRecap>());
+        recap.scoreTextTweening_duration = 0.5f;
+        recap.scoreTextTweening_easeType = Ease.Linear;
+        recap.logObject_prefab = recap.finalLogObject_prefab = Host.Prefab("LogObject");
+        Go("LogIndex", recap.logObject_prefab.transform).AddComponent<TextMesh>();
+        recap.logObjects_spawnInterval = recap.pressZ_activationDelay_withLogs = 0.1f;
+        recap.finalLogText_start = "LOGS "; recap.finalLogText_indexPrefix = "#";
+        recap.fastForwardON_AudioMixerTransition = Transition("FastForwardOn");
+        recap.fastForwardOFF_AudioMixerTransition = Transition("FastForwardOff");
+        recap.nextLevel_sceneName = "Level_B";
+        recap.loadNextLevel_delay = 0.2f;
+        return recap;
+    }
+
+    [Fact]
+    public void M6_TheLevelStartsEndsAndShowsItsRecap()
+    {
+        Audio();
+        GameObject ship = LoadLevel();
+        LevelStartEndTriggerer flow = GameObject.Find("LevelDelimiters").GetComponent<LevelStartEndTriggerer>();
+        LevelRecap recap = Recap(flow.levelRecapScreen);
+        Achievements(3).achievementNotification_FG_disappearDelay = 0.05f;
+        string nextLevel = null;
+        LevelLoader loader = Spawn<LevelLoader>("LevelLoader", l => l.enabled = false);
+        flow.levelStartFade_transitionMaterial = new Material();
+        flow.levelStartFade_transitions.Add(new LevelStartEndTriggerer.TransitionProperties { transitionTexture = new RenderTexture(), distort = true });
+        flow.playerLaunchingDelay = 0.2f;
+        flow.levelStart_playerMovement_destination_vertical = -4f; flow.levelStart_playerMovement_duration = 0.3f;
+        flow.finishLevelStart_playerMovement_destination_vertical = -2f; flow.finishLevelStart_playerMovement_duration = 0.3f;
+        flow.levelEnd_playerMovement_duration = 0.5f;
+        flow.levelRecapScreen_delay = 0.5f;
+        flow.playerColliders.Add(ship.GetComponent<Collider2D>());
+        flow.isLastLevel = true;
+        flow.achievementsManager_onLevelEnd_message = "Achievement2_Level_1_Finished";
+        Host.Frame();
+        Assert.False(ship.GetComponent<Collider2D>().enabled);
+
+        // Start: the ship is launched in, then the level hands it over.
+        Time.timeScale = 0f;
+        flow.StartLevel();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1f, flow.levelStartFade_transitionMaterial.GetFloat("_Distort"));
+        Host.Run(0.6f);
+        Assert.True(flow.PlayerLaunched());
+        Assert.Equal(-4f, ship.transform.position.y, 3);
+        Assert.True(ship.GetComponent<PlayerEngineThrust>().accumulator.activeSelf);
+        flow.Finish_StartLevel();
+        Host.Run(0.4f);
+        Assert.True(flow.StartLevelFinished() && ship.GetComponent<Collider2D>().enabled);
+        Assert.Equal(-2f, ship.transform.position.y, 3);
+
+        // End: the ship flies out, the scores are kept, the achievement told, the recap shown.
+        GameObject.Find("ScoreSucker").GetComponent<ScorePointsAccumulator>().IncrementScore(null);
+        flow.EndLevel();
+        Assert.False(flow.playerGunners.activeSelf || ship.GetComponent<Collider2D>().enabled);
+        Host.Run(0.6f);
+        Assert.Equal(12f, ship.transform.position.y, 3);
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayerPrefs.GetInt("HighScore"), PlayerPrefs.GetInt("MoonScore"), PlayerPrefs.GetInt("Achievement2_Unlocked") });
+        Host.Run(2f);
+        Assert.Equal(0f, ship.GetComponent<MovementModule>().movementSpeed, 2);
+        Assert.True(recap.gameObject.activeSelf);
+        Assert.Equal("0", recap.initialTotalScore_textMesh.text);
+        Assert.Equal("1", recap.addedScore_textMesh.text);
+
+        // The recap counts the score up and brings the earned logs; Fire goes to the next level.
+        recap.TweenScoreText_toTotalScore();
+        recap.StartSpawningLogObjects();
+        Host.Run(0.6f);
+        Assert.Equal(new[] { "1", "0" }, new[] { recap.initialTotalScore_textMesh.text, recap.addedScore_textMesh.text });
+        Assert.Equal("LOGS #3\n", recap.logObjects_accumulator.transform.GetChild(1).Find("LogIndex").GetComponent<TextMesh>().text);
+        Assert.True(recap.pressZ_GO.activeSelf);
+        loader.enabled = true;
+        Tap(KeyCode.Z);
+        Host.Run(0.3f);
+        Assert.Equal(1f, Time.timeScale);
+        NoExceptions();
+    }
 }
