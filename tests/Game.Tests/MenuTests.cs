@@ -460,7 +460,6 @@ public class MenuTests : EngineTest
         LevelStartEndTriggerer flow = GameObject.Find("LevelDelimiters").GetComponent<LevelStartEndTriggerer>();
         LevelRecap recap = Recap(flow.levelRecapScreen);
         Achievements(3).achievementNotification_FG_disappearDelay = 0.05f;
-        string nextLevel = null;
         LevelLoader loader = Spawn<LevelLoader>("LevelLoader", l => l.enabled = false);
         flow.levelStartFade_transitionMaterial = new Material();
         flow.levelStartFade_transitions.Add(new LevelStartEndTriggerer.TransitionProperties { transitionTexture = new RenderTexture(), distort = true });
@@ -513,6 +512,63 @@ public class MenuTests : EngineTest
         Tap(KeyCode.Z);
         Host.Run(0.3f);
         Assert.Equal(1f, Time.timeScale);
+        NoExceptions();
+    }
+}
+
+public class RestartModeTests : EngineTest
+{
+    [Fact]
+    public void M7_AfterADeathTimeRunsFastUntilTheFirstSpawnerFires()
+    {
+        GameObject ship = LoadLevel();
+        Audio();
+        Spawn<LevelLoader>("LevelLoader", l => { l.enabled = false; l.restartMode = true; });
+        Spawn<OptionsUserPreferences>("Options", o => o.bgmVolume = 0.8f);
+        MusicManager music = Spawn<MusicManager>("MusicManager", m => m.musicProfiles.Add(new MusicManager.MusicProfile { tag = "Level", soundGroupName = "LevelMusic" }));
+        music.PlayMusic("Level");
+        LevelStartEndTriggerer flow = GameObject.Find("LevelDelimiters").GetComponent<LevelStartEndTriggerer>();
+        flow.restartMode_fadeFromBlackTween = Spawn<VariableTween>("FadeFromBlack", v =>
+        {
+            v.gameObject.AddComponent<Colorful.LoFiPalette>();
+            v.referenceComponentName = "LoFiPalette"; v.variableName = "Amount";
+            v.launch = false; v.loops = 1; v.duration = 0.2f; v.endValue = 0f;
+        });
+        flow.finishLevelStart_playerMovement_destination_vertical = -2f;
+        ship.GetComponent<Collider2D>().enabled = ship.GetComponent<MovementModule>().enabled = false;
+        flow.playerColliders.Add(ship.GetComponent<Collider2D>());
+        Spawn<RadarSystem>("RadarSystem");
+        EnemySpawner_TimeBased spawner = Spawn<EnemySpawner_TimeBased>("FirstSpawner", s =>
+        {
+            Go("Positioner", s.transform);
+            s.enemy_prefab = Host.Prefab("Enemy");
+            s.gameStartupDelay = 12f; s.delay = 0f; s.offsets = new float[0]; s.radar_addArrow = false;
+        });
+        Colorful.TVVignette fade = Go("FadeCamera").AddComponent<Colorful.TVVignette>();
+        fade.Offset = 0.5f;
+        GameObject shown = Go("ShownOnRestart"); shown.SetActive(false);
+        RestartMode restart = Spawn<RestartMode>("RestartMode", r =>
+        {
+            r.toActivate_onLevelStart.Add(shown); r.toDeactivate_onLevelStart.Add(flow.playerGunners);
+            r.firstEnemySpawner = spawner; r.levelStartEndTriggerer = flow; r.fadeCamera = fade; r.musicManager = music;
+        });
+        Assert.True(shown.activeSelf && !flow.playerGunners.activeSelf && flow.restartMode);
+
+        Host.Frame();
+        Assert.Equal(12f, Time.timeScale);
+        Assert.Equal(-2f, ship.transform.position.y, 3);
+        AudioSource musicSource = music.currentMusic_soundState.ActingVariation.VarAudio;
+        Assert.Equal(new[] { 6.5f, 0.4f }, new[] { musicSource.pitch, musicSource.volume });
+
+        // 12 seconds of level time pass in one real second; then the level is handed over.
+        Host.Run(0.9f);
+        Assert.False(spawner.AttemptedSpawning() || ship.GetComponent<Collider2D>().enabled);
+        Host.Run(0.2f);
+        Assert.True(spawner.AttemptedSpawning());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(ship.GetComponent<Collider2D>().enabled && ship.GetComponent<MovementModule>().enabled && flow.playerGunners.activeSelf);
+        Host.Run(0.3f);
+        Assert.Equal(0f, flow.restartMode_fadeFromBlackTween.GetComponent<Colorful.LoFiPalette>().Amount, 3);
         NoExceptions();
     }
 }
