@@ -230,6 +230,7 @@ public class BossBehavior_2 : MonoBehaviour
 
 
 		phase1Core_enemyDestroyer.DestroySelf(true, true, true, true, true, true, true, true, true, true, true);
+		coreCollider.enabled = true;
 
 
 		CancelInvoke ("CloseWings");
