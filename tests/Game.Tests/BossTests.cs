@@ -8,10 +8,12 @@ using Xunit;
 // through its phase change to the level's end.
 public class BossTests : EngineTest
 {
-    // The example's level with the ship aside, out of the bosses' line of fire.
+    // The example's level with the ship aside and out of reach of the bosses' fire.
     static LevelStartEndTriggerer BossLevel()
     {
-        LoadLevel().transform.position = new Vector3(-3f, -3f, 0f);
+        GameObject ship = LoadLevel();
+        ship.transform.position = new Vector3(-3f, -3f, 0f);
+        ship.GetComponent<Collider2D>().enabled = false;
         return GameObject.Find("LevelDelimiters").GetComponent<LevelStartEndTriggerer>();
     }
 
@@ -216,6 +218,272 @@ public class BossTests : EngineTest
         Assert.True(boss.phase2_core.GetComponent<Collider2D>().enabled);
         Host.Run(2f);
         Assert.Equal(1, PlayCount("WingsOpen"));
+
+        DestroyBossAndEndTheLevel(boss, flow);
+    }
+
+    [Fact]
+    public void B3_TheCentralGunnerTurnsAndBothGunnerListsFireWithWarningLasers()
+    {
+        LevelStartEndTriggerer flow = BossLevel();
+        BossBehavior_3 boss = Spawn<BossBehavior_3>("Boss_3", b =>
+        {
+            b.transform.position = new Vector3(0f, 9f, 0f);
+            b.intro_destination = new Vector2(0f, 4f); b.intro_duration = 0.5f;
+            b.yoyoMovement_offset = new Vector2(0.5f, 0f); b.yoyoMovement_duration = 1f;
+            b.centralGunner = Go("CentralGunner", b.transform);
+            b.centralGunnerRotation_duration = 0.3f; b.centralGunnerRotation_destination = 90f;
+            b.centralGunnerRotation_easeCurve_forth = b.centralGunnerRotation_easeCurve_back = Linear();
+            b.centralGunnerRotation_startupDelay = 0.6f; b.centralGunnerRotation_delay = 0.5f;
+            b.centralGunnerRotation_rotateMode = RotateMode.FastBeyond360;
+            b.centralGunners_maxDelay = 0.01f; b.centralGunnersShoot_delay = 0.2f;
+            for (int i = 0; i < 2; i++)
+            {
+                EnemyGunnerController first = Gunner("CentralGunner_1_" + i, b.centralGunner.transform);
+                Destroyer(first.gameObject);
+                b.centralGunnersControllers_1.Add(first);
+                b.centralGunnersControllers_2.Add(Gunner("CentralGunner_2_" + i, b.centralGunner.transform));
+                b.warningLasers_phase1.Add(Animation("WarningLaser_" + i, b.centralGunner.transform, "ShowLaser"));
+            }
+            b.phase1Core_enemyDestroyer = Destroyer(Go("Phase1Core", b.transform));
+            b.endLevelDelay = 0.5f;
+            Destroyer(b.gameObject, b.OnMiniExplosions);
+        });
+        Transform gunner = boss.centralGunner.transform;
+
+        // Intro; the central gunner turns forth and its first list fires on the way.
+        Host.Run(0.6f);
+        Assert.Equal(4f, boss.transform.position.y, 4);
+        Assert.Equal(0f, gunner.eulerAngles.z);
+        Host.Run(0.25f);
+        Assert.InRange(gunner.eulerAngles.z, 45f, 90f);
+        Assert.True(boss.centralGunnersControllers_1.All(g => Shots(g) > 0));
+        Assert.Equal(Vector3.zero, boss.warningLasers_phase1[0].transform.localScale);
+
+        // Back by a random turn; then the warning lasers show and the second list fires a second later.
+        Host.Run(0.4f);
+        Assert.True(boss.warningLasers_phase1.All(l => l.transform.localScale.x > 0f));
+        Assert.True(boss.centralGunnersControllers_2.All(g => Shots(g) == 0));
+        Host.Run(1f);
+        Assert.True(boss.centralGunnersControllers_2.All(g => Shots(g) > 0));
+
+        // The first list destroyed: the phase-1 core goes and the gunner stops turning.
+        foreach (EnemyGunnerController first in boss.centralGunnersControllers_1) first.GetComponent<EnemyDestroyer>().DestroySelf();
+        Host.Run(0.1f);
+        Assert.True(boss.phase1Core_enemyDestroyer == null);
+        Host.Run(0.6f);
+        float angle = gunner.eulerAngles.z;
+        Host.Run(1.5f);
+        Assert.Equal(angle, gunner.eulerAngles.z);
+
+        DestroyBossAndEndTheLevel(boss, flow);
+    }
+
+    [Fact]
+    public void B4_TrianglesExpandAndPunchThenHastePunchInTheLastPhase()
+    {
+        LevelStartEndTriggerer flow = BossLevel();
+        BossBehavior_4 boss = Spawn<BossBehavior_4>("Boss_4", b =>
+        {
+            b.transform.position = new Vector3(0f, 9f, 0f);
+            b.intro_destination = new Vector2(0f, 4f); b.intro_duration = 0.5f;
+            b.yoyoMovement_offset = new Vector2(0.5f, 0f); b.yoyoMovement_duration = 1f;
+            b.trianglesRotator = Go("TrianglesRotator", b.transform);
+            b.trianglesRotation_duration = 0.3f; b.trianglesRotation_destination = 120f;
+            b.trianglesRotation_easeCurve_forth = b.trianglesRotation_easeCurve_back = Linear();
+            b.trianglesRotation_rotateMode = RotateMode.FastBeyond360;
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject triangle = Go("Triangle_" + i, b.trianglesRotator.transform);
+                triangle.transform.localPosition = new Vector3(0f, 1f, 0f);
+                triangle.AddComponent<CircleCollider2D>().enabled = false;
+                Destroyer(triangle);
+                b.triangles_phase1.Add(triangle);
+            }
+            b.trianglesRotation_minDelay = b.trianglesRotation_maxDelay = 0.5f;
+            b.expansionWarningCircle_prefab = Host.Prefab("ExpansionWarning");
+            b.trianglesExpansionClosing_offset = 1f; b.trianglesExpansion_duration = 0.2f; b.trianglesExpansion_delayAfterRotating = 0.4f;
+            b.trianglesClosing_duration = 0.2f; b.trianglesClosing_delay = 0.1f;
+            b.punchWarningCircle_prefab = Host.Prefab("PunchWarning"); b.trianglesPunch_delayAfterWarning = 0.2f;
+            b.punchWarningLasers_phase1.Add(Animation("PunchLaser", b.trianglesRotator.transform, "ShowLaser"));
+            b.trianglesPunchOpeningClosing_offset = 2f; b.trianglesPunchOpening_duration = 0.1f; b.trianglesPunchClosing_duration = 0.2f;
+            b.phase1_enemyDestroyer = Destroyer(Go("Phase1Body", b.transform));
+            b.intro_phase2_destination = new Vector2(0f, 2f); b.intro_phase2_duration = 0.3f;
+            b.yoyoMovement_phase2_offset = new Vector2(0.5f, 0f); b.yoyoMovement_phase2_duration = 1f;
+            b.hastePunchWarningCircle_prefab = Host.Prefab("HastePunchWarning"); b.trianglesHastePunch_delayAfterWarning = 0.2f;
+            b.trianglesHastePunch_startDelay = 0.5f; b.trianglesHastePunch_delay = 0.5f;
+            b.trianglesHastePunchOpeningClosing_offset = 1.5f;
+            b.trianglesHastePunchOpening_duration = b.trianglesHastePunchClosing_duration = 0.1f;
+            b.trianglesRotateToRandomAngle_phase2 = Go("Phase2Triangles", b.transform).AddComponent<RotateToRandomAngle>();
+            b.trianglesRotateToRandomAngle_phase2.onStart = false;
+            b.trianglesRotateToRandomAngle_phase2.minRotationAngle = 30f; b.trianglesRotateToRandomAngle_phase2.maxRotationAngle = 60f;
+            b.trianglesRotateToRandomAngle_phase2.rotation_easeType = Ease.Linear;
+            b.triangles_phase2.Add(Go("Phase2Triangle", b.trianglesRotateToRandomAngle_phase2.transform));
+            b.trianglesPunch_soundName = "Punch"; b.trianglesPunchWarning_soundName = "PunchWarning";
+            b.trianglesExpansion_soundName = "Expansion"; b.trianglesExpansionWarning_soundName = "ExpansionWarning";
+            b.trianglesHastePunch_soundName = "HastePunch"; b.trianglesHastePunchWarning_soundName = "HastePunchWarning";
+            b.endLevelDelay = 0.5f;
+            Destroyer(b.gameObject, b.OnMiniExplosions);
+        });
+        Transform triangle0 = boss.triangles_phase1[0].transform;
+
+        // The intro; the triangles turn and expand with a warning, the swaying stops meanwhile.
+        Host.Run(0.6f);
+        Assert.Equal(4f, boss.transform.position.y, 4);
+        Assert.True(triangle0.GetComponent<Collider2D>().enabled);
+        Host.Run(0.55f);
+        Assert.Equal(2f, triangle0.localPosition.y, 3);
+        Assert.NotNull(GameObject.Find("ExpansionWarning(Clone)"));
+        float x = boss.transform.position.x;
+        Host.Run(0.03f);
+        Assert.Equal(x, boss.transform.position.x);
+
+        // They close, a punch is warned, they punch out and come back, out of reach meanwhile.
+        Host.Run(0.42f);
+        Assert.Equal(boss.transform, GameObject.Find("PunchWarning(Clone)").transform.parent);
+        Assert.True(boss.punchWarningLasers_phase1[0].transform.localScale.x > 0f);
+        Host.Run(0.2f);
+        Assert.False(triangle0.GetComponent<Collider2D>().enabled);
+        Assert.True(triangle0.localPosition.y > 1.5f);
+        Host.Run(0.25f);
+        Assert.Equal(1f, triangle0.localPosition.y, 3);
+        Assert.True(triangle0.GetComponent<Collider2D>().enabled);
+        Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { PlayCount("ExpansionWarning"), PlayCount("Expansion"), PlayCount("PunchWarning"), PlayCount("Punch") });
+
+        // All triangles destroyed: the boss moves down and haste-punches with its last triangles.
+        foreach (GameObject triangle in boss.triangles_phase1) triangle.GetComponent<EnemyDestroyer>().DestroySelf();
+        Host.Run(0.1f);
+        Assert.True(boss.phase1_enemyDestroyer == null);
+        Assert.Equal(0f, boss.trianglesRotator.transform.eulerAngles.z);
+        Host.Run(0.35f);
+        Assert.Equal(2f, boss.transform.position.y, 3);
+        Host.Run(0.45f);
+        Assert.InRange(boss.trianglesRotateToRandomAngle_phase2.transform.eulerAngles.z, 30f, 60f);
+        Assert.Equal(boss.transform, GameObject.Find("HastePunchWarning(Clone)").transform.parent);
+        Assert.True(boss.triangles_phase2[0].transform.localPosition.y > 0f);
+        Host.Run(0.3f);
+        Assert.Equal(0f, boss.triangles_phase2[0].transform.localPosition.y, 3);
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayCount("HastePunchWarning"), PlayCount("HastePunch"), PlayCount("Punch") });
+
+        DestroyBossAndEndTheLevel(boss, flow);
+    }
+
+    [Fact]
+    public void B5_SaintEyesChooseAWarnedAttackThenTheGunnerJumpsAndFollows()
+    {
+        LevelStartEndTriggerer flow = BossLevel();
+        GameObject ship = GameObject.Find("Aircraft");
+        RippleEffect ripples = Go("RippleCamera").AddComponent<RippleEffect>();
+        ripples.gameObject.AddComponent<Camera>();
+        ripples.rippleLifetime = 10f;
+        GameObject mainCamera = GameObject.Find("Main Camera");
+        ShieldSpawner shields = Spawn<ShieldSpawner>("ShieldSpawner", s => { s.shieldProvider_prefab = Host.Prefab("ShieldProvider"); s.spawnPeriod = 0.45f; });
+        BossBehavior_5 boss = Spawn<BossBehavior_5>("Boss_5", b =>
+        {
+            b.transform.position = new Vector3(0f, 9f, 0f);
+            b.aircraft = ship;
+            Fill(b);
+            foreach (DelayedEvent delayed in b.GetComponentsInChildren<DelayedEvent>(true)) { delayed.delay = 0.05f; delayed.gameObject.SetActive(true); }
+            b.phase2_followingCameraEffects_tweenerDelayedEvent_ON.delayedEvent.AddListener(b.Phase2_RotationJump_ForTheFirstTime);
+            Destroyer(b.phase_1_GO, b.PrepareLastPhase);
+            b.intro_destination = new Vector2(0f, 4f); b.intro_duration = 0.5f;
+            b.eyeBlinkClose_spriteAnimator = Go("EyeBlink", b.transform).AddComponent<SpriteAnimator>();
+            b.eyeBlinkClose_spriteAnimator.enabled = false;
+            b.yoyoMovement_offset = new Vector2(0.5f, 0f); b.yoyoMovement_duration = 1f;
+            b.yoyo_durationOfPause = b.yoyo_durationOfResume = 0.2f;
+            b.blackON_introDelay = 0.3f; b.blackON_minDelay = b.blackON_maxDelay = 1f;
+            b.introBlackOFF_rippleEffect = ripples;
+            b.alternatingSaintEyes_delay = 0.2f;
+            b.attackRippleEffect_source = b.transform;
+            b.saintEyeChoice_distributionCurve = b.saintEyeChoice_last_distributionCurve = Linear();
+            b.saintEyeChoice_soundDistributionCurve = b.saintEyeChoice_last_soundDistributionCurve = Linear();
+            b.saintEyeSoundVolume_curveOverCasts = b.saintEyeSoundPitch_curveOverCasts = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+            b.player_shieldSpawner = shields;
+            b.sainEyes_amountOfCasts = b.sainEyes_last_amountOfCasts = b.sainEyes_amountOfSoundCasts = b.sainEyes_last_amountOfSoundCasts = 1;
+            b.sainEyeChoice_duration = 0.4f; b.sainEyeChoice_last_duration = 0.2f;
+            b.saintEyes_chainedIndices.Add(new BossBehavior_5.SaintEye_IndexHandle { index = 0 });
+            b.saintEyeFinalChoice_delay = b.thirdEye_Open_delayFromLastCast = 0.1f;
+            b.lastCastScreenFX_whiteBalance = mainCamera.AddComponent<Colorful.WhiteBalance>();
+            b.lastCastScreenFX_whiteBalance.enabled = false;
+            b.lastCastScreenFX_duration = 0.1f; b.lastCastScreenFX_easeType = Ease.Linear;
+            for (int i = 0; i < 3; i++)
+            {
+                b.attackRippleEffect.Add(ripples);
+                b.saintEyes_alternation_GOs.Add(Prefab("SaintEye_" + i, typeof(SpriteRenderer)));
+                GameObject finalEye = Prefab("FinalEye_" + i, typeof(DelayedEvent));
+                finalEye.GetComponent<DelayedEvent>().enabled = false;
+                b.saintEyesFinalChoice_persistentGOs.Add(finalEye);
+                b.saintEye_sounds.Add("EyeSound_" + i);
+                b.lastCastScreenFX_colorSources.Add(Color.white);
+                b.lastCastScreenFX_colorDestinations.Add(Color.red);
+                b.attacks_warning_prefabs.Add(Host.Prefab("AttackWarning_" + i));
+                b.attacks_prefabs.Add(Host.Prefab("Attack_" + i));
+                b.attacks_sources.Add(Go("AttackSource_" + i, b.transform));
+                b.attacks_finishedDelay.Add(0.3f); b.attackWarnings_delayFromThirdEyeOpen.Add(0.1f); b.attacks_delayFromThirdEyeOpen.Add(0.3f);
+            }
+            b.rippleEffect_sound = "Ripple"; b.body_blackOFF_sound = "BlackOff"; b.body_blackON_sound = "BlackOn"; b.thirdEyeOpen_sound = "ThirdEyeOpen";
+            b.intro_phase2_destination = new Vector2(0f, 2f); b.intro_phase2_duration = 0.2f;
+            b.phase2_followingCameraEffects_radialBlur = mainCamera.AddComponent<Colorful.RadialBlur>();
+            b.phase2_followingCameraEffects_contrastVignette = mainCamera.AddComponent<Colorful.ContrastVignette>();
+            b.phase2_followingCameraEffects_radialBlur.enabled = b.phase2_followingCameraEffects_contrastVignette.enabled = false;
+            b.phase2_gunner_rotateTowards = Go("Phase2Gunner", b.phase2_gunnerJumpRotator.transform).AddComponent<RotateTowards>();
+            b.phase2_gunner_rotateTowards.targetName = "Aircraft"; b.phase2_gunner_rotateTowards.angularSpeed = 360f;
+            b.phase2_gunner_rotateTowards.enabled = false;
+            b.phase2_rotationFollowAfterJumpDelay = 0.2f; b.phase2_rotationFollow_minDuration = b.phase2_rotationFollow_maxDuration = 1f;
+            b.phase2_rotationJump_duration = 0.3f; b.phase2_rotationJump_ease = Ease.Linear;
+            b.phase2_gunnerShootLines.Add(Go("ShootLine", b.phase2_gunnerJumpRotator.transform));
+            b.endLevelDelay = 0.5f;
+            Destroyer(b.gameObject, b.OnMiniExplosions);
+        });
+        Transform eyes = boss.saintEyes_alternation_source.transform;
+
+        // The intro: the body lights up with a ripple, the eye blinks; a shield comes on its period.
+        Host.Run(0.6f);
+        Assert.Equal(4f, boss.transform.position.y, 4);
+        Assert.True(boss.eyeBlinkClose_spriteAnimator.enabled);
+        Assert.Single(ripples.ripples);
+        Object.Destroy(GameObject.Find("ShieldProvider(Clone)"));
+
+        // Dark again, the shields paused: the saint eyes alternate, each with its sound.
+        Host.Run(1f);
+        Assert.Equal(new[] { "SaintEye_1(Clone)", "SaintEye_2(Clone)" }, eyes.GetComponentsInChildren<SpriteRenderer>().OrderBy(e => e.sortingOrder).Select(e => e.name));
+        Assert.Equal(new[] { 1, 1, 0 }, new[] { PlayCount("EyeSound_1"), PlayCount("EyeSound_2"), PlayCount("EyeSound_0") });
+        Assert.Null(GameObject.Find("ShieldProvider(Clone)"));
+
+        // The final choice: the third eye opens, the chosen attack is warned, then it strikes.
+        Host.Run(0.45f);
+        Assert.NotNull(eyes.Find("FinalEye_0(Clone)"));
+        Assert.Equal(1, PlayCount("ThirdEyeOpen"));
+        Assert.NotNull(boss.attacks_sources[0].transform.Find("AttackWarning_0(Clone)"));
+        Assert.True(boss.lastCastScreenFX_whiteBalance.enabled);
+        Host.Run(0.3f);
+        Assert.NotNull(boss.attacks_sources[0].transform.Find("Attack_0(Clone)"));
+        Assert.Equal(2, ripples.ripples.Count);
+        Assert.True(eyes.Find("FinalEye_0(Clone)").GetComponent<DelayedEvent>().enabled);
+        Assert.Equal(Color.red, boss.lastCastScreenFX_whiteBalance.White);
+
+        // After the attack the screen goes back and the shields come again.
+        Host.Run(0.9f);
+        Assert.False(boss.lastCastScreenFX_whiteBalance.enabled);
+        Assert.NotNull(GameObject.Find("ShieldProvider(Clone)"));
+
+        // The first phase destroyed: the screen effects follow the last phase, whose gunner jumps
+        // to one side of the ship, then follows it with its shoot lines on.
+        boss.phase_1_GO.GetComponent<EnemyDestroyer>().DestroySelf();
+        Host.Run(0.45f);
+        Assert.Equal(2f, boss.transform.position.y, 3);
+        Colorful.RadialBlur blur = boss.phase2_followingCameraEffects_radialBlur;
+        Assert.True(blur.enabled && boss.phase2_followingCameraEffects_contrastVignette.enabled);
+        Assert.Equal(0.5f, blur.Center.x, 3);
+        Assert.True(blur.Center.y > 0.5f);
+        Assert.Equal(1f - blur.Center.y, boss.phase2_followingCameraEffects_contrastVignette.Center.y, 4);
+        Assert.False(boss.phase2_gunner_rotateTowards.enabled || boss.phase2_gunnerShootLines[0].activeSelf);
+        Host.Run(0.35f);
+        float towardsShip = HelperFunctions.GetAngle(ship.transform.position - boss.phase_2_GO.transform.position);
+        Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(towardsShip, boss.phase2_gunnerJumpRotator.transform.eulerAngles.z)), 25f, 50f);
+        Host.Run(0.6f);
+        Assert.True(boss.phase2_gunner_rotateTowards.enabled && boss.phase2_gunnerShootLines[0].activeSelf);
+        Assert.Equal(0f, Mathf.DeltaAngle(towardsShip, boss.phase2_gunner_rotateTowards.transform.eulerAngles.z), 1);
 
         DestroyBossAndEndTheLevel(boss, flow);
     }
