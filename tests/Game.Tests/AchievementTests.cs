@@ -183,26 +183,20 @@ public class AchievementTests : EngineTest
         Assert.Equal("LOG 0".ToLower(), descriptions.GetChild(descriptions.childCount - 1).Find("Title").GetComponent<TextMesh>().text.ToLower());
 
         // Right to the locked second entry: its condition shows, and Fire is refused.
-        Host.Press(KeyCode.RightArrow);
-        Host.Frame();
-        Host.Release(KeyCode.RightArrow);
+        Tap(KeyCode.RightArrow);
         Host.Run(0.3f);
         Transform description = descriptions.GetChild(descriptions.childCount - 1);
         Assert.Equal("LockedDescription(Clone)", description.name);
         Assert.Equal("Condition 1", description.Find("Achievement").GetComponent<TextMesh>().text);
         Assert.Equal("#2", strip.GetChild(strip.childCount - 1).Find("Center").GetComponent<TextMesh>().text);
         int childrenBefore = log.entryContent_accumulator.transform.childCount;
-        Host.Press(KeyCode.Z);
-        Host.Frame();
-        Host.Release(KeyCode.Z);
+        Tap(KeyCode.Z);
         Host.Run(0.3f);
         Assert.Equal(childrenBefore, log.entryContent_accumulator.transform.childCount);
         Assert.Equal(1, lockedPresses);
 
         // Back left to the first entry; one more Left is refused with a shake.
-        Host.Press(KeyCode.LeftArrow);
-        Host.Frame();
-        Host.Release(KeyCode.LeftArrow);
+        Tap(KeyCode.LeftArrow);
         Host.Run(0.3f);
         Host.Press(KeyCode.LeftArrow);
         Host.Frame();
@@ -212,9 +206,7 @@ public class AchievementTests : EngineTest
         Host.Run(0.3f);
 
         // Fire opens the unlocked entry, its colour markers turned into colour tags.
-        Host.Press(KeyCode.Z);
-        Host.Frame();
-        Host.Release(KeyCode.Z);
+        Tap(KeyCode.Z);
         Host.Run(0.6f);
         Transform opened = log.entryContent_accumulator.transform.GetChild(0);
         Assert.Equal("Log 0", opened.Find("Title").GetComponent<TextMesh>().text);

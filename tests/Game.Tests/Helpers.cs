@@ -121,6 +121,15 @@ public abstract partial class EngineTest
         });
     }
 
+    // A key pressed for one frame and released for the next.
+    protected static void Tap(KeyCode key)
+    {
+        Host.Press(key);
+        Host.Frame();
+        Host.Release(key);
+        Host.Frame();
+    }
+
     protected static int PlayCount(string group) { return MasterAudio.Played.FindAll(p => p.group == group).Count; }
 
     protected static void NoExceptions()

@@ -6,14 +6,6 @@ using Xunit;
 
 public class MenuTests : EngineTest
 {
-    static void Tap(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Frame();
-        Host.Release(key);
-        Host.Frame();
-    }
-
     // The user's preferences, their editable copy and the graphics manager with its cameras.
     static OptionsUserPreferences OptionsWorld()
     {

@@ -16,14 +16,6 @@ public class OnlineTests : EngineTest
         return log;
     }
 
-    static void Tap(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Frame();
-        Host.Release(key);
-        Host.Frame();
-    }
-
     static void Submit(string player, string name, long score)
     {
         Backend.PlayerId = player;
