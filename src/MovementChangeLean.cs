@@ -62,7 +62,7 @@ public class MovementChangeLean : MonoBehaviour {
 				// E.g. leanAngle 30, directionSign 1 and pure leftward motion (normalized x -1)
 				// give z 60, which then tweens back to 90.
 				transform.localEulerAngles = new Vector3 (transform.localEulerAngles.x, transform.localEulerAngles.y, 90 + directionSign * leanAngle * velocity.normalized.x);
-				goingBackTweener = transform.DOLocalRotate(new Vector3 (transform.localEulerAngles.x, transform.localEulerAngles.y, 90), goingBackTween_duration, goingBackTween_rotateMode);
+				goingBackTweener = transform.DOLocalRotate(new Vector3 (transform.localEulerAngles.x, transform.localEulerAngles.y, 90), goingBackTween_duration, goingBackTween_rotateMode).SetEase(goingBackTween_easeType);
 
 				accumulatedHorizontalDistance = 0;
 			}

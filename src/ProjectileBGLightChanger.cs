@@ -29,7 +29,7 @@ public class ProjectileBGLightChanger : MonoBehaviour
         ChangeLight_toBlack(true);
     }
 
-    void Start()
+    void Awake()
     {
         GameObject Options_GO = GameObject.Find("Options");
         if (Options_GO)
@@ -45,7 +45,10 @@ public class ProjectileBGLightChanger : MonoBehaviour
         {
             focusMode_optionEnabled = true;
         }
+    }
 
+    void Start()
+    {
         // Start to white always
         if (focusMode_optionEnabled)
         {

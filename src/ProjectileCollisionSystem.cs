@@ -26,6 +26,7 @@ public class ProjectileCollisionSystem : MonoBehaviour
 	private Rigidbody2D selfRigidbody;
 	private TwoFramesRay twoFramesRay;
 	private BulletController bulletController;
+	private MissileController missileController;
 	private TemporaryObjectsCreator temporaryObjectsCreator;
 
 	/// <summary>
@@ -108,6 +109,7 @@ public class ProjectileCollisionSystem : MonoBehaviour
 		}
 
 		bulletController = GetComponent<BulletController>();
+		missileController = GetComponent<MissileController>();
 		temporaryObjectsCreator = systems.GetComponent<TemporaryObjectsCreator>();
 	}
 
@@ -273,7 +275,7 @@ public class ProjectileCollisionSystem : MonoBehaviour
 			// fatal impacts. Example: if Hit leaves health at -2, each fatalImpacts prefab spawns
 			// and bulletImpact_1 does not.
 			float resistance = enemyCollisionSystem.resistance;
-			enemyCollisionSystem.Hit(bulletController.GetPower(), true);
+			enemyCollisionSystem.Hit(bulletController ? bulletController.GetPower() : missileController.GetPower(), true);
 
 			if (enemyHealthSystem.health <= 0)
 			{
@@ -336,7 +338,7 @@ public class ProjectileCollisionSystem : MonoBehaviour
 	{
 		if (returnedCollider != null)
 		{
-			returnedCollider.GetComponent<PlayerCollisionSystem>().Hit(bulletController.GetPower(), this.gameObject);
+			returnedCollider.GetComponent<PlayerCollisionSystem>().Hit(bulletController ? bulletController.GetPower() : missileController.GetPower(), this.gameObject);
 			
 			if (spawn_bulletImpact)
 			{

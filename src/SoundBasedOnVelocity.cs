@@ -40,9 +40,12 @@ public class SoundBasedOnVelocity : MonoBehaviour
 
     void Update ()
     {
-        //The speed is how far the object went since the last frame, per second.
-        speed = (transform.position - lastPosition).magnitude / Time.deltaTime;
-        lastPosition = transform.position;
+        //The speed is how far the object went since the last frame, per second; a frame without time keeps the last one.
+        if (Time.deltaTime > 0)
+        {
+            speed = (transform.position - lastPosition).magnitude / Time.deltaTime;
+            lastPosition = transform.position;
+        }
 
         if (logSpeed)
         {

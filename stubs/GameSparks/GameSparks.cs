@@ -1,8 +1,9 @@
 // Stand-in for the GameSparks online service and its SDK (GameSparks.Core, GameSparks.Api):
 // in memory. Device sign-in succeeds, GS.GameSparksAvailable is raised on the first frame after a
 // script subscribes, SUBMIT_SCORE keeps each player's best score, HIGHSCORE_LEADERBOARD answers
-// the top rows ranked from 1. Requests are answered on the next frame; Backend.Fails makes every
-// answer carry errors.
+// the top rows ranked from 1. Requests are answered once the scripts' Update calls of a frame are
+// done: a request sent by then (in Start or Update) in the same frame, a later one in the next
+// frame. Backend.Fails makes every answer carry errors.
 using System;
 using System.Collections.Generic;
 using GameSparks.Api;

@@ -65,6 +65,11 @@ public class AudioTests : EngineTest
         AudioSource wind = GameObject.Find("MasterAudio/Wind").GetComponent<AudioSource>();
         for (int i = 0; i < 6; i++) { engine.transform.position += new Vector3(5f / 60f, 0, 0); Host.Frame(); }
         Assert.Equal(2f, wind.pitch, 2);
+        // A frame without time (a freeze or the pause) keeps the last pitch.
+        Time.timeScale = 0f;
+        Host.Frame();
+        Assert.Equal(2f, wind.pitch, 2);
+        Time.timeScale = 1f;
         engine.DisableSound();
         engine.transform.position += new Vector3(1f, 0, 0);
         Host.Frame();

@@ -275,6 +275,18 @@ public class EnemyTests : EngineTest
         Assert.Equal(2, PlayCount("Impact_1"));
         Assert.NotEqual(Vector3.zero, GameObject.Find("CamerasShaker").transform.localPosition);
 
+        // A missile deals its own power.
+        GameObject missile = Prefab("Missile", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(MissileController), typeof(ProjectileCollisionSystem));
+        missile.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        ProjectileCollisionSystem missileHits = Object.Instantiate(missile, passed.transform.position, Quaternion.identity).GetComponent<ProjectileCollisionSystem>();
+        missileHits.GetComponent<MissileController>().SetPower(5f);
+        missileHits.systems = GameObject.Find("Systems");
+        missileHits.referencer = missileHits.systems.GetComponent<Referencer>();
+        missileHits.sender = gunner;
+        Host.Run(0.1f);
+        Assert.Equal(15f, passed.health);
+        Assert.True(missileHits == null);
+
         // An enemy's bullet hits the ship, and a player's bullet passes it by.
         GameObject enemyGunner = new GameObject("EnemyGunner");
         enemyGunner.tag = "EnemyGunner";

@@ -311,6 +311,9 @@ public class PlayerTests : EngineTest
         Host.SetAxis("Horizontal", 0f);
         Host.Run(0.04f, 0.02f);
         Assert.InRange(ship.transform.localEulerAngles.z, 60f, 80f);
+        // A quarter second into the way back, the Linear ease is half way from the 67.5 lean.
+        Host.Frame(0.23f);
+        Assert.Equal(78.75f, ship.transform.localEulerAngles.z, 0.01f);
         Host.Run(0.6f);
         Assert.Equal(90f, ship.transform.localEulerAngles.z, 2);
         NoExceptions();
@@ -360,6 +363,17 @@ public class PlayerTests : EngineTest
         Assert.False(hidden.gameObject.activeSelf);
         follower.ChangeLight_toBlack();
         Assert.False(follower.isWhite);
+
+        // A gunner set to black fires black bullets, before their Start.
+        PlayerGunner gunner = GameObject.Find("Aircraft/Gunners/Gunners_ShieldON/Gunner_0").GetComponent<PlayerGunner>();
+        Fill(gunner.ejectorSlots[0].projectile.AddComponent<ProjectileBGLightChanger>());
+        gunner.ChangeProjectilesBGLight_toBlack();
+        Host.Release(KeyCode.Z);
+        Host.Frame();
+        Host.Press(KeyCode.Z);
+        Host.Run(0.1f);
+        ProjectileBGLightChanger fired = GameObject.Find("BulletsAccumulator_Player").GetComponentInChildren<ProjectileBGLightChanger>();
+        Assert.False(fired.isWhite);
         NoExceptions();
     }
 }
