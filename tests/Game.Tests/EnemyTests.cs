@@ -244,11 +244,18 @@ public class EnemyTests : EngineTest
         controller.SetPower(10f);
         controller.SetSpeed(speed);
         controller.SetPropulsionAngle(angle);
-        ProjectileCollisionSystem collisions = bullet.GetComponent<ProjectileCollisionSystem>();
+        Wire(bullet, sender);
+        return controller;
+    }
+
+    // Points a projectile's collisions at the level's systems and at its sender, as a gunner does.
+    static ProjectileCollisionSystem Wire(GameObject projectile, GameObject sender)
+    {
+        ProjectileCollisionSystem collisions = projectile.GetComponent<ProjectileCollisionSystem>();
         collisions.systems = GameObject.Find("Systems");
         collisions.referencer = collisions.systems.GetComponent<Referencer>();
         collisions.sender = sender;
-        return controller;
+        return collisions;
     }
 
     [Fact]
@@ -278,11 +285,8 @@ public class EnemyTests : EngineTest
         // A missile deals its own power.
         GameObject missile = Prefab("Missile", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(MissileController), typeof(ProjectileCollisionSystem));
         missile.GetComponent<Rigidbody2D>().gravityScale = 0f;
-        ProjectileCollisionSystem missileHits = Object.Instantiate(missile, passed.transform.position, Quaternion.identity).GetComponent<ProjectileCollisionSystem>();
+        ProjectileCollisionSystem missileHits = Wire(Object.Instantiate(missile, passed.transform.position, Quaternion.identity), gunner);
         missileHits.GetComponent<MissileController>().SetPower(5f);
-        missileHits.systems = GameObject.Find("Systems");
-        missileHits.referencer = missileHits.systems.GetComponent<Referencer>();
-        missileHits.sender = gunner;
         Host.Run(0.1f);
         Assert.Equal(15f, passed.health);
         Assert.True(missileHits == null);
