@@ -78,7 +78,7 @@ public class AtmosphereDustController : MonoBehaviour
             float currentRadiusOffset = Random.Range(0, radiusMaxOffset);
 
             /* Move the dust instance to the randomized position. */
-            dustInstanceController.transform.localPosition = new Vector2(transform.position.x, transform.position.y) + (dustSpawningRadius - currentRadiusOffset) * 
+            dustInstanceController.transform.position = new Vector2(transform.position.x, transform.position.y) + (dustSpawningRadius - currentRadiusOffset) * 
                 new Vector2(Mathf.Cos(HelperFunctions.DegToRad(destinationAngle)), Mathf.Sin(HelperFunctions.DegToRad(destinationAngle)));
         }
     }

@@ -2,8 +2,8 @@
  * Copies this SpriteRenderer's colour channels, and optionally its sorting layer and order, onto
  * the listed renderers and optionally every renderer below it. Awake stores the starting values.
  * Each Update compares the current values with the last frame's and pushes only those that
- * changed. When startOnly is set, Start also pushes the colour once. Children are gathered once in
- * Start, or in Update whenever the direct child count changes.
+ * changed. When startOnly is set, Start also pushes the colour once. Children are gathered in
+ * Start, and again in Update whenever the direct child count changes if checkChildrenInRuntime.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -47,11 +47,12 @@ public class AttachedSpriteRenderers : MonoBehaviour {
 	}
 
 	void Start() {
-		//if false, children_SP is fetched in update method, when childCout is different
-		if (includeChildren && !checkChildrenInRuntime) {
+		//if checkChildrenInRuntime, children_SP is fetched again in update method, when childCout is different
+		if (includeChildren) {
 			// GetComponentsInChildren also returns this object's own renderer, which simply gets
 			// its own values back.
 			children_SP = transform.GetComponentsInChildren<SpriteRenderer> ();
+			lastChildrenCount = transform.childCount;
 		}
 		if (startOnly) {
 			currentColor = self_SP.color;
@@ -82,7 +83,7 @@ public class AttachedSpriteRenderers : MonoBehaviour {
 
 
 	void Update () {
-		//if false, children_SP is fetched in start method, and never again
+		//if false, children_SP is fetched in start method only
 		if (includeChildren && checkChildrenInRuntime) {
 			if (lastChildrenCount != transform.childCount) {
 				children_SP = transform.GetComponentsInChildren<SpriteRenderer> ();

@@ -80,10 +80,10 @@ public class ColorGradientTween : MonoBehaviour
 				.SetDelay(delay);
 			
 			// With a finite loop count, Stop is scheduled after all passes. Example: loops 2 and
-			// duration 1.5 give (2+1)*1.5 = 4.5 seconds; delay is not added.
+			// duration 1.5 give (2+1)*1.5 = 4.5 seconds after the delay.
 			if (loops >= 0)
 			{
-				Invoke("Stop", (loops+1)*duration);
+				Invoke("Stop", delay+(loops+1)*duration);
 			}
 		}
 		
@@ -116,7 +116,8 @@ public class ColorGradientTween : MonoBehaviour
 		}
 		else
 		{
-			selfSpriteRenderer.color = gradient.Evaluate(1f);
+			Color gradientColor = gradient.Evaluate(1f);
+			selfSpriteRenderer.color = ignoreGradientAlpha ? new Color(gradientColor.r, gradientColor.g, gradientColor.b, selfSpriteRenderer.color.a) : gradientColor;
 		}
 		
 		tweening = false;

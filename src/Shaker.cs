@@ -87,7 +87,7 @@ public class Shaker : MonoBehaviour
     public void ShakeOrder(float requestedIntensity, float requestedShakeTime = 1)
     {
         /* If there is no shaking process ongoing or the new intensity is higher than the ongoging one. */
-        if (requestedIntensity >= intensity)
+        if (!shake || requestedIntensity >= intensity)
         {
             /* Take the initial position again. */
             if (!shake)

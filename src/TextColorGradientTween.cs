@@ -63,6 +63,7 @@ public class TextColorGradientTween : MonoBehaviour {
 
 			tweening=true;
 
+			colorTweener.Kill();
 			colorTweener=DOTween.To(()=>gradientEvaluateNumber, x=>gradientEvaluateNumber=x, 1f, duration).SetLoops(loops,loopType).SetEase(easeType).OnComplete(Stop).OnStepComplete(Step).SetUpdate(ignoreTimeScale);
 		}
 

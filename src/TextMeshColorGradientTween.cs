@@ -110,7 +110,8 @@ public class TextMeshColorGradientTween : MonoBehaviour {
 		}
 		else
 		{
-			selfTextMesh.color=gradient.Evaluate(1f);
+			Color gradientColor=gradient.Evaluate(1f);
+			selfTextMesh.color=ignoreGradientAlpha?new Color(gradientColor.r,gradientColor.g,gradientColor.b,selfTextMesh.color.a):gradientColor;
 		}
 
 		tweening=false;

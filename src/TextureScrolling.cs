@@ -21,6 +21,7 @@ public class TextureScrolling : MonoBehaviour
     private void Start()
     {
         quadMaterial = this.quad.GetComponent<Renderer>().material;
+        if (referenceGO) lastReferencePosition = referenceGO.transform.position;
     }
 
     private void LateUpdate()

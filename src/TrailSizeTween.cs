@@ -61,7 +61,9 @@ public class TrailSizeTween : MonoBehaviour
             launch = false;
             tweening = true;
             // With the default loops of -1 and Yoyo, each width swings back and forth between its
-            // current value and its target without end.
+            // current value and its target without end, until Stop or the next launch kills it.
+            startWidth_sizeTweener.Kill ();
+            endWidth_sizeTweener.Kill ();
             startWidth_sizeTweener = DOTween.To(() => current_startWidth, x => current_startWidth = x, target_startWidth, duration)
                 .SetLoops (loops, loopType)
                 .SetDelay(delay)

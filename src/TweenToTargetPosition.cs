@@ -33,7 +33,7 @@ public class TweenToTargetPosition : MonoBehaviour
         }
 
         /* Tween the position change to the target through DOTween tweening system. */
-        movementTweener = transform.DOLocalMove(target.transform.position, speed).SetSpeedBased(true).SetEase(easeType).SetAutoKill(false);
+        movementTweener = transform.DOMove(target.transform.position, speed).SetSpeedBased(true).SetEase(easeType).SetAutoKill(false);
     }
 
     private void Update()

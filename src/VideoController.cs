@@ -20,6 +20,6 @@ public class VideoController : MonoBehaviour
     /* Changes the alpha of the video through a tweening transition. */
     public void Alpha_FadeTo(float destinationAlpha)
     {
-        DOTween.To(() => videoPlayer.targetCameraAlpha, x => videoPlayer.targetCameraAlpha = x, destinationAlpha, alphaTween_duration).SetEase(alphaTween_easeType);
+        DOTween.To(() => videoPlayer.targetCameraAlpha, x => videoPlayer.targetCameraAlpha = x, destinationAlpha, alphaTween_duration).SetDelay(alphaTween_delay).SetEase(alphaTween_easeType);
     }
 }

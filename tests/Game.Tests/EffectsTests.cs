@@ -53,6 +53,19 @@ public class EffectsTests : EngineTest
         Assert.Equal(new Color(1, 1, 1, 0), outline.effectColor);
         Host.Run(0.65f);
         Assert.InRange(mesh.color.r, 0.24f, 0.3f);
+
+        // A relaunch of an endless tween replaces it: after Stop nothing moves the gradient on.
+        Text endless = Spawn<Text>("Endless", t => t.gameObject.AddComponent<TextColorGradientTween>());
+        TextColorGradientTween endlessTween = endless.GetComponent<TextColorGradientTween>();
+        endlessTween.gradient = BlackToWhite(); endlessTween.randomStart = false; endlessTween.duration = 1f; endlessTween.easeType = Ease.Linear;
+        Host.Run(0.5f);
+        endlessTween.Launch();
+        Host.Frame();
+        endlessTween.Stop();
+        Host.Run(0.25f);
+        endlessTween.Launch();
+        Host.Frame();
+        Assert.InRange(endless.color.r, 0f, 0.05f);
         NoExceptions();
     }
 
@@ -78,9 +91,15 @@ public class EffectsTests : EngineTest
         TrailRenderer trail = Spawn<TrailRenderer>("Trail", t => t.gameObject.AddComponent<TrailSizeTween>());
         TrailSizeTween trailTween = trail.GetComponent<TrailSizeTween>();
         trailTween.loops = 2; trailTween.target_startWidth = 3f; trailTween.easeType = Ease.Linear; trailTween.returnBackToInitalSize = true;
+        TrailRenderer swinging = Spawn<TrailRenderer>("Swinging", t => t.gameObject.AddComponent<TrailSizeTween>());
+        TrailSizeTween swingingTween = swinging.GetComponent<TrailSizeTween>();
+        swingingTween.target_startWidth = 3f; swingingTween.easeType = Ease.Linear;
         GameObject goal = new GameObject("Goal");
         goal.transform.position = new Vector3(10, 0, 0);
         TweenToTargetPosition chaser = Spawn<TweenToTargetPosition>("Chaser", c => { c.targetName = "Goal"; c.speed = 4f; c.easeType = Ease.Linear; });
+        GameObject moved = new GameObject("Moved");
+        moved.transform.position = new Vector3(5, 0, 0);
+        TweenToTargetPosition nested = Spawn<TweenToTargetPosition>("Nested", c => { c.targetName = "Goal"; c.speed = 4f; c.easeType = Ease.Linear; }, moved.transform);
         JumpByOffset jumper = Spawn<JumpByOffset>("Jumper", j => { j.onStart = true; j.jump_offset = new Vector2(0, 2); j.jump_duration = 0.5f; });
         RotateToRandomAngle rotator = Spawn<RotateToRandomAngle>("Rotator", r => { r.minRotationAngle = r.maxRotationAngle = 270f; r.rotation_duration = 1f; r.rotation_easeType = Ease.InOutQuad; r.rotation_mode = RotateMode.FastBeyond360; });
         rotator.transform.eulerAngles = new Vector3(0, 0, 45);
@@ -113,6 +132,15 @@ public class EffectsTests : EngineTest
         Assert.Equal(8.4f, chaser.transform.position.x, 1);
         Host.Run(1f);
         Assert.Equal(10f, chaser.transform.position.x, 2);
+        Assert.Equal(10f, nested.transform.position.x, 2);
+        // A relaunch of the endless trail tween replaces it: after Stop nothing moves the widths on.
+        swingingTween.Launch();
+        Host.Frame();
+        swingingTween.Stop();
+        Host.Run(0.25f);
+        swingingTween.Launch();
+        Host.Frame();
+        Assert.Equal(3f, swinging.startWidth);
         jumper.JumpDelayed(0.5f);
         Host.Run(1.1f);
         Assert.Equal(new Vector3(0, 4, 0), jumper.transform.localPosition);
@@ -137,6 +165,10 @@ public class EffectsTests : EngineTest
         Host.Run(0.3f);
         Assert.Equal(Vector3.zero, shaker.transform.localPosition);
         Assert.Equal(0.1f, shaker.intensity);
+        shaker.ShakeOrder(0.05f, 0.5f);
+        Host.Run(0.1f);
+        Assert.InRange(shaker.transform.localPosition.magnitude, 0.0001f, 0.05f);
+        Host.Run(0.5f);
 
         // The freeze stops game time for real seconds and pauses the music meanwhile.
         Audio();
@@ -355,6 +387,18 @@ public class EffectsTests : EngineTest
         Host.Frame();
         Assert.Equal(new Color(1f, 0.3f, 0.4f, 0.5f), attached.color);
         Assert.Equal(7, attached.sortingOrder);
+        AttachedSpriteRenderers parent = Spawn<AttachedSpriteRenderers>("Parent", p =>
+        {
+            p.gameObject.AddComponent<SpriteRenderer>().color = Color.red;
+            p.startOnly = p.includeChildren = p.checkChildrenInRuntime = true;
+        });
+        SpriteRenderer child = Spawn<SpriteRenderer>("Child", null, parent.transform);
+        AttachedSpriteRenderers childless = Spawn<AttachedSpriteRenderers>("Childless", p => { p.gameObject.AddComponent<SpriteRenderer>(); p.includeChildren = p.checkChildrenInRuntime = true; });
+        Host.Frame();
+        childless.GetComponent<SpriteRenderer>().color = Color.black;
+        Host.Frame();
+        Assert.Equal(Color.red, child.color);
+        Assert.Equal(Color.black, childless.GetComponent<SpriteRenderer>().color);
 
         // Setters and fades of one renderer.
         SpriteRendererExtensions extensions = Spawn<SpriteRendererExtensions>("Extended", e => { e.gameObject.AddComponent<SpriteRenderer>(); e.fade_duration = 0.5f; e.fade_easeType = DG.Tweening.Ease.Linear; e.registeredColor = Color.black; });

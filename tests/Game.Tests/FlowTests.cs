@@ -14,7 +14,7 @@ public class FlowTests : EngineTest
         shown[1].SetActive(false);
         shown[2].SetActive(false);
         VideoPlayer video = Spawn<VideoPlayer>("Video");
-        VideoController controller = Spawn<VideoController>("VideoController", v => { v.videoPlayer = video; v.alphaTween_duration = 0.5f; v.alphaTween_easeType = Ease.Linear; });
+        VideoController controller = Spawn<VideoController>("VideoController", v => { v.videoPlayer = video; v.alphaTween_delay = 0.25f; v.alphaTween_duration = 0.5f; v.alphaTween_easeType = Ease.Linear; });
         int switches = 0, finals = 0;
         IntroSequencer intro = Spawn<IntroSequencer>("Intro", i =>
         {
@@ -37,6 +37,7 @@ public class FlowTests : EngineTest
         Assert.False(shown[2].activeSelf);
         Host.Release(KeyCode.Z);
         Host.Run(0.3f);
+        Assert.InRange(video.targetCameraAlpha, 0.8f, 0.95f);
         Host.Press(KeyCode.Z);
         Host.Frame();
         Assert.True(intro.transitionCamera.activeSelf);
