@@ -20,7 +20,7 @@ public class DelayedEvent : MonoBehaviour {
 	
 	private float realtimeSinceStartup;
 	private float lastRealtimeSinceStartup;
-	private bool executed;
+	private bool executed = true;
 	
 	private void Start ()
 	{
@@ -47,7 +47,15 @@ public class DelayedEvent : MonoBehaviour {
 		if(waves > 0)
 			waves -= 1;
 		if(waves > 0 || waves <= -1)
-			Invoke("ExecuteEvent", waitTime);
+		{
+			if(ignoreTimeScale)
+			{
+				realtimeSinceStartup = delay - waitTime;
+				executed = false;
+			}
+			else
+				Invoke("ExecuteEvent", waitTime);
+		}
 	}
 
 	public void Restart ()
@@ -60,6 +68,7 @@ public class DelayedEvent : MonoBehaviour {
 		else
 		{
 			lastRealtimeSinceStartup = Time.realtimeSinceStartup;
+			realtimeSinceStartup = 0;
 			executed = false;
 		}
 	}
@@ -67,6 +76,7 @@ public class DelayedEvent : MonoBehaviour {
 	public void Stop ()
 	{
 		CancelInvoke("ExecuteEvent");
+		executed = true;
 	}
 	
 	private void OnDisable ()

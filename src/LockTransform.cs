@@ -2,7 +2,7 @@
  * Freezes world position, z rotation and local scale by undoing in LateUpdate any change since the
  * stored values. The reference is captured in Awake, or in OnEnable when onEnable is set, so
  * re-enabling locks the current pose. With independentOfParent, rotation instead cancels the
- * parent's z rotation change each frame.
+ * parent's z rotation change each frame, from the parent's z rotation stored at capture.
  */
 using UnityEngine;
 
@@ -23,13 +23,13 @@ public class LockTransform : MonoBehaviour {
 	private void Awake() {
 		if (!onEnable) {
 			previousPosition = transform.position;
-			previousRotation = transform.eulerAngles.z;
+			previousRotation = (independentOfParent && lockRotation ? transform.parent : transform).eulerAngles.z;
 			previousScale = transform.localScale; }}
 
 	private void OnEnable () { 
 		if (onEnable) {
 		 	previousPosition = transform.position;
-			previousRotation = transform.eulerAngles.z;
+			previousRotation = (independentOfParent && lockRotation ? transform.parent : transform).eulerAngles.z;
 			previousScale = transform.localScale; }}
 
 	private void LateUpdate () {

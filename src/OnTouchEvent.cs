@@ -90,7 +90,7 @@ public class OnTouchEvent : MonoBehaviour
             if ((layerMask.value & 1 << returnedCollision.collider.gameObject.layer) != 0 || returnedCollision.gameObject.name == actorName)
             {
                 touched = true;
-                touchPosition = returnedCollision.contacts[0].point;
+                touchPosition = returnedCollision.transform.position; //An ending collision has no contact points.
 
                 Rigidbody2D rgdBdy2D = returnedCollision.collider.GetComponent<Rigidbody2D>();
                 if (rgdBdy2D == null)
@@ -117,7 +117,7 @@ public class OnTouchEvent : MonoBehaviour
             if ((layerMask.value & 1 << returnedCollider.gameObject.layer) != 0 || returnedCollider.gameObject.name == actorName)
             {
                 touched = true;
-                touchPosition = transform.InverseTransformPoint(returnedCollider.transform.position);
+                touchPosition = returnedCollider.transform.position;
 
                 Rigidbody2D rgdBdy2D = returnedCollider.GetComponent<Rigidbody2D>();
                 if (rgdBdy2D == null)
@@ -155,7 +155,7 @@ public class OnTouchEvent : MonoBehaviour
             if ((layerMask.value & 1 << returnedCollider.gameObject.layer) != 0 || returnedCollider.gameObject.name == actorName)
             {
                 touched = true;
-                touchPosition = transform.InverseTransformPoint(returnedCollider.transform.position);
+                touchPosition = returnedCollider.transform.position;
 
                 Rigidbody2D rgdBdy2D = returnedCollider.GetComponent<Rigidbody2D>();
                 if (rgdBdy2D == null)

@@ -54,6 +54,7 @@ public class RepeatedEvent : MonoBehaviour
     public void Trigger()
     {
         index = 0;
+        CancelInvoke("PlayEventAtIndex");
 
         for (int i = 0; i < delayedEventsWithSound.Count; i++)
         {

@@ -62,7 +62,7 @@ public class StickToTarget : MonoBehaviour
             MoveToTarget();
         }
 
-        if (rotateToTargetFirst)
+        if (rotateToTargetFirst && target)
         {
             transform.localEulerAngles = new Vector3(
                 transform.localEulerAngles.x,
@@ -188,7 +188,7 @@ public class StickToTarget : MonoBehaviour
     {
         target = requestedTarget;
 
-        lastTargetPosition = target.transform.position;
+        lastTargetPosition = new Vector3(x ? target.transform.position.x : 0, y ? target.transform.position.y : 0, z ? target.transform.position.z : 0);
         lastTargetRotation = target.transform.localEulerAngles.z;
 
         lastPositionInitialized = true;

@@ -3,8 +3,8 @@
  * rotating, optionally scaling, sorting and layering it, and possibly scheduling its destruction.
  * The four Create overloads run the same steps and differ only in whether a scale multiplier and a
  * parent are given. Every copy is appended to temporaryObjects and then read back as the last
- * entry. Entries are never removed, so copies destroyed by their timer stay in the list as
- * destroyed references. Without an explicit parent, copies go under temporaryObjectsAccumulator,
+ * entry. Copies destroyed since the last call are first removed from the list, so it holds only
+ * the live ones. Without an explicit parent, copies go under temporaryObjectsAccumulator,
  * which must then be assigned.
  */
 using System.Collections.Generic;
@@ -29,6 +29,7 @@ public class TemporaryObjectsCreator : MonoBehaviour {
 
         // INSTANTIATE
 
+        temporaryObjects.RemoveAll (temporaryObject => temporaryObject == null);
         temporaryObjects.Add (Instantiate (prefab));
 
 
@@ -94,6 +95,7 @@ public class TemporaryObjectsCreator : MonoBehaviour {
 
         // INSTANTIATE
 
+        temporaryObjects.RemoveAll (temporaryObject => temporaryObject == null);
         temporaryObjects.Add (Instantiate (prefab));
 
 
@@ -160,6 +162,7 @@ public class TemporaryObjectsCreator : MonoBehaviour {
 
         // INSTANTIATE
 
+        temporaryObjects.RemoveAll (temporaryObject => temporaryObject == null);
         temporaryObjects.Add (Instantiate (prefab));
 
 
@@ -233,6 +236,7 @@ public class TemporaryObjectsCreator : MonoBehaviour {
 
         // INSTANTIATE
 
+        temporaryObjects.RemoveAll (temporaryObject => temporaryObject == null);
         temporaryObjects.Add (Instantiate (prefab));
 
 

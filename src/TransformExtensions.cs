@@ -24,17 +24,17 @@ public class TransformExtensions : MonoBehaviour
 
     public void OffsetLocalPosition_x(float requestedOffset_x)
     {
-        transform.position = transform.position + new Vector3(requestedOffset_x, 0, 0);
+        transform.localPosition = transform.localPosition + new Vector3(requestedOffset_x, 0, 0);
     }
 
     public void OffsetLocalPosition_y(float requestedOffset_y)
     {
-        transform.position = transform.position + new Vector3(0, requestedOffset_y, 0);
+        transform.localPosition = transform.localPosition + new Vector3(0, requestedOffset_y, 0);
     }
 
     public void OffsetLocalPosition_z(float requestedOffset_z)
     {
-        transform.position = transform.position + new Vector3(0, 0, requestedOffset_z);
+        transform.localPosition = transform.localPosition + new Vector3(0, 0, requestedOffset_z);
     }
 
     public void SetLocalScale_x(float requestedScale_x)

@@ -29,7 +29,7 @@ public class TwoFramesRay : MonoBehaviour {
         }
 
         currentPos = transform.position;
-        raycastInfo = Physics2D.LinecastAll (currentPos, previousPos);
+        raycastInfo = Physics2D.LinecastAll (currentPos, currentPos, layerMask);
 
         previousPos = transform.position;
 

@@ -21,8 +21,8 @@ public class VelocityCalculator : MonoBehaviour {
     void LateUpdate () {
 
         currentPosition = transform.position;
-        // Last minus current: moving from (0,0) to (1,0) in 0.02 s gives (-50,0).
-        velocity = (lastPosition - currentPosition) / Time.deltaTime;
+        // Current minus last: moving from (0,0) to (1,0) in 0.02 s gives (50,0).
+        velocity = (currentPosition - lastPosition) / Time.deltaTime;
         lastPosition = currentPosition;
 
     }

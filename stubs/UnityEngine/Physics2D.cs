@@ -325,13 +325,15 @@ namespace UnityEngine
             }
             else
             {
-                Deliver(c.a, "OnCollision" + phase + "2D", MakeCollision(c.a, c.b));
-                Deliver(c.b, "OnCollision" + phase + "2D", MakeCollision(c.b, c.a));
+                Deliver(c.a, "OnCollision" + phase + "2D", MakeCollision(c.a, c.b, phase != "Exit"));
+                Deliver(c.b, "OnCollision" + phase + "2D", MakeCollision(c.b, c.a, phase != "Exit"));
             }
         }
 
-        static Collision2D MakeCollision(Collider2D self, Collider2D other)
+        // As in Unity, a collision that ends has no contact points.
+        static Collision2D MakeCollision(Collider2D self, Collider2D other, bool touching)
         {
+            if (!touching) return new Collision2D { collider = other, otherCollider = self, contacts = new ContactPoint2D[0] };
             Vector2 point = other.destroyed || self.destroyed ? Vector2.zero : self.ClosestPoint(other.Center);
             Vector2 normal = self.destroyed || other.destroyed ? Vector2.zero : (self.Center - other.Center).normalized;
             return new Collision2D { collider = other, otherCollider = self, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };

@@ -68,8 +68,14 @@ public class UtilityTests : EngineTest
         OpposeTargetPosition opposite = Spawn<OpposeTargetPosition>("Opposite", o => { o.target = target; o.maxRadius = 2f; });
         IncreasePositionThroughCommand stepper = Spawn<IncreasePositionThroughCommand>("Stepper", i => { i.keyCode = KeyCode.Q; i.offset = new Vector3(1, 0, 0); i.logLocalPosition = true; });
         VelocityCalculator meter = Spawn<VelocityCalculator>("Meter");
+        // Set to a target while x is not followed, or with no target to turn to: nothing moves.
+        StickToTarget heightOnly = Spawn<StickToTarget>("HeightOnly", s => { s.x = false; s.rotateToTargetFirst = true; });
+        GameObject pivot = new GameObject("Pivot");
+        pivot.transform.eulerAngles = new Vector3(0, 0, 30);
+        LockTransform counterRotated = Spawn<LockTransform>("CounterRotated", l => { l.independentOfParent = l.lockRotation = true; l.transform.localEulerAngles = new Vector3(0, 0, 10); }, pivot.transform);
 
         Host.Run(1f);
+        Assert.Equal(40f, counterRotated.transform.eulerAngles.z, 3);
         Assert.Equal(2f, follower.transform.position.x, 2);
         Assert.Equal(new Vector3(0, 11, 0), orbiter.transform.localPosition);
         Assert.Equal(new Vector3(1, 0.5f, 1), limited.transform.localScale);
@@ -87,11 +93,13 @@ public class UtilityTests : EngineTest
         Assert.Equal(new Vector3(3, -6, 0), sticker.transform.position);
         Assert.Equal(Vector3.zero, locked.transform.position);
         Assert.Equal(Vector3.one, locked.transform.localScale);
-        Assert.Equal(-60f, meter.velocity.x, 2);
+        Assert.Equal(60f, meter.velocity.x, 2);
         Assert.Contains("1, 0", Host.Logs);
         Object.Destroy(locker.gameObject);
+        heightOnly.SetTarget(target);
         Host.Frame();
         Assert.False(locked.enabled);
+        Assert.Equal(Vector3.zero, heightOnly.transform.position);
 
         TransformExtensions extensions = Spawn<TransformExtensions>("Extensions");
         new GameObject("Child").transform.SetParent(extensions.transform);
@@ -193,7 +201,7 @@ public class EventTests : EngineTest
         Audio();
         Systems();
         Shaker shaker = CamerasShaker();
-        int down = 0, stay = 0, up = 0, delayed = 0, realtime = 0, frequent = 0, repeated = 0, same = 0, touched = 0, transformed = 0;
+        int down = 0, stay = 0, up = 0, delayed = 0, realtime = 0, frequent = 0, repeated = 0, same = 0, touched = 0, transformed = 0, left = 0;
         Spawn<OnKeyPressEvent>("Down", e => { e.key = KeyCode.Q; e.onKeyPressEvent.AddListener(() => down++); });
         Spawn<OnKeyPressEvent>("Stay", e => { e.key = KeyCode.Q; e.keyPressType = KeyPressType.Stay; e.onKeyPressEvent.AddListener(() => stay++); });
         Spawn<OnKeyPressEvent>("Up", e => { e.key = KeyCode.Q; e.keyPressType = KeyPressType.Up; e.onKeyPressEvent.AddListener(() => up++); });
@@ -245,6 +253,23 @@ public class EventTests : EngineTest
         Host.Frame();
         Assert.Equal(new[] { "awake", "start", "custom", "destroyed" }, Host.Logs.ToArray());
 
+        // Unscaled: nothing before Restart, later waves go on while paused, a new Restart waits the
+        // whole delay again.
+        int unscaled = 0;
+        DelayedEvent paused = Spawn<DelayedEvent>("Paused", d => { d.onStart = false; d.ignoreTimeScale = true; d.delay = 0.5f; d.waves = 2; d.waitTime = 0.25f; d.delayedEvent.AddListener(() => unscaled++); });
+        Host.Run(1f);
+        Assert.Equal(0, unscaled);
+        Time.timeScale = 0f;
+        paused.Restart();
+        Host.Run(0.8f);
+        Assert.Equal(2, unscaled);
+        paused.Restart();
+        Host.Run(0.1f);
+        Assert.Equal(2, unscaled);
+        Host.Run(0.5f);
+        Assert.Equal(3, unscaled);
+        Time.timeScale = 1f;
+
         // Touches: a layer or a name, with the fired prefab, sound, event and shake.
         GameObject spark = Prefab("Spark");
         OnTouchEvent wall = Spawn<OnTouchEvent>("Wall", t =>
@@ -254,6 +279,9 @@ public class EventTests : EngineTest
             t.shakeIntensity = 0.5f; t.shakeDuration = 2f;
             t.firedEvent.AddListener(() => touched++);
         });
+        OnTouchEvent exit = wall.gameObject.AddComponent<OnTouchEvent>();
+        exit.onEnter = false; exit.onExit = true; exit.actorName = "Ball";
+        exit.firedEvent.AddListener(() => left++);
         ProjectileBehavior_TransformOnTouch shell = Spawn<ProjectileBehavior_TransformOnTouch>("Shell", p =>
         {
             p.toucherTag = "Enemy";
@@ -272,6 +300,7 @@ public class EventTests : EngineTest
         ball.transform.position = new Vector3(0, 20, 0);
         Host.Frame();
         Assert.Equal(1, transformed);
+        Assert.Equal(new[] { 1, 1 }, new[] { touched, left });
         NoExceptions();
     }
 }
