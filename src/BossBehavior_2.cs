@@ -235,6 +235,8 @@ public class BossBehavior_2 : MonoBehaviour
 
 		CancelInvoke ("CloseWings");
 		CancelInvoke ("OpenWings");
+		CancelInvoke ("CastWingGunnersWarningCrosshairs");
+		CancelInvoke ("InstantiateWingGunnerWarningCrosshair");
 		CloseWings ();
 
 

@@ -144,6 +144,10 @@ public class BossBehavior_4 : MonoBehaviour
             {
                 trianglesColliders_phase1.Add(triangles_phase1[i].GetComponent<Collider2D>());
             }
+            else
+            {
+                trianglesColliders_phase1.Add(null);
+            }
         }
         transform.DOMove(intro_destination, intro_duration).SetEase(intro_easeType).SetRelative(false).OnComplete(StartYoyoMovement);
     }

@@ -298,6 +298,7 @@ public class BossBehavior_5 : MonoBehaviour
 			CancelInvoke ("Phase_1_Attack_2_Execution");
 			CancelInvoke ("Phase_1_Attack_3_Execution");
 			CancelInvoke ("Phase_1_Attack_2_CastAttack");
+			CancelInvoke ("Phase1_PostAttack");
 			Disable_LastCastScreenFX ();
 			allowRotationJumping = false;
 			CancelInvoke ("Phase2_StartRotationFollow");
@@ -781,6 +782,7 @@ public class BossBehavior_5 : MonoBehaviour
 		if (phase == 2 && allowRotationJumping && !rotationJumpInvoke_resumed)
 		{
 			Invoke ("Phase2_RotationJump", randomRotationFollowDuration - rotationJumpTimer_elapsedTime);
+			rotationJumpTimer_updateTime = true;
 			rotationJumpInvoke_paused = false;
 			rotationJumpInvoke_resumed = true;
 		}

@@ -93,7 +93,7 @@ public class EnemyDestroyer : MonoBehaviour
     private bool emitExplosionSound;
     private bool emitMiniExplosionsSound;
     private bool harmfulDestructionIfAvailable;
-    private bool executeExplosionsEvent;
+    private bool executeExplosionsEvent = true;
     private bool useShockwave;
     private bool emitScore;
 
@@ -172,7 +172,7 @@ public class EnemyDestroyer : MonoBehaviour
 
             if (useMiniExplosionsForStandardDestroy)
             {
-                DestroySelfWithMiniExplosions();
+                DestroySelfWithMiniExplosions(explode, useTimeFreeze, shake, useGlitchEffect, useNegativeEffect, useGrayscaleEffect, emitExplosionSound, emitExplosionSound, harmfulDestructionIfAvailable, useShockwave, emitScore);
             }
             else
             {

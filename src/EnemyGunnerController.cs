@@ -44,6 +44,11 @@ public class EnemyGunnerController : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        timerTweener.Kill();
+    }
+
     private void Update()
     {
         if (stopShootingWhenPlayerIsDestroyed && !player && timerTweener != null)

@@ -143,7 +143,7 @@ public class EnemySpawner_TimeBased : MonoBehaviour
             }
             else
             {
-                spawnedEnemy_GO = Instantiate(enemy_prefab, localSpawnPosition, enemy_prefab.transform.rotation);
+                spawnedEnemy_GO = Instantiate(enemy_prefab, transform.TransformPoint(localSpawnPosition), enemy_prefab.transform.rotation);
                 spawnedEnemy_GO.transform.parent = transform; // parent assignment need to be after position assignment
                 spawnedEnemy_GO.SetActive(false);
             }

@@ -108,7 +108,7 @@ public class RingerBehavior : MonoBehaviour
                     .SetEase(disappearing_easeType)
                     .SetRelative();
 
-                if (i == 0)
+                if (i == fragments.FindIndex(fragment => fragment))
                     fragments[i].GetComponent<SpriteRenderer>().DOFade(0f, disappearing_duration).SetEase(disappearing_easeType).OnComplete(DestroySelf);
                 else
                     fragments[i].GetComponent<SpriteRenderer>().DOFade(0f, disappearing_duration).SetEase(disappearing_easeType);

@@ -67,7 +67,7 @@ public class ScorePointController : MonoBehaviour
 
             if (distanceBetween <= nearPlayerDistance)
             {
-                if (scorePointsAccumulator == null)
+                if (scorePointsAccumulator == null && GameObject.Find("ScoreSucker"))
                     scorePointsAccumulator = GameObject.Find("ScoreSucker").GetComponent<ScorePointsAccumulator>();
 
                 if (scorePointsAccumulator != null)

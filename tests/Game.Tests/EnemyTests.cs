@@ -129,6 +129,12 @@ public class EnemyTests : EngineTest
             t.enemy_prefab = enemy; t.delay = 1f; t.offsets = new[] { 0.5f };
             Child("Positioner", t.transform, 0f, 20f);
         });
+        EnemySpawner_TimeBased placed = Spawn<EnemySpawner_TimeBased>("Placed", t =>
+        {
+            t.enemy_prefab = enemy; t.delay = 100f; t.transform.position = new Vector3(3f, 0f, 0f);
+            Child("Positioner", t.transform, 0f, 2f);
+        });
+        Assert.Equal(new Vector3(3f, 2f, 0f), placed.GetComponentsInChildren<EnemyIdentity>(true)[0].transform.position);
 
         Host.Run(0.1f);
         Assert.Equal(0, GameObject.Find("EnemiesAccumulator").transform.childCount);
@@ -351,11 +357,23 @@ public class EnemyTests : EngineTest
         Assert.True(enemies[1] == null);
         Assert.Equal(new[] { 3, 2 }, new[] { PlayCount("Explosion_1"), PlayCount("Explosion") });
 
+        // Without effects, the mini-explosions path keeps to the request.
+        EnemyDestroyer quiet = Enemy(new Vector3(3f, 3f, 0f)).GetComponent<EnemyDestroyer>();
+        quiet.useMiniExplosionsForStandardDestroy = true;
+        quiet.miniExplosionsTime = 0.1f;
+        Host.Frame();
+        int sounds = PlayCount("Explosion_1") + PlayCount("Explosion");
+        quiet.DestroySelfWithoutEffects();
+        Host.Run(0.25f);
+        Assert.True(quiet == null);
+        Assert.Equal(sounds, PlayCount("Explosion_1") + PlayCount("Explosion"));
+
         // Harmful destruction hits a ship within its radius; the third x3 kill unlocks the log.
         enemies[2].DestroySelf();
         Assert.Equal(2f, ship.GetComponent<PlayerHealthSystem>().health);
         Host.Frame();
         Assert.Equal(1, PlayerPrefs.GetInt("Achievement0_Unlocked"));
+
         NoExceptions();
     }
 
@@ -406,6 +424,15 @@ public class EnemyTests : EngineTest
         Assert.InRange(total, 2 * firstWave - 1, 2 * firstWave + 1);
         Host.Run(0.5f);
         Assert.Equal(total, PlayCount("Shot"));
+
+        // An endless controller's timer goes with it.
+        int endlessWaves = 0;
+        EnemyGunnerController endless = Spawn<EnemyGunnerController>("Endless", c => { c.gunner = gunner; c.shootTime = 0.2f; c.loopTime = 0.5f; c.onStartShooting_event.AddListener(() => endlessWaves++); });
+        Host.Run(0.8f);
+        Assert.Equal(2, endlessWaves);
+        Object.Destroy(endless.gameObject);
+        Host.Run(1f);
+        Assert.Equal(2, endlessWaves);
         NoExceptions();
     }
 
@@ -484,6 +511,7 @@ public class EnemyTests : EngineTest
         Assert.InRange(spiral.transform.Find("SpiralFragment(Clone)").localPosition.magnitude, 1f, 1.2f);
         Host.Run(0.3f);
         Assert.Equal(new[] { 1, 1 }, new[] { PlayCount("Attach"), PlayCount("Dash") });
+        Object.Destroy(ring.fragments[0]);
         Host.Run(0.8f);
         Assert.True(spiral == null);
         Assert.Equal(1, PlayCount("Detach"));
