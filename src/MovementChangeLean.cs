@@ -37,7 +37,7 @@ public class MovementChangeLean : MonoBehaviour {
 	private float accumulatedHorizontalDistance;
 	private float leanAngle;
 
-	private void Start () {}
+	private void Start () { lastPosition = transform.position; }
 
     	void FixedUpdate () {
 		/* Get our velocity using distance/time. */

@@ -55,7 +55,7 @@ public class MusicManager : MonoBehaviour
 
     public void StopMusic_withCustomValues(int profileIndex, float customFadeOut_duration, float customPitchFade_destination)
     {
-        if(musicProfiles[profileIndex].soundState.ActingVariation != null)
+        if(musicProfiles[profileIndex].soundState != null && musicProfiles[profileIndex].soundState.ActingVariation != null)
         {
             musicProfiles[profileIndex].soundState.ActingVariation.VarAudio.DOFade(0.0f, customFadeOut_duration).SetEase(musicProfiles[profileIndex].fadeOut_easeType)
                 .OnComplete(() =>
@@ -68,11 +68,11 @@ public class MusicManager : MonoBehaviour
             {
                 musicProfiles[profileIndex].soundState.ActingVariation.VarAudio.DOPitch(customPitchFade_destination, customFadeOut_duration).SetEase(musicProfiles[profileIndex].fadeOut_easeType)
                     .SetUpdate(musicProfiles[profileIndex].fadeOut_ignoreTimeScale);
-
-                currentMusic_tag = string.Empty;
-                currentMusic_index = -1;
-                currentMusic_soundState = null;
             }
+
+            currentMusic_tag = string.Empty;
+            currentMusic_index = -1;
+            currentMusic_soundState = null;
         }
     }
 
@@ -148,7 +148,8 @@ public class MusicManager : MonoBehaviour
 
     private void StopMusic(int profileIndex)
     {
-        musicProfiles[profileIndex].soundState.ActingVariation.Pause();
+        if (musicProfiles[profileIndex].soundState != null && musicProfiles[profileIndex].soundState.ActingVariation != null)
+            musicProfiles[profileIndex].soundState.ActingVariation.Pause();
     }
 
     public void StopCurrentMusic_withFadeOut()

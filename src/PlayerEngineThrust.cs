@@ -3,7 +3,7 @@
  * object lists up, starts an endless screen shake and plays the engine sounds. Disable shrinks the
  * lists, stops the shake and hides the accumulator once the shrink time is over. The idle sound is
  * tracked through the result returned when it was played. The fade helpers share one fade tween
- * and the volume saved when a fade-out starts, and a later fade-in returns to that volume.
+ * and the loudest volume saved when a fade-out starts, and a later fade-in returns to that volume.
  */
 using DarkTonic.MasterAudio;
 using DG.Tweening;
@@ -46,8 +46,10 @@ public class PlayerEngineThrust : MonoBehaviour {
     public void Enable(bool withEnableSound = true,bool withIdleSound = true)
     {
         // The flag is re-read from the accumulator, so if the accumulator is already active the
-        // whole sequence is skipped and only the flag is set.
-        thrustEnabled = accumulator.activeInHierarchy;
+        // whole sequence is skipped and only the flag is set; an accumulator that a Disable is
+        // about to hide counts as inactive, and stays shown.
+        thrustEnabled = accumulator.activeInHierarchy && !IsInvoking("DisableAccumulator");
+        CancelInvoke("DisableAccumulator");
 
         if (!thrustEnabled)
         {
@@ -86,6 +88,12 @@ public class PlayerEngineThrust : MonoBehaviour {
 
                 if (engineIdle_soundGroup && withIdleSound)
                 {
+                    // A Disable's pending pause is done now, on the idle sound that it faded.
+                    if (IsInvoking("PauseEngineIdleSound"))
+                    {
+                        CancelInvoke("PauseEngineIdleSound");
+                        PauseEngineIdleSound();
+                    }
                     engineIdle_SoundState = MasterAudio.PlaySound(engineIdle_soundGroup.name);
                 }
             }
@@ -131,15 +139,16 @@ public class PlayerEngineThrust : MonoBehaviour {
             {
                 MasterAudio.PlaySoundAndForget(engineDisable_soundGroup.name);
 
-                if (engineIdle_soundGroup)
+                if (engineIdle_soundGroup && engineIdle_SoundState != null)
                 {
                     // The earlier fade is killed first so that two volume tweens never drive the
                     // same source.
                     endineIdleSoundFade_tweener.Kill();
                     endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear);
                     // This is read right after the fade is created, before it has advanced, so it
-                    // saves the volume that FadeInEngineIdleSound restores.
-                    engineIdleSound_initialVolume = engineIdle_SoundState.ActingVariation.VarAudio.volume;
+                    // saves the volume that FadeInEngineIdleSound restores; a fade-out that follows
+                    // another keeps the louder volume saved before.
+                    engineIdleSound_initialVolume = Mathf.Max(engineIdleSound_initialVolume, engineIdle_SoundState.ActingVariation.VarAudio.volume);
                     // Only this fade-out also lowers pitch to zero over the same time.
                     engineIdle_SoundState.ActingVariation.VarAudio.DOPitch(0,engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear);
                     // The variation is paused rather than stopped, so PlayEngineIdleSound can
@@ -198,7 +207,7 @@ public class PlayerEngineThrust : MonoBehaviour {
 
             endineIdleSoundFade_tweener.Kill();
             endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, fadeoutDurationFinal).SetEase(Ease.Linear);
-            engineIdleSound_initialVolume = engineIdle_SoundState.ActingVariation.VarAudio.volume;
+            engineIdleSound_initialVolume = Mathf.Max(engineIdleSound_initialVolume, engineIdle_SoundState.ActingVariation.VarAudio.volume);
 
             Invoke("PauseEngineIdleSound", fadeoutDurationFinal);
         }
@@ -225,7 +234,7 @@ public class PlayerEngineThrust : MonoBehaviour {
 
             endineIdleSoundFade_tweener.Kill();
             endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, fadeoutDurationFinal).SetEase(Ease.Linear);
-            engineIdleSound_initialVolume = engineIdle_SoundState.ActingVariation.VarAudio.volume;
+            engineIdleSound_initialVolume = Mathf.Max(engineIdleSound_initialVolume, engineIdle_SoundState.ActingVariation.VarAudio.volume);
         }
     }
 

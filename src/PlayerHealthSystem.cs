@@ -59,7 +59,7 @@ public class PlayerHealthSystem : MonoBehaviour {
     }
 
     public void AlterHealth(float healthPoints) {
-        if (playerShield.shieldActivated)
+        if (healthPoints < 0 && playerShield.shieldActivated)
             playerShield.DisableShield();
         else {
             health = health + healthPoints;

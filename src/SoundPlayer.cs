@@ -86,6 +86,10 @@ public class SoundPlayer : MonoBehaviour
         if (soundGroupName != string.Empty)
         {
             currentSoundState = MasterAudio.PlaySound(soundGroupName.ToString(), 1);
+            if (currentSoundState == null || currentSoundState.ActingVariation == null)
+            {
+                return;
+            }
             currentSoundState.ActingVariation.VarAudio.volume = 0;
 
             if (volumeFade_tweener != null)
@@ -129,7 +133,7 @@ public class SoundPlayer : MonoBehaviour
                 pitchFade_tweener = currentSoundState.ActingVariation.VarAudio.DOPitch(0, fade_duration).SetEase(fade_easeType).SetDelay(fade_delay);
             }
 
-            Invoke("PauseCurrentSound", fade_duration);
+            Invoke("PauseCurrentSound", fade_delay + fade_duration);
         }
     }
 
@@ -187,7 +191,7 @@ public class SoundPlayer : MonoBehaviour
                 {
                     if (onDestroy_fadeOutTime != 0)
                     {
-                        currentSoundState.ActingVariation.VarAudio.DOFade(0, onDestroy_fadeOutTime).SetEase(onDestroy_fadeOutEaseType);
+                        currentSoundState.ActingVariation.VarAudio.DOFade(0, onDestroy_fadeOutTime).SetEase(onDestroy_fadeOutEaseType).OnComplete(currentSoundState.ActingVariation.Stop);
                     }
                     else
                     {

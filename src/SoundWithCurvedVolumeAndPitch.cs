@@ -26,8 +26,11 @@ public class SoundWithCurvedVolumeAndPitch : MonoBehaviour
     public void PlaySound()
     {
         soundState = MasterAudio.PlaySound(soundGroupName, 1);
-        soundState.ActingVariation.VarAudio.pitch = 0;
-        soundState.ActingVariation.VarAudio.volume = 0;
+        if (soundState != null && soundState.ActingVariation != null)
+        {
+            soundState.ActingVariation.VarAudio.pitch = 0;
+            soundState.ActingVariation.VarAudio.volume = 0;
+        }
 
         elapsedTimeSinceLaunch = 0;
     }
@@ -56,7 +59,7 @@ public class SoundWithCurvedVolumeAndPitch : MonoBehaviour
         {
             if (soundState.ActingVariation != null)
             {
-                soundState.ActingVariation.Pause();
+                soundState.ActingVariation.Stop();
             }
         }
     }

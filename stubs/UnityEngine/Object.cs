@@ -274,6 +274,8 @@ namespace UnityEngine
 
         public void CancelInvoke() { World.CancelInvoke(this, null); }
 
+        public bool IsInvoking(string methodName) { return World.IsInvoking(this, methodName); }
+
         public static void print(object message) { Debug.Log(message); }
     }
 }

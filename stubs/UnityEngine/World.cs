@@ -301,6 +301,11 @@ namespace UnityEngine
             invokes.RemoveAll(e => e.target == (object)target && (method == null || e.method == method));
         }
 
+        internal static bool IsInvoking(MonoBehaviour target, string method)
+        {
+            return invokes.Exists(e => e.target == (object)target && e.method == method);
+        }
+
         internal static void RunInvokes()
         {
             List<InvokeEntry> due = invokes.FindAll(e => e.time <= Time.time);

@@ -35,6 +35,17 @@ public class AudioTests : EngineTest
         Assert.Equal(0f, source.volume);
         Assert.Equal(0.5f, source.pitch);
         Assert.False(source.isPlaying);
+
+        // Music without a pitch fade is no longer current once faded out; stopping music that never
+        // played only clears the current one.
+        music.musicProfiles.Add(new MusicManager.MusicProfile { tag = "Menu", soundGroupName = "Music_Menu", pitchFade = false });
+        music.musicProfiles.Add(new MusicManager.MusicProfile { tag = "Boss", soundGroupName = "Music_Boss" });
+        music.PlayMusic("Menu");
+        music.StopCurrentMusic_withFadeOut();
+        Assert.Equal(-1, music.currentMusic_index);
+        music.PlayMusic("Menu");
+        music.StopMusicInstantly("Boss");
+        Assert.Equal(string.Empty, music.currentMusic_tag);
         NoExceptions();
     }
 
@@ -98,6 +109,21 @@ public class AudioTests : EngineTest
         Assert.False(siren.isPlaying);
         Transform variations = GameObject.Find("MasterAudio").transform;
         Assert.False(variations.GetChild(variations.childCount - 1).GetComponent<SoundGroupVariation>().IsPlaying);
+
+        // A fade-out on destruction ends with the sound stopped.
+        SoundPlayer fading = Spawn<SoundPlayer>("Fading", p => p.onDestroy_fadeOutTime = 0.2f);
+        fading.PlaySound("Drone");
+        AudioSource drone = GameObject.Find("MasterAudio/Drone").GetComponent<AudioSource>();
+        Object.Destroy(fading.gameObject);
+        Host.Run(0.3f);
+        Assert.False(drone.isPlaying);
+
+        // A sound that can't be played (no Master Audio in the scene) is no failure.
+        Object.DestroyImmediate(engine.gameObject);
+        Object.DestroyImmediate(GameObject.Find("MasterAudio"));
+        Spawn<SoundWithCurvedVolumeAndPitch>("Mute", c => c.soundGroupName = "Siren");
+        Spawn<SoundPlayer>("MutePlayer").PlaySound_withFade("Hum");
+        Host.Frame();
         NoExceptions();
     }
 

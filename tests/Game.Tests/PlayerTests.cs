@@ -204,11 +204,14 @@ public class PlayerTests : EngineTest
         Assert.True(collider.enabled);
         Assert.Equal(1f, ship.GetComponent<SpriteRenderer>().color.a);
 
-        // The shield takes the next hit.
+        // Healing keeps the shield; the shield takes the next hit.
         shield.EnableShield();
         Assert.True(shield.transform.GetChild(0).gameObject.activeSelf);
+        health.AlterHealth(1f);
+        Assert.True(shield.shieldActivated);
+        Assert.Equal(3f, health.health);
         collisions.Hit(1f, camera.gameObject);
-        Assert.Equal(2f, health.health);
+        Assert.Equal(3f, health.health);
         Assert.False(shield.shieldActivated || shield.transform.GetChild(0).gameObject.activeSelf);
 
         // The last hit: the ship explodes, the final score shows, the ship goes.
@@ -316,6 +319,39 @@ public class PlayerTests : EngineTest
         Assert.Equal(78.75f, ship.transform.localEulerAngles.z, 0.01f);
         Host.Run(0.6f);
         Assert.Equal(90f, ship.transform.localEulerAngles.z, 2);
+
+        // Enabled again while a Disable still shrinks and fades: the thrust stays shown, and its
+        // new idle sound plays on.
+        thrust.Enable();
+        Host.Run(0.3f);
+        thrust.Disable();
+        Host.Run(0.1f);
+        thrust.Enable();
+        Transform voices = GameObject.Find("MasterAudio").transform;
+        AudioSource freshIdle = voices.GetChild(voices.childCount - 1).GetComponent<AudioSource>();
+        Host.Run(0.6f);
+        Assert.True(thrust.accumulator.activeSelf);
+        Assert.Equal(new Vector3(1, 1, 0), flame.transform.localScale);
+        Assert.True(freshIdle.isPlaying);
+        // Two fade-outs in a row, then a fade-in: back to the volume before the first.
+        thrust.FadeOutEngineIdleSound(0.4f);
+        Host.Run(0.2f);
+        thrust.FadeOutEngineIdleSound(0.4f);
+        thrust.FadeInEngineIdleSound();
+        Host.Run(0.6f);
+        Assert.Equal(1f, freshIdle.volume);
+        // A thrust enabled without its idle sound is disabled without one.
+        PlayerEngineThrust quiet = Spawn<PlayerEngineThrust>("Quiet", t =>
+        {
+            t.accumulator = new GameObject("QuietThrust");
+            t.accumulator.SetActive(false);
+            t.camerasShaker = shaker;
+            t.engineEnable_soundGroup = thrust.engineEnable_soundGroup; t.engineIdle_soundGroup = thrust.engineIdle_soundGroup; t.engineDisable_soundGroup = thrust.engineDisable_soundGroup;
+        });
+        quiet.Enable(true, false);
+        quiet.Disable();
+        Host.Frame();
+        Assert.False(quiet.accumulator.activeSelf);
         NoExceptions();
     }
 
