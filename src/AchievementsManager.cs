@@ -205,7 +205,7 @@ public class AchievementsManager : MonoBehaviour
     public void ToUnlock_Eventually(int achievement_index) {
 
         //Check if achievement isn't already unlocked and has a worldLog associated
-        if (!achievements[achievement_index].IsUnlocked() && achievements[achievement_index].associated_worldLog != null) {
+        if (!achievements[achievement_index].IsUnlocked() && !achievements_toBeUnlocked.Contains(achievement_index) && achievements[achievement_index].associated_worldLog != null) {
 
             //Pseudo-queuing it
             achievements_toBeUnlocked.Enqueue(achievement_index);
@@ -273,7 +273,7 @@ public class AchievementsManager : MonoBehaviour
             achievement_toBeUnlocked.Unlock();
             unlocked_achievements.Add(achievement_toBeUnlocked);
 
-            if(unlocked_achievements.Count == achievements.Count) {
+            if(unlocked_achievements.Count == achievements.Count - 1) { //all but this all-achievements one
                 achievement28_allAchievementsUnlocked = true;
             }
         }
@@ -363,7 +363,8 @@ public class AchievementsManager : MonoBehaviour
             }
 
             timeFreezeCancelled = false;
-            timeFreeze.enabled = true;
+            if (timeFreeze)
+                timeFreeze.enabled = true;
         }
     }
 
@@ -390,6 +391,8 @@ public class AchievementsManager : MonoBehaviour
     public void Reset_CounterVariables_OnFirstLevelRestart() { //Resets all achievement-keeping variables ON A FIRST RESTART! (= not achievement-related)
 
         general_enemiesKilled = 0;
+
+        achievement0_crusherIsKilled_count = 0;
 
         achievement24_absorbedGunnerProviders = 0;
         absorbedGunners.Clear();
@@ -424,6 +427,8 @@ public class AchievementsManager : MonoBehaviour
     public void Reset_CounterVariables_OnNotFirstLevelRestart() { //Resets all achievement-keeping variables BUT CERTAIN ON A NOT FIRST RESTART! (= not achievement-related)
 
         general_enemiesKilled = 0;
+
+        achievement0_crusherIsKilled_count = 0;
 
         achievement10_popcornsKilled = 0;
 
@@ -519,7 +524,7 @@ public class AchievementsManager : MonoBehaviour
 
     public void Achievement6_Level_5_Finished(LevelStartEndTriggerer.AchievementTriggered_Boolean currentAchievementWasTriggered) {
 
-        if (!achievements[7].IsUnlocked()) {
+        if (!achievements[6].IsUnlocked()) {
             currentAchievementWasTriggered.achievementTriggered = true;
         }
 

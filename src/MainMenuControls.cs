@@ -265,7 +265,7 @@ public class MainMenuControls : MonoBehaviour
     		{
 		    	if(InputBundle.GetKeyDown(KeyCodeBundles.Up) || InputBundle.GetKeyDown(KeyCodeBundles.Fire))
 				{
-					if(logsControl_idle.activeInHierarchy && !launchControl_hover.activeInHierarchy)
+					if(launchControl_idle.activeInHierarchy && !launchControl_hover.activeInHierarchy)
 					{
 						launchControl_idle.SetActive(false);
 						launchControl_hover.SetActive(true);

@@ -411,6 +411,7 @@ public class OptionsScreen : MonoBehaviour
                 if (selectedScreenMultiplier > graphicsManager.allowedScreenMultipliers[graphicsManager.allowedScreenMultipliers.Count - 1])
                 {
                     selectedScreenMultiplier = graphicsManager.allowedScreenMultipliers[graphicsManager.allowedScreenMultipliers.Count - 1];
+                    optionsUserPreferences_copy.screenMultiplier = selectedScreenMultiplier;
                 }
 
                 screenSize_inputText.text = selectedScreenMultiplier.ToString();

@@ -216,7 +216,8 @@ public class QuitButton : MonoBehaviour
 			
 		timeScaleIndependentInvoke_variable = 0;
 		DOTween.To(()=> timeScaleIndependentInvoke_variable, x=> timeScaleIndependentInvoke_variable = x,1,showLevelQuitRecap_delay).OnStepComplete(ShowLevelQuitRecap).SetUpdate(true);
-		DOTween.To(()=> MasterAudio.MasterVolumeLevel, x=> MasterAudio.MasterVolumeLevel = x, 0, fadeToBlack_variableTweener.duration).SetEase(fadeToBlack_variableTweener.easeType).SetUpdate(true);
+		if (fadeToBlack_variableTweener != null)
+			DOTween.To(()=> MasterAudio.MasterVolumeLevel, x=> MasterAudio.MasterVolumeLevel = x, 0, fadeToBlack_variableTweener.duration).SetEase(fadeToBlack_variableTweener.easeType).SetUpdate(true);
 		pauseGame.HideBars();
 		pauseGame.HidePauseText();
 		scorePointsAccumulator.RegisterHighScore();

@@ -81,7 +81,7 @@ public class RestartMode : MonoBehaviour
             if (musicManager_enableFastForwarding && update_musicProperties && fadeCamera.gameObject.activeInHierarchy && musicManager.currentMusic_soundState != null)
             {
                 float destinationPitch = (1 - musicManager_fastForwardPitch) * fadeCamera.Offset + musicManager_fastForwardPitch;
-                float destinationVolume = fadeCamera.Offset * optionsUserPreferences.bgmVolume;
+                float destinationVolume = fadeCamera.Offset * (optionsUserPreferences != null ? optionsUserPreferences.bgmVolume : 1f);
 
                 musicManager.currentMusic_soundState.ActingVariation.VarAudio.pitch = destinationPitch;
                 musicManager.currentMusic_soundState.ActingVariation.VarAudio.volume = destinationVolume;

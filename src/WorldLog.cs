@@ -350,7 +350,7 @@ public class WorldLog : MonoBehaviour
 
 			if(entryContent_pressingDown == true)
 			{
-				if(entryContent_instance.transform.localPosition.y < entryContent_scroll_imageHeight_Down * entryContent_scroll_image_pixelToHeight + (entryContent_texts[0].entryContent_text.preferredHeight * entryContent_scroll_text_pixelToHeight) - entryContent_scroll_heightThreshold + worldLogEntriesManager.entries[strip_entry_index].custom_scrollingExtraBottomSpace)
+				if(entryContent_instance.transform.localPosition.y < entryContent_scroll_imageHeight_Down * entryContent_scroll_image_pixelToHeight + ((lastEntry ? entryContent_texts_alternative : entryContent_texts)[0].entryContent_text.preferredHeight * entryContent_scroll_text_pixelToHeight) - entryContent_scroll_heightThreshold + worldLogEntriesManager.entries[strip_entry_index].custom_scrollingExtraBottomSpace)
 				{
 					entryContent_scrollProgress = entryContent_scrollSpeed * Time.deltaTime;
 				}
@@ -749,6 +749,9 @@ public class WorldLog : MonoBehaviour
 		{
 			entryContent_text_nonColored_alternative.entryContent_text.gameObject.SetActive(false);
 		}
+		// The faded copy is shown at full opacity the next time.
+		Text nonColoredText = (lastEntry ? entryContent_text_nonColored_alternative : entryContent_text_nonColored).entryContent_text;
+		nonColoredText.color = new Color(nonColoredText.color.r, nonColoredText.color.g, nonColoredText.color.b, 1f);
 		Strip_AllowInput(true);
 		entryDescription_pressZ_pressed = false;
 		entryContent_textScroller.transform.localPosition = Vector3.zero;

@@ -51,6 +51,8 @@ public class WorldLogEntry : MonoBehaviour
             text_nonColored = text_nonColored.Replace("*}", string.Empty);
             text_nonColored = text_nonColored.Replace("<i>", string.Empty);
             text_nonColored = text_nonColored.Replace("</i>", string.Empty);
+            text_nonColored = text_nonColored.Replace("[*", string.Empty);
+            text_nonColored = text_nonColored.Replace("*]", string.Empty);
 
 
 
@@ -66,6 +68,8 @@ public class WorldLogEntry : MonoBehaviour
         {
             text_nonColored = text.Replace("{*", string.Empty);
             text_nonColored = text_nonColored.Replace("*}", string.Empty);
+            text_nonColored = text_nonColored.Replace("[*", string.Empty);
+            text_nonColored = text_nonColored.Replace("*]", string.Empty);
 
             //to remove italic formatting when selecting no colors
             text_nonColored = text_nonColored.Replace("<i>", string.Empty);
@@ -77,6 +81,8 @@ public class WorldLogEntry : MonoBehaviour
 
             text = text.Replace("{*", string.Empty);
             text = text.Replace("*}", string.Empty);
+            text = text.Replace("[*", string.Empty);
+            text = text.Replace("*]", string.Empty);
         }
 	}
 }

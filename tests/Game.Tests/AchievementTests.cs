@@ -101,6 +101,7 @@ public class AchievementTests : EngineTest
         manager.Achievement9_ResetTrap();
         manager.Achievement9_TriggerAchievement_IfNotTrapped();
         times(94, () => manager.Achievement10_PopcornKilled(crusher));
+        manager.Achievement10_PopcornKilled(crusher); // past the count while it is still queued
         times(86, manager.Achievement11_PopcornKilled);
         times(60, manager.Achievement12_PopcornKilled);
         times(101, manager.Achievement13_PopcornKilled);
@@ -122,10 +123,17 @@ public class AchievementTests : EngineTest
         manager.Achievement26_CheckLoadingFailure();
         Host.Run(9f);
         for (int i = 0; i <= 26; i++) Assert.True(Unlocked(i), "achievement " + i);
+        Assert.Single(Host.Logs.FindAll(l => l == "achievement_unlocked: 10"));
         Assert.Equal(0, PlayerPrefs.GetInt("Achievement6_EndGame_Queued"));
         manager.Achievement28_CheckIfAllAchievementsUnlocked();
         Settle();
         Assert.False(Unlocked(28));
+        // With every other one unlocked, the last rule unlocks the all-achievements one.
+        manager.ToUnlock_Eventually(27);
+        Settle();
+        manager.Achievement28_CheckIfAllAchievementsUnlocked();
+        Settle();
+        Assert.True(Unlocked(28));
         NoExceptions();
     }
 
@@ -169,7 +177,10 @@ public class AchievementTests : EngineTest
     public void O3_TheWorldLogIsBrowsedAndItsUnlockedEntriesRead()
     {
         WorldLogWorld();
+        PlayerPrefs.SetInt("Achievement2_Unlocked", 1);
+        GameObject.Find("WorldLogEntriesManager").GetComponent<WorldLogEntriesManager>().entries[2].text = new string('\n', 99);
         WorldLog log = UnityEngine.Object.Instantiate(WorldLogPrefab()).GetComponent<WorldLog>();
+        log.entryContent_scroll_text_pixelToHeight = 0.01f;
         int lockedPresses = 0, refusals = 0;
         log.onPressLockedEntry_event.AddListener(() => lockedPresses++);
         log.onStripMovementPrevention_event.AddListener(() => refusals++);
@@ -226,11 +237,23 @@ public class AchievementTests : EngineTest
         Assert.True(opened.localPosition.y <= 0f);
         Host.Press(KeyCode.Escape);
         Host.Frame();
-        Assert.Equal("A link and [*more*].", GameObject.Find("WorldLog_Text_Accumulator/NonColored").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("A link and more.", GameObject.Find("WorldLog_Text_Accumulator/NonColored").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Equal("", text.text);
         Host.Run(0.5f);
         Assert.True(opened == null);
         Assert.True(GameObject.Find("UI Camera NoEffects").GetComponent<AlpacaSound.RetroPixel>().enabled == false);
+
+        // The last entry is read from the other text list, and scrolls as far as its own text.
+        Tap(KeyCode.RightArrow);
+        Host.Run(0.3f);
+        Tap(KeyCode.RightArrow);
+        Host.Run(0.3f);
+        Tap(KeyCode.Z);
+        Host.Run(0.6f);
+        Transform last = log.entryContent_accumulator.transform.GetChild(0);
+        Host.Press(KeyCode.DownArrow);
+        Host.Run(1f);
+        Assert.InRange(last.localPosition.y, 4.5f, 5.5f);
         NoExceptions();
     }
 }

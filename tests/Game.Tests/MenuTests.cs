@@ -191,7 +191,6 @@ public class MenuTests : EngineTest
             q.quitBG_shaker = Spawn<Shaker>("QuitBackground", b => { b.gameObject.AddComponent<SpriteRenderer>(); b.gameObject.AddComponent<ColorGradientTween>().launch = false; });
             q.progressBarStartTween_duration = 0.3f; q.progressBarStartTween_easeType = Ease.Linear;
             q.quitDelay = 0.2f; q.showLevelQuitRecap_delay = 0.3f;
-            q.fadeToBlack_variableTweener = Variable("FadeToBlack");
             q.masterMixer_fadeOutLevelTransition = Transition("LevelQuit");
             q.levelQuitRecap_GO = new GameObject("LevelQuitRecapScreen");
             q.levelQuitRecap_GO.SetActive(false);
@@ -218,7 +217,8 @@ public class MenuTests : EngineTest
         Assert.Equal(1f, MasterAudio.MasterVolumeLevel, 3);
         Assert.Equal(0f, pause.quitButton.transform.localPosition.y, 3);
 
-        // Paused again, Down held fills the bar and quits to the recap with the score registered.
+        // Paused again, Down held fills the bar and quits to the recap with the score registered
+        // (the optional fade to black is left unassigned).
         GameObject.Find("ScoreSucker").GetComponent<ScorePointsAccumulator>().IncrementScore(null);
         Tap(KeyCode.Escape);
         Host.Run(0.3f);
@@ -561,6 +561,14 @@ public class RestartModeTests : EngineTest
         Assert.True(ship.GetComponent<Collider2D>().enabled && ship.GetComponent<MovementModule>().enabled && flow.playerGunners.activeSelf);
         Host.Run(0.3f);
         Assert.Equal(0f, flow.restartMode_fadeFromBlackTween.GetComponent<Colorful.LoFiPalette>().Amount, 3);
+
+        // Forced in a scene without a level loader, the music follows the fade at full volume.
+        Host.Run(2f);
+        Object.DestroyImmediate(GameObject.Find("LevelLoader"));
+        fade.Offset = 0.25f;
+        Spawn<RestartMode>("ForcedRestartMode", r => { r.forceRestartMode = true; r.firstEnemySpawner = spawner; r.levelStartEndTriggerer = flow; r.fadeCamera = fade; r.musicManager = music; });
+        Host.Frame();
+        Assert.Equal(0.25f, musicSource.volume);
         NoExceptions();
     }
 }
