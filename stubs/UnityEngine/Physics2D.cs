@@ -333,10 +333,9 @@ namespace UnityEngine
         // As in Unity, a collision that ends has no contact points.
         static Collision2D MakeCollision(Collider2D self, Collider2D other, bool touching)
         {
-            if (!touching) return new Collision2D { collider = other, otherCollider = self, contacts = new ContactPoint2D[0] };
             Vector2 point = other.destroyed || self.destroyed ? Vector2.zero : self.ClosestPoint(other.Center);
             Vector2 normal = self.destroyed || other.destroyed ? Vector2.zero : (self.Center - other.Center).normalized;
-            return new Collision2D { collider = other, otherCollider = self, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
+            return new Collision2D { collider = other, otherCollider = self, contacts = touching ? new[] { new ContactPoint2D { point = point, normal = normal } } : new ContactPoint2D[0] };
         }
 
         // On the collider's object and, where it differs, on its Rigidbody2D's object.
