@@ -149,10 +149,14 @@ public class PlayerEngineThrust : MonoBehaviour {
                     // saves the volume that FadeInEngineIdleSound restores; a fade-out that follows
                     // another keeps the louder volume saved before.
                     engineIdleSound_initialVolume = Mathf.Max(engineIdleSound_initialVolume, engineIdle_SoundState.ActingVariation.VarAudio.volume);
-                    // Only this fade-out also lowers pitch to zero over the same time.
-                    engineIdle_SoundState.ActingVariation.VarAudio.DOPitch(0,engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear);
+                    // Only this fade-out also lowers pitch to zero over the same time; the pitch
+                    // is put back once the sound is silent, so a resumed sound plays at its own
+                    // pitch.
+                    AudioSource idleSource = engineIdle_SoundState.ActingVariation.VarAudio;
+                    float idlePitch = idleSource.pitch;
+                    idleSource.DOPitch(0,engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear).OnComplete(() => idleSource.pitch = idlePitch);
                     // The variation is paused rather than stopped, so PlayEngineIdleSound can
-                    // resume it by toggling.
+                    // resume it.
                     Invoke("PauseEngineIdleSound", engineDisable_idleSoundFadeOutDuration);
                 }
             }
@@ -177,11 +181,13 @@ public class PlayerEngineThrust : MonoBehaviour {
     {
         if (engineIdle_soundGroup)
         {
-            // When a result is stored, the variation is toggled, so a call made while it is
-            // playing pauses it. Only when nothing is stored does the group start fresh.
+            // When a result is stored, a paused variation is resumed and its fades are toggled,
+            // so a call made during a fade pauses the fade. Only when nothing is stored does the
+            // group start fresh.
             if (engineIdle_SoundState != null)
             {
                 //Resume if Paused - for now, simplyply toggle
+                engineIdle_SoundState.ActingVariation.VarAudio.UnPause();
                 engineIdle_SoundState.ActingVariation.VarAudio.DOTogglePause();
             }
             else

@@ -303,6 +303,12 @@ public class PlayerTests : EngineTest
         Host.Run(0.3f);
         Assert.False(idle.isPlaying);
         Assert.Equal(0f, idle.volume);
+        // Resumed and faded in, the idle sound plays at its own pitch again.
+        thrust.PlayEngineIdleSound();
+        thrust.FadeInEngineIdleSound();
+        Host.Run(0.6f);
+        Assert.True(idle.isPlaying);
+        Assert.Equal(new[] { 1f, 1f }, new[] { idle.volume, idle.pitch });
 
         // Moving right, stopping and turning left tilts the ship, which then turns back to 90.
         Host.SetAxis("Horizontal", 1f);
