@@ -71,23 +71,23 @@ public class PlayerCollisionSystem : MonoBehaviour
     {
         if (isFlashing)
         {
-            spriteFlash.FlashByDorrorel(1.0f); //On being flashed flashAmount goes from 1 to 0 over time.
+            spriteFlash.FlashByAmount(1.0f); //On being flashed flashAmount goes from 1 to 0 over time.
 
             //This will help to flash multiple (no.of different objects) sprites renderer and materials.
             for(int i = 0; i < extra_spriteFlashes.Count; i++)
             {
-                extra_spriteFlashes[i].FlashByDorrorel(1.0f);
+                extra_spriteFlashes[i].FlashByAmount(1.0f);
             }                                
         }
 
         if(!isFlashing && resetColor == false)
         {
-            spriteFlash.FlashByDorrorel(0.0f);
+            spriteFlash.FlashByAmount(0.0f);
 
             //This will help to return to their original (no.of different objects) sprites renderer and materials.
             for (int i = 0; i < extra_spriteFlashes.Count; i++)
             {
-                extra_spriteFlashes[i].FlashByDorrorel(0.0f);
+                extra_spriteFlashes[i].FlashByAmount(0.0f);
             }
 
             resetColor = true;

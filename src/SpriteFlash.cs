@@ -49,13 +49,13 @@ public class SpriteFlash : MonoBehaviour {
 	{
 		if(flashNow)
 		{
-			FlashByDorrorel(1f);
+			FlashByAmount(1f);
 
 			returnedBackToNormalColor=false;
 		}
 		else if(!returnedBackToNormalColor)
 		{
-			FlashByDorrorel(0f);
+			FlashByAmount(0f);
 
 			returnedBackToNormalColor=true;
 		}
@@ -68,17 +68,17 @@ public class SpriteFlash : MonoBehaviour {
 		}
 	}
 
-	public void FlashByDorrorel(float dorrorel)
+	public void FlashByAmount(float flashAmount)
 	{
 		if(gameObject.activeInHierarchy)
 		{
-			flashVersionSpriteRenderer.color=new Color(flashColor.r,flashColor.g,flashColor.b,flashColor.a*dorrorel);
+			flashVersionSpriteRenderer.color=new Color(flashColor.r,flashColor.g,flashColor.b,flashColor.a*flashAmount);
 		}
 	}
 
-	void FlashByDorrorel_withoutTestingGameObjectAvailability(float dorrorel)
+	void FlashByAmount_withoutTestingGameObjectAvailability(float flashAmount)
 	{
-		flashVersionSpriteRenderer.color=new Color(flashColor.r,flashColor.g,flashColor.b,flashColor.a*dorrorel);
+		flashVersionSpriteRenderer.color=new Color(flashColor.r,flashColor.g,flashColor.b,flashColor.a*flashAmount);
 	}
 
 	public void FlashByAssigningColor(Color color)
@@ -103,7 +103,7 @@ public class SpriteFlash : MonoBehaviour {
 	{
 		if(disableFlashOnDisable)
 		{
-			FlashByDorrorel_withoutTestingGameObjectAvailability(0f);
+			FlashByAmount_withoutTestingGameObjectAvailability(0f);
 		}
 	}
 }

@@ -354,7 +354,7 @@ public class EffectsTests : EngineTest
         SpriteFlash flash = Spawn<SpriteFlash>("Flashing", f => { f.gameObject.AddComponent<SpriteRenderer>().sprite = sprite; f.flashColor = new Color(1f, 1f, 1f, 0.8f); f.animated = true; });
         SpriteRenderer flashed = flash.GetFlashVersionSpriteRenderer();
         Assert.Equal("GUI/Text Shader", flashed.material.shader.name);
-        flash.FlashByDorrorel(0.5f);
+        flash.FlashByAmount(0.5f);
         Assert.Equal(0.4f, flashed.color.a, 4);
         flash.flashNow = true;
         flash.GetComponent<SpriteRenderer>().sprite = other;
