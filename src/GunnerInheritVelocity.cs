@@ -65,8 +65,7 @@ public class GunnerInheritVelocity : MonoBehaviour
 
         for (int i = 0; i < targetGunner.ejectorSlots.Count; i++)
         {
-            float max_propulsion_angle = maxPropulsionAngles[i];
-            targetGunner.ejectorSlots[i].propulsionAngle = (max_propulsion_angle * interpolation);
+            targetGunner.ejectorSlots[i].propulsionAngle = maxPropulsionAngles[i] * interpolation;
         }
         lastTargetVelocity = velocity;
         lastPosition = targetTransform.position;

@@ -77,7 +77,7 @@ public class MovementModule : MonoBehaviour {
         //Move the character
         Vector2 movement = movementInterpolationVector * movementSpeed * Time.fixedDeltaTime;
 
-        selfRigidbody.MovePosition((Vector2)selfRigidbody.position + movement);
+        selfRigidbody.MovePosition(selfRigidbody.position + movement);
     }
 
     public float GetHorizontalAxis()

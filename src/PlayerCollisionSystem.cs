@@ -17,7 +17,7 @@ public class PlayerCollisionSystem : MonoBehaviour
     PauseGame pauseGame;
     Shaker camerasShaker;
     PlayerHealthSystem playerHealthSystem;
-    Invincibility invincibilty;
+    Invincibility invincibility;
     RippleEffect rippleEffect;
     CameraEffectsTriggerer cameraEffectsTriggerer;
 
@@ -55,7 +55,7 @@ public class PlayerCollisionSystem : MonoBehaviour
         camerasShaker = GameObject.Find("CamerasShaker").GetComponent<Shaker>();
 
         playerHealthSystem = GetComponent<PlayerHealthSystem>();
-        invincibilty = GetComponent<Invincibility>();
+        invincibility = GetComponent<Invincibility>();
 
         pauseGame = GameObject.Find("PauseGame").GetComponent<PauseGame>();
 
@@ -96,7 +96,7 @@ public class PlayerCollisionSystem : MonoBehaviour
 
     public void Hit(float damage, GameObject hitter, string collisionSoundGroupName = "")
     {
-        if (damage > 0.0f && invincibilty.invincible == false)
+        if (damage > 0.0f && invincibility.invincible == false)
         {
             playerHealthSystem.AlterHealth(-damage);
 
@@ -142,7 +142,7 @@ public class PlayerCollisionSystem : MonoBehaviour
 
             camerasShaker.ShakeOrder(shakeIntensity, shakeTime);
 
-            invincibilty.Enable();
+            invincibility.Enable();
 
             if(collisionSoundGroupName != string.Empty)
             {

@@ -36,7 +36,7 @@ public class PlayerEngineThrust : MonoBehaviour {
     public GameObject engineDisable_soundGroup;
 
     private PlaySoundResult engineIdle_SoundState;
-    private Tweener endineIdleSoundFade_tweener;
+    private Tweener engineIdleSoundFade_tweener;
     private float engineIdleSound_initialVolume;
 
     public float engineDisable_idleSoundFadeOutDuration = 1.5f;
@@ -143,8 +143,8 @@ public class PlayerEngineThrust : MonoBehaviour {
                 {
                     // The earlier fade is killed first so that two volume tweens never drive the
                     // same source.
-                    endineIdleSoundFade_tweener.Kill();
-                    endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear);
+                    engineIdleSoundFade_tweener.Kill();
+                    engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear);
                     // This is read right after the fade is created, before it has advanced, so it
                     // saves the volume that FadeInEngineIdleSound restores; a fade-out that follows
                     // another keeps the louder volume saved before.
@@ -211,8 +211,8 @@ public class PlayerEngineThrust : MonoBehaviour {
                 fadeoutDurationFinal = engineDisable_idleSoundFadeOutDuration;
             }
 
-            endineIdleSoundFade_tweener.Kill();
-            endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, fadeoutDurationFinal).SetEase(Ease.Linear);
+            engineIdleSoundFade_tweener.Kill();
+            engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, fadeoutDurationFinal).SetEase(Ease.Linear);
             engineIdleSound_initialVolume = Mathf.Max(engineIdleSound_initialVolume, engineIdle_SoundState.ActingVariation.VarAudio.volume);
 
             Invoke("PauseEngineIdleSound", fadeoutDurationFinal);
@@ -238,17 +238,17 @@ public class PlayerEngineThrust : MonoBehaviour {
                 fadeoutDurationFinal = engineDisable_idleSoundFadeOutDuration;
             }
 
-            endineIdleSoundFade_tweener.Kill();
-            endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, fadeoutDurationFinal).SetEase(Ease.Linear);
+            engineIdleSoundFade_tweener.Kill();
+            engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0, fadeoutDurationFinal).SetEase(Ease.Linear);
             engineIdleSound_initialVolume = Mathf.Max(engineIdleSound_initialVolume, engineIdle_SoundState.ActingVariation.VarAudio.volume);
         }
     }
 
     public void FadeInEngineIdleSound()
     {
-        endineIdleSoundFade_tweener.Kill();
+        engineIdleSoundFade_tweener.Kill();
         // Fades back to the volume saved by the last fade-out, always over
         // engineDisable_idleSoundFadeOutDuration.
-        endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(engineIdleSound_initialVolume, engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear);
+        engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(engineIdleSound_initialVolume, engineDisable_idleSoundFadeOutDuration).SetEase(Ease.Linear);
     }
 }

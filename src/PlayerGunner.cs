@@ -204,10 +204,10 @@ public class PlayerGunner : MonoBehaviour
                 // first shot scenario
                 if (BeganShooting(ShootState.RequestingShoot))
                 {
-                    ProjectileIdentifier newtProjectileIdentifier = FireProjectile(ejectorSlots[i],
+                    ProjectileIdentifier newProjectileIdentifier = FireProjectile(ejectorSlots[i],
                     i == dominatingProjectileIndex).GetComponent<ProjectileIdentifier>();
 
-                    PlayFireSound(newtProjectileIdentifier, i == dominatingProjectileIndex, 1.0f);
+                    PlayFireSound(newProjectileIdentifier, i == dominatingProjectileIndex, 1.0f);
 
                     hasShotBullet = true;
 
@@ -227,10 +227,10 @@ public class PlayerGunner : MonoBehaviour
                 if (ejectorSlots[i].timeSinceLastProjectile >= ejectorSlots[i].projectilePeriod)
                 {
                     // spawn a projectile and play a sound
-                    ProjectileIdentifier newtProjectileIdentifier = FireProjectile(ejectorSlots[i],
+                    ProjectileIdentifier newProjectileIdentifier = FireProjectile(ejectorSlots[i],
                         i == dominatingProjectileIndex).GetComponent<ProjectileIdentifier>();
 
-                    PlayFireSound(newtProjectileIdentifier, i == dominatingProjectileIndex, 1.0f);
+                    PlayFireSound(newProjectileIdentifier, i == dominatingProjectileIndex, 1.0f);
                     ejectorSlots[i].timeSinceLastProjectile -= ejectorSlots[i].projectilePeriod;
 
                     // enable the increased movement speed when firing
@@ -367,12 +367,10 @@ public class PlayerGunner : MonoBehaviour
                 HelperFunctions.DegToRad(visualPropulsionAngle)) * instanceProjectileIdentifier.speed,
                 Mathf.Sin(HelperFunctions.DegToRad(visualPropulsionAngle)) * instanceProjectileIdentifier.speed);
 
-            Vector2 instanceBulletCtrl_velocity = propulsionDirection;
-
             instanceBulletCtrl.SetPower(instanceProjectileIdentifier.power);
-            instanceBulletCtrl.SetSpeed(instanceBulletCtrl_velocity.magnitude);
+            instanceBulletCtrl.SetSpeed(propulsionDirection.magnitude);
             instanceBulletCtrl.SetPropulsionAngle(HelperFunctions.RadToDeg(
-                Mathf.Atan2(instanceBulletCtrl_velocity.y, instanceBulletCtrl_velocity.x)));
+                Mathf.Atan2(propulsionDirection.y, propulsionDirection.x)));
             instanceBulletCtrl.SetSender(this.gameObject);
 
             instanceBulletCtrl.SetLifeSpan(instanceProjectileIdentifier.lifeSpan);

@@ -38,11 +38,11 @@ public class SoundPlayer : MonoBehaviour
         {
             if (pitch == -1)
             {
-                currentSoundState = MasterAudio.PlaySound(soundGroupName.ToString(), volume);
+                currentSoundState = MasterAudio.PlaySound(soundGroupName, volume);
             }
             else
             {
-                currentSoundState = MasterAudio.PlaySound(soundGroupName.ToString(), volume, pitch);
+                currentSoundState = MasterAudio.PlaySound(soundGroupName, volume, pitch);
             }
         }
     }
@@ -64,11 +64,11 @@ public class SoundPlayer : MonoBehaviour
         {
             if (pitch == -1)
             {
-                MasterAudio.PlaySound(soundGroupName.ToString(), volume);
+                MasterAudio.PlaySound(soundGroupName, volume);
             }
             else
             {
-                MasterAudio.PlaySound(soundGroupName.ToString(), volume, pitch);
+                MasterAudio.PlaySound(soundGroupName, volume, pitch);
             }
         }
     }
@@ -77,7 +77,7 @@ public class SoundPlayer : MonoBehaviour
     {
         if (soundGroupName != string.Empty)
         {
-            MasterAudio.PauseSoundGroup(soundGroupName.ToString());
+            MasterAudio.PauseSoundGroup(soundGroupName);
         }
     }
 
@@ -85,7 +85,7 @@ public class SoundPlayer : MonoBehaviour
     {
         if (soundGroupName != string.Empty)
         {
-            currentSoundState = MasterAudio.PlaySound(soundGroupName.ToString(), 1);
+            currentSoundState = MasterAudio.PlaySound(soundGroupName, 1);
             if (currentSoundState == null || currentSoundState.ActingVariation == null)
             {
                 return;
