@@ -41,16 +41,16 @@ public class ChangeColorBasedOnHealth : MonoBehaviour {
             health = enemyHealthSystem.health;
 
             float imageOf = HelperFunctions.ImageOf(health, new Vector2(0, 1), new Vector2(maxHealth, 0));
-            Color oldColor = colorGradient.Evaluate(imageOf);
+            Color gradientColor = colorGradient.Evaluate(imageOf);
 
             if (ignoreGradientAlpha)
             {
-                selfSpriteRenderer.color = new Color(oldColor.r, oldColor.g, oldColor.b, selfSpriteRenderer.color.a);
+                selfSpriteRenderer.color = new Color(gradientColor.r, gradientColor.g, gradientColor.b, selfSpriteRenderer.color.a);
 
             }
             else
             {
-                selfSpriteRenderer.color = oldColor;
+                selfSpriteRenderer.color = gradientColor;
             }
         }
     }

@@ -63,8 +63,8 @@ public class Kick : MonoBehaviour {
 		else {
 			// The mean of local x and y scale is mapped through HelperFunctions.ImageOf between
 			// (scaleOnMinKick, velocityMin) and (scaleOnMaxKick, velocityMax).
-			float distanceFromCenterOutOne = (transform.localScale.x + transform.localScale.y) / 2.0f;
-			velocity = HelperFunctions.ImageOf (distanceFromCenterOutOne, new Vector2 (scaleOnMinKick, velocityMin), new Vector2 (scaleOnMaxKick, velocityMax), true, velocityMax, true, velocityMin); }
+			float meanScale = (transform.localScale.x + transform.localScale.y) / 2.0f;
+			velocity = HelperFunctions.ImageOf (meanScale, new Vector2 (scaleOnMinKick, velocityMin), new Vector2 (scaleOnMaxKick, velocityMax), true, velocityMax, true, velocityMin); }
 
 		selfRigidbody.velocity = new Vector2 (Mathf.Cos (HelperFunctions.DegToRad (angle)) * velocity, Mathf.Sin (HelperFunctions.DegToRad (angle)) * velocity);
 

@@ -13,10 +13,10 @@ public class OffscreenDestroyer : MonoBehaviour
         {
             returnedCollider.gameObject.layer = LayerMask.NameToLayer("OffscreenCollisionOnly");
            
-			TwoFramesRay t = returnedCollider.GetComponent<TwoFramesRay> ();
-			if (t)
+			TwoFramesRay twoFramesRay = returnedCollider.GetComponent<TwoFramesRay> ();
+			if (twoFramesRay)
 			{
-				t.enabled = false;
+				twoFramesRay.enabled = false;
 			}
             allowEnablingCollision = true;
         }
@@ -24,20 +24,20 @@ public class OffscreenDestroyer : MonoBehaviour
 			returnedCollider.tag == "GunnerProvider" ||
 			returnedCollider.tag == "GunnerProviderWrapper")
         {
-			OffscreenDestroyFlag O = returnedCollider.GetComponent<OffscreenDestroyFlag> ();
-			if (O)
+			OffscreenDestroyFlag offscreenDestroyFlag = returnedCollider.GetComponent<OffscreenDestroyFlag> ();
+			if (offscreenDestroyFlag)
 			{
-				O.SetOffscreen (true);
-				if(O.GetFlag())
+				offscreenDestroyFlag.SetOffscreen (true);
+				if(offscreenDestroyFlag.GetFlag())
 				{
-					EnemyDestroyer ED = returnedCollider.GetComponent<EnemyDestroyer>();
-					if(ED)
+					EnemyDestroyer enemyDestroyer = returnedCollider.GetComponent<EnemyDestroyer>();
+					if(enemyDestroyer)
 					{
-						ED.DestroySelfWithoutEffectsDelayed (O.offscreenDestructionDelay);
+						enemyDestroyer.DestroySelfWithoutEffectsDelayed (offscreenDestroyFlag.offscreenDestructionDelay);
 					}
 					else
 					{
-						Destroy (returnedCollider.gameObject, O.offscreenDestructionDelay);
+						Destroy (returnedCollider.gameObject, offscreenDestroyFlag.offscreenDestructionDelay);
 					}
 				}
 			}
@@ -54,15 +54,15 @@ public class OffscreenDestroyer : MonoBehaviour
 		//This is called when the returnedCollider exits the trigger area AND is enabled (not necessarily when something exits the TRIGGER area in THIS game object)
 		if (allowEnablingCollision) {
 			if (returnedCollider.tag == "PlayerBullet") {
-				TwoFramesRay t = returnedCollider.GetComponent<TwoFramesRay> ();
-				if (t) {
-					t.enabled = true;
+				TwoFramesRay twoFramesRay = returnedCollider.GetComponent<TwoFramesRay> ();
+				if (twoFramesRay) {
+					twoFramesRay.enabled = true;
 				}
 				returnedCollider.gameObject.layer = LayerMask.NameToLayer ("PlayerProjectiles");
 			} else if (returnedCollider.tag == "EnemyBullet") {
-				TwoFramesRay t = returnedCollider.GetComponent<TwoFramesRay> ();
-				if (t) {
-					t.enabled = true;
+				TwoFramesRay twoFramesRay = returnedCollider.GetComponent<TwoFramesRay> ();
+				if (twoFramesRay) {
+					twoFramesRay.enabled = true;
 				}
 				returnedCollider.gameObject.layer = LayerMask.NameToLayer ("EnemyProjectiles");
 			}

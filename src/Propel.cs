@@ -14,8 +14,8 @@ public class Propel : MonoBehaviour {
 	void OnCollisionEnter2D(Collision2D returnedCollision) {
 		// OR-ing in the layer bit leaves the mask unchanged only when that bit was already set.
 		if (layerMask == (layerMask | (1 << returnedCollision.gameObject.layer))) {
-			Rigidbody2D aux = returnedCollision.collider.GetComponent<Rigidbody2D> (); 
-			if (aux){
-				float rotationAngle = HelperFunctions.GetAngle(aux.velocity);
+			Rigidbody2D collidedRigidbody = returnedCollision.collider.GetComponent<Rigidbody2D> (); 
+			if (collidedRigidbody){
+				float rotationAngle = HelperFunctions.GetAngle(collidedRigidbody.velocity);
 				returnedCollision.collider.transform.eulerAngles = new Vector3 (returnedCollision.collider.transform.eulerAngles.x, returnedCollision.collider.transform.eulerAngles.y, rotationAngle); }}}
 	}
