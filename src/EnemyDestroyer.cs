@@ -190,7 +190,7 @@ public class EnemyDestroyer : MonoBehaviour
         {
             for (int i = 0; i < explosionsNumber; i++)
             {
-                Vector2 flyingExplosionOffset = explosionOffset + explosionsExtent * (Vector2)UnityEngine.Random.insideUnitCircle;
+                Vector2 flyingExplosionOffset = explosionOffset + explosionsExtent * UnityEngine.Random.insideUnitCircle;
                 temporaryObjectsCreator.Create(explosionPrefab, new Vector2(transform.position.x, transform.position.y) + flyingExplosionOffset, 0f, TemporaryObjectsCreator.DestructionMethod.EternalTime);
             }         
         }
@@ -405,7 +405,7 @@ public class EnemyDestroyer : MonoBehaviour
         {
             if (explode)
             {
-                Vector2 flyingExplosionOffset = explosionOffset + miniExplosionsExtent * (Vector2)UnityEngine.Random.insideUnitCircle;
+                Vector2 flyingExplosionOffset = explosionOffset + miniExplosionsExtent * UnityEngine.Random.insideUnitCircle;
                 temporaryObjectsCreator.Create(miniExplosionPrefab, new Vector2(transform.position.x, transform.position.y) + flyingExplosionOffset, 0f, TemporaryObjectsCreator.DestructionMethod.EternalTime);
             }
 

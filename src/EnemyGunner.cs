@@ -202,10 +202,9 @@ public class EnemyGunner : MonoBehaviour {
                 Mathf.Sin(HelperFunctions.DegToRad(propulsionAngle_radian)) * instanceProjectileIdentifier.speed
                 );
 
-            Vector2 tmpMagnitude = (velocity);
             instanceBulletController.SetPower(instanceProjectileIdentifier.power);
-            instanceBulletController.SetSpeed(tmpMagnitude.magnitude);
-            instanceBulletController.SetPropulsionAngle(HelperFunctions.RadToDeg(Mathf.Atan2(tmpMagnitude.y, tmpMagnitude.x)));
+            instanceBulletController.SetSpeed(velocity.magnitude);
+            instanceBulletController.SetPropulsionAngle(HelperFunctions.RadToDeg(Mathf.Atan2(velocity.y, velocity.x)));
             instanceBulletController.SetSender(gameObject);
             instanceBulletController.SetLifeSpan(instanceProjectileIdentifier.lifeSpan);
             instanceBulletController.SetPropulsionAngle(HelperFunctions.UnifyAngle(instanceBulletController.GetPropulsionAngle() + UnityEngine.Random.Range(-instanceProjectileIdentifier.imprecision, instanceProjectileIdentifier.imprecision)));

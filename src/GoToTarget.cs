@@ -24,12 +24,8 @@ public class GoToTarget : MonoBehaviour {
 
 		void LateUpdate () {
 			if (target) {
-				float PI = Mathf.PI;
-				float radToAngle = 180.0f / PI;
-				float angleToRad = PI / 180.0f;
-
 				/* Old velocity */
-				float oldVelocityAngle = Mathf.Atan2 (selfRigidbody.velocity.normalized.y, selfRigidbody.velocity.normalized.x) * radToAngle;
+				float oldVelocityAngle = Mathf.Atan2 (selfRigidbody.velocity.normalized.y, selfRigidbody.velocity.normalized.x) * Mathf.Rad2Deg;
 
 				// Atan2 returns -180 to 180, so adding 360 and taking the remainder maps it into 0
 				// to 360, e.g. -90 becomes 270.
@@ -38,7 +34,7 @@ public class GoToTarget : MonoBehaviour {
 
 				/* Perfect Angle */
 				Vector2 aimDirection = target.transform.position - transform.position;
-				float aimAngle = Mathf.Atan2 (aimDirection.y, aimDirection.x) * radToAngle;
+				float aimAngle = Mathf.Atan2 (aimDirection.y, aimDirection.x) * Mathf.Rad2Deg;
 
 				aimAngle += 360.0f;
 				aimAngle %= 360.0f;
@@ -49,7 +45,7 @@ public class GoToTarget : MonoBehaviour {
 				newVelocityAngle %= 360.0f;
 
 				/* New velocity */
-				Vector2 newVelocity = selfRigidbody.velocity.magnitude * new Vector2 (Mathf.Cos (newVelocityAngle * angleToRad), Mathf.Sin (newVelocityAngle * angleToRad));
+				Vector2 newVelocity = selfRigidbody.velocity.magnitude * new Vector2 (Mathf.Cos (newVelocityAngle * Mathf.Deg2Rad), Mathf.Sin (newVelocityAngle * Mathf.Deg2Rad));
 
 				selfRigidbody.velocity = newVelocity;}}
 

@@ -267,8 +267,7 @@ public class ProjectileCollisionSystem : MonoBehaviour
 		EnemyCollisionSystem enemyCollisionSystem = returnedCollider.GetComponent<EnemyCollisionSystem>();
 		EnemyHealthSystem enemyHealthSystem = returnedCollider.GetComponent<EnemyHealthSystem>();
 
-		bool immuneToBullets = enemyCollisionSystem.immuneToBullets;
-		if (!immuneToBullets)
+		if (!enemyCollisionSystem.immuneToBullets)
 		{
 			// Resistance is read before Hit, and only values below 1 bring the shake, push and
 			// sound. Health is read after Hit, so the shot that kills is the one that spawns the

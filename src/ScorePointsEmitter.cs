@@ -297,13 +297,13 @@ public class ScorePointsEmitter : MonoBehaviour {
 		// The multiplier is always 1, 2 or 3, so exactly one prefab is added and Count - 1 indexes
 		// it.
 		if (multiplier == 3) {
-			scorePointsGOs.Add (Instantiate (scorePoint_x3_prefab) as GameObject);
+			scorePointsGOs.Add (Instantiate (scorePoint_x3_prefab));
 		}
 		if (multiplier == 2) {
-			scorePointsGOs.Add (Instantiate (scorePoint_x2_prefab) as GameObject);
+			scorePointsGOs.Add (Instantiate (scorePoint_x2_prefab));
 		}
 		if (multiplier == 1) {
-			scorePointsGOs.Add (Instantiate (scorePoint_x1_prefab) as GameObject);
+			scorePointsGOs.Add (Instantiate (scorePoint_x1_prefab));
 		}
 		//Make it child of GO Accumulator
 		scorePointsGOs[scorePointsGOs.Count -1].transform.parent = scorePointsAccumulator_GO.transform;
