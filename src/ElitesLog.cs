@@ -593,9 +593,9 @@ public class ElitesLog : MonoBehaviour {
 					// Setting values for each entry.
 					elitesLog_listEntries[ i ].GetComponent<ElitesLogListEntry>()
 						.SetEntryValues( leaderboardManager.highscore_entries[ i ].rank.ToString(), leaderboardManager.highscore_entries[ i ].score.ToString(), leaderboardManager.highscore_entries[ i ].userName );
-					DelayedEvent de = elitesLog_listEntries[ i ].GetComponent<DelayedEvent>();
-					de.delay = elitesLog_listEntries_initialTimeDelay + ( i * elitesLog_listEntries_timeDelay );
-					de.Restart();
+					DelayedEvent delayedEvent = elitesLog_listEntries[ i ].GetComponent<DelayedEvent>();
+					delayedEvent.delay = elitesLog_listEntries_initialTimeDelay + ( i * elitesLog_listEntries_timeDelay );
+					delayedEvent.Restart();
 				} else { // This counter means if we have 99/100 and the last entry is populated - we don't want the rank of last entry to be 100.
 					someOneHasNotReachedTheMoonYet_counter--;
 				}
@@ -614,9 +614,9 @@ public class ElitesLog : MonoBehaviour {
 
 					// Setting values for each entry.
 					elitesLog_listEntries[ i ].GetComponent<ElitesLogListEntry>().SetEntryValues( ( i + 1 ).ToString(), string.Empty, string.Empty );
-					DelayedEvent de = elitesLog_listEntries[ i ].GetComponent<DelayedEvent>();
-					de.delay = elitesLog_listEntries_initialTimeDelay + ( i * elitesLog_listEntries_timeDelay );
-					de.Restart();
+					DelayedEvent delayedEvent = elitesLog_listEntries[ i ].GetComponent<DelayedEvent>();
+					delayedEvent.delay = elitesLog_listEntries_initialTimeDelay + ( i * elitesLog_listEntries_timeDelay );
+					delayedEvent.Restart();
 				}
 			}
 

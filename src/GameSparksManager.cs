@@ -42,7 +42,7 @@ public class GameSparksManager : MonoBehaviour {
 		}
 	}
 
-	private void OnAvailable (bool _true) {
+	private void OnAvailable (bool available) {
 		gameSparksAvailable = true;
 		Authenticate ();
 	}

@@ -72,7 +72,7 @@ public class GraphicsManager : MonoBehaviour {
 			}
 			else
 			{
-				Vector2 screenMulti = new Vector2(150.0f, 200.0f) * (float)PlayerPrefs.GetInt("Options_ScreenResolutionMultiplier", 3);
+				Vector2 screenMulti = HelperFunctions.GetNativeScreenSize(false) * PlayerPrefs.GetInt("Options_ScreenResolutionMultiplier", 3);
 				
 				for(int i = 0; i < cameras.Count; i++) {
 					
@@ -87,7 +87,7 @@ public class GraphicsManager : MonoBehaviour {
 	
 	private void ReadjustCameras_FromOptions ()
 	{
-		Vector2 screenMulti = new Vector2(150.0f, 200.0f) * (float)PlayerPrefs.GetInt("Options_ScreenResolutionMultiplier", 3);
+		Vector2 screenMulti = HelperFunctions.GetNativeScreenSize(false) * PlayerPrefs.GetInt("Options_ScreenResolutionMultiplier", 3);
 		
 		for(int i = 0; i < cameras.Count; i++) {
 			

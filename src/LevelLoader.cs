@@ -567,9 +567,7 @@ public class LevelLoader : MonoBehaviour
 
 
 
-        int currentLevelIndex_accumulator = currentLevel_index;
-
-        if (currentLevelIndex_accumulator == 0)
+        if (currentLevel_index == 0)
         {
             thisIsFirstLevelLoad = true;
 
@@ -586,7 +584,7 @@ public class LevelLoader : MonoBehaviour
             achievementsManager.Reset_CounterVariables_OnNotFirstLevelRestart();
         }
 
-        levelLoadingOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(playableLevels[currentLevelIndex_accumulator], UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        levelLoadingOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(playableLevels[currentLevel_index], UnityEngine.SceneManagement.LoadSceneMode.Additive);
     }
 
 

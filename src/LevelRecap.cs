@@ -233,7 +233,7 @@ public class LevelRecap : MonoBehaviour {
 
 
 	public void StartSpawningLogObjects () {
-		logObject_instantiatedPrefab = Instantiate (logObject_prefab) as GameObject;
+		logObject_instantiatedPrefab = Instantiate (logObject_prefab);
 		logObject_instantiatedPrefab.transform.parent = logObjects_accumulator.transform;
 		logObject_instantiatedPrefab.transform.localPosition = Vector3.zero;
 
@@ -250,7 +250,7 @@ public class LevelRecap : MonoBehaviour {
 
 
 	public void SpawnFinalLogObject () {
-		logObject_instantiatedPrefab = Instantiate (finalLogObject_prefab) as GameObject;
+		logObject_instantiatedPrefab = Instantiate (finalLogObject_prefab);
 		logObject_instantiatedPrefab.transform.parent = logObjects_accumulator.transform;
 		logObject_instantiatedPrefab.transform.localPosition = Vector3.zero;
 

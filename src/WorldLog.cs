@@ -521,7 +521,6 @@ public class WorldLog : MonoBehaviour
 		entryDescription_instance.transform.localScale = Vector3.one;
 		entryDescription_referencer = entryDescription_instance.GetComponent<WorldLogEntryDescriptionReferencer>();
 		entryDescription_referencer.title_textMesh.text = worldLogEntriesManager.entries[strip_entry_index].title;
-		entryDescription_referencer.title_textMesh.characterSize = entryDescription_referencer.title_textMesh.characterSize;
 
 		if(entryIsUnlocked == false)
 		{
