@@ -56,9 +56,9 @@ public class AtmosphereDustController : MonoBehaviour
     public void ResetDustPosition(DustInstanceController dustInstanceController)
     {
         /* Get the position of the reference position/velocity onto a Vector2 variable for ease of access. */
-        Vector2 dustVelocityGO = (Vector2)dustInstanceController.referenceVelocity;
+        Vector2 dustVelocity = (Vector2)dustInstanceController.referenceVelocity;
 
-        if (dustVelocityGO.magnitude != 0)
+        if (dustVelocity.magnitude != 0)
         {
             /* Generate a random position that is going to be on the general direction of the reference position/velocity. */
             /* Randomize an integer to decide on a side to spawn. */
@@ -69,7 +69,7 @@ public class AtmosphereDustController : MonoBehaviour
             }
 
             /* Get the angle of the reference velocity to understand where it is located. */
-            float controllerAngle = HelperFunctions.RadToDeg(Mathf.Atan2(dustVelocityGO.y, dustVelocityGO.x));
+            float controllerAngle = HelperFunctions.RadToDeg(Mathf.Atan2(dustVelocity.y, dustVelocity.x));
 
             /* Randomize an angle on the selected side. */
             float destinationAngle = HelperFunctions.UnifyAngle(controllerAngle + whichSide * Random.Range(excludedAngle, spawnAngleInterval));

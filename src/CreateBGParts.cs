@@ -56,7 +56,7 @@ public class CreateBGParts : MonoBehaviour {
 		Vector3 currentIteratorScale = new Vector3 (1, 1,1);
 		for (int x = 0; x < requestedPartsX; x++) {
 			for (int y = 0; y < requestedPartsY; y++) {
-				currentPart = Instantiate (BGPartPrefab) as GameObject;
+				currentPart = Instantiate (BGPartPrefab);
 				currentPart.transform.parent = accumulator.transform;
 				currentPart.transform.position = currentIteratorPos;
 				currentPart.transform.localEulerAngles = Vector3.zero;

@@ -18,6 +18,6 @@ public class SetRandomScale_Vect : MonoBehaviour
     {
         /* Increase/decrease the local scale of the game object according to the random value. */
         Vector3 randomScale = new Vector3(Random.Range(minScale.x, maxScale.x), Random.Range(minScale.y, maxScale.y), Random.Range(minScale.z, maxScale.z));
-        transform.localScale = new Vector3(randomScale.x, randomScale.y, randomScale.z);
+        transform.localScale = randomScale;
     }
 }
