@@ -71,7 +71,7 @@ public class RepeatedEvent : MonoBehaviour
 
         if (delayedEventsWithSound[index].sound_name != string.Empty)
         {
-            MasterAudio.PlaySoundAndForget(delayedEventsWithSound[index].sound_name.ToString(), 
+            MasterAudio.PlaySoundAndForget(delayedEventsWithSound[index].sound_name, 
                                            delayedEventsWithSound[index].sound_volume, 
                                            delayedEventsWithSound[index].sound_pitch);
         }

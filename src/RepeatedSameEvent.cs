@@ -69,7 +69,7 @@ public class RepeatedSameEvent : MonoBehaviour
 
         if (sound_name != string.Empty)
         {
-            MasterAudio.PlaySoundAndForget(sound_name.ToString(),
+            MasterAudio.PlaySoundAndForget(sound_name,
                                            sound_volume,
                                            sound_pitch);
         }
