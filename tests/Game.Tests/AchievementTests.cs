@@ -23,7 +23,7 @@ public class AchievementTests : EngineTest
     static void Settle() { Host.Run(3f); }
 
     [Fact]
-    public void O2_AnUnlockIsShownInSlowMotionAndGrayThenEverythingIsRestored()
+    public void AnUnlockIsShownInSlowMotionAndGrayThenEverythingIsRestored()
     {
         AchievementsManager manager = Manager(out GameObject ship);
         MusicManager music = GameObject.Find("MusicManager").GetComponent<MusicManager>();
@@ -62,7 +62,7 @@ public class AchievementTests : EngineTest
     }
 
     [Fact]
-    public void O2_EachRuleUnlocksItsAchievementAtItsCondition()
+    public void EachRuleUnlocksItsAchievementAtItsCondition()
     {
         AchievementsManager manager = Manager(out GameObject ship);
         manager.achievementNotification_timeScale = 1f;
@@ -138,7 +138,7 @@ public class AchievementTests : EngineTest
     }
 
     [Fact]
-    public void O2_AnUnsafeQuitIsNoticedOnTheNextRunAndSteamAchievementsReset()
+    public void AnUnsafeQuitIsNoticedOnTheNextRunAndSteamAchievementsReset()
     {
         Manager(out GameObject ship).Achievement27_CheckSafeQuit();
         Settle();
@@ -174,7 +174,7 @@ public class AchievementTests : EngineTest
     }
 
     [Fact]
-    public void O3_TheWorldLogIsBrowsedAndItsUnlockedEntriesRead()
+    public void TheWorldLogIsBrowsedAndItsUnlockedEntriesRead()
     {
         WorldLogWorld();
         PlayerPrefs.SetInt("Achievement2_Unlocked", 1);

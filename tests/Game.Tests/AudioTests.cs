@@ -9,7 +9,7 @@ public class AudioTests : EngineTest
     static AnimationCurve Rising() { return AnimationCurve.Linear(0f, 0f, 1f, 1f); }
 
     [Fact]
-    public void A1_MusicPlaysPausesResumesAndFadesOut()
+    public void MusicPlaysPausesResumesAndFadesOut()
     {
         Audio();
         MusicManager music = Spawn<MusicManager>("MusicManager", m => m.musicProfiles.Add(new MusicManager.MusicProfile
@@ -50,7 +50,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A2_SoundHelpersPlayWithTheirVolumesCurvesAndFades()
+    public void SoundHelpersPlayWithTheirVolumesCurvesAndFades()
     {
         Audio();
         SoundPlayer player = Spawn<SoundPlayer>("Player", p => { p.volume = 0.5f; p.fade_duration = 1f; p.fade_destination = 0.9f; p.fade_easeType = Ease.Linear; p.registered_delay = 0.5f; });
@@ -128,7 +128,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A3_MixerSnapshotAndReverbZoneFollowTheTarget()
+    public void MixerSnapshotAndReverbZoneFollowTheTarget()
     {
         AudioMixer mixer = new AudioMixer();
         Spawn<AudioMixerSnapshotTransition>("Transition", t => { t.onStart = true; t.audioMixer = mixer; t.destinationSnapshot = "Paused"; t.transitionDuration = 0.5f; });

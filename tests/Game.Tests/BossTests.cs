@@ -85,7 +85,7 @@ public class BossTests : EngineTest
     }
 
     [Fact]
-    public void B1_GearGunsFireThenTheCoreUntilTheBossFalls()
+    public void GearGunsFireThenTheCoreUntilTheBossFalls()
     {
         LevelStartEndTriggerer flow = BossLevel();
         EnemyGunnerController[] gears = new EnemyGunnerController[2];
@@ -132,7 +132,7 @@ public class BossTests : EngineTest
     }
 
     [Fact]
-    public void B2_WingsOpenTheirGunnersFireAndCloseUntilTheCoreIsBared()
+    public void WingsOpenTheirGunnersFireAndCloseUntilTheCoreIsBared()
     {
         LevelStartEndTriggerer flow = BossLevel();
         EnemyGunnerController[] wingGunners = new EnemyGunnerController[2];
@@ -223,7 +223,7 @@ public class BossTests : EngineTest
     }
 
     [Fact]
-    public void B3_TheCentralGunnerTurnsAndBothGunnerListsFireWithWarningLasers()
+    public void TheCentralGunnerTurnsAndBothGunnerListsFireWithWarningLasers()
     {
         LevelStartEndTriggerer flow = BossLevel();
         BossBehavior_3 boss = Spawn<BossBehavior_3>("Boss_3", b =>
@@ -280,7 +280,7 @@ public class BossTests : EngineTest
     }
 
     [Fact]
-    public void B4_TrianglesExpandAndPunchThenHastePunchInTheLastPhase()
+    public void TrianglesExpandAndPunchThenHastePunchInTheLastPhase()
     {
         LevelStartEndTriggerer flow = BossLevel();
         BossBehavior_4 boss = Spawn<BossBehavior_4>("Boss_4", b =>
@@ -369,7 +369,7 @@ public class BossTests : EngineTest
     }
 
     [Fact]
-    public void B5_SaintEyesChooseAWarnedAttackThenTheGunnerJumpsAndFollows()
+    public void SaintEyesChooseAWarnedAttackThenTheGunnerJumpsAndFollows()
     {
         LevelStartEndTriggerer flow = BossLevel();
         GameObject ship = GameObject.Find("Aircraft");

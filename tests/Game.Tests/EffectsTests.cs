@@ -15,7 +15,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void X3_GradientTweensSweepTheirGradientAndStop()
+    public void GradientTweensSweepTheirGradientAndStop()
     {
         // One pass, then the start goes back to 0 for one more, then Stop restores the colour.
         SpriteRenderer sprite = Spawn<SpriteRenderer>("Sprite", s => s.gameObject.AddComponent<ColorGradientTween>());
@@ -70,7 +70,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void X3_ValueAndTransformTweensReachTheirEnds()
+    public void ValueAndTransformTweensReachTheirEnds()
     {
         Kick fieldOwner = Spawn<Kick>("FieldOwner");
         int variableEvents = 0;
@@ -152,7 +152,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void X2_ShakeTimeFreezeAndFastForward()
+    public void ShakeTimeFreezeAndFastForward()
     {
         Shaker shaker = CamerasShaker();
         ShakeOrderer orderer = Spawn<ShakeOrderer>("Orderer", o => { o.shaker = shaker; o.shakeIntensity = 0.5f; o.shakeDuration = 0.5f; });
@@ -205,7 +205,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void X5_BackgroundPartsScrollingDustAndPixelScale()
+    public void BackgroundPartsScrollingDustAndPixelScale()
     {
         Camera camera = Spawn<Camera>("Main Camera", c => c.tag = "MainCamera");
         camera.transform.position = new Vector3(0, 0, -10);
@@ -307,7 +307,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void X1_CameraEffectsRunForTheirDurationAndRipplesAge()
+    public void CameraEffectsRunForTheirDurationAndRipplesAge()
     {
         Camera camera = Spawn<Camera>("Main Camera", c => { c.tag = "MainCamera"; c.backgroundColor = Color.black; });
         camera.transform.position = new Vector3(0f, 0f, -10f);
@@ -347,7 +347,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void X4_SpriteHelpersFlashTrailAttachAndRandomize()
+    public void SpriteHelpersFlashTrailAttachAndRandomize()
     {
         new GameObject("SpriteTrailsAccumulator");
         Sprite sprite = Sprite.Create(new Rect(0, 0, 10, 10), 10f), other = Sprite.Create(new Rect(0, 0, 20, 20), 10f);
@@ -430,7 +430,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void X4_AnAnimationIsTriggeredAtRandomWaitsAndPausesForItsLength()
+    public void AnAnimationIsTriggeredAtRandomWaitsAndPausesForItsLength()
     {
         SpriteAnimator animator = Spawn<SpriteAnimator>("Animated", a =>
         {

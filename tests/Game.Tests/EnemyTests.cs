@@ -15,7 +15,7 @@ public class EnemyTests : EngineTest
     static float Angle(Vector2 v) { return HelperFunctions.GetAngle(v); }
 
     [Fact]
-    public void E8_VelocityIsSetSteeredHeldCappedAndPushed()
+    public void VelocityIsSetSteeredHeldCappedAndPushed()
     {
         // Kick: toward a named object, at a speed within the band; by scale, clamped to the band.
         new GameObject("Aircraft").transform.position = new Vector3(0, 5, 0);
@@ -102,7 +102,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void E1_SpawnersBringEnemiesInAndThePortalMarksTheirEntry()
+    public void SpawnersBringEnemiesInAndThePortalMarksTheirEntry()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -191,7 +191,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void E2_HitsLowerEnemyHealthByResistanceAndContactHurtsTheShip()
+    public void HitsLowerEnemyHealthByResistanceAndContactHurtsTheShip()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -265,7 +265,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void E3_ProjectilesHitWhatTheyPassThroughOrTouch()
+    public void ProjectilesHitWhatTheyPassThroughOrTouch()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -315,7 +315,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void E4_DestroyedEnemiesExplodeShakeScoreAndTellTheAchievements()
+    public void DestroyedEnemiesExplodeShakeScoreAndTellTheAchievements()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -378,7 +378,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void E5_EnemyGunnersFireWavesOnTheirControllersTimer()
+    public void EnemyGunnersFireWavesOnTheirControllersTimer()
     {
         Audio();
         LoadLevel();
@@ -437,7 +437,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void E6_EnemyKindsRunTheirPatterns()
+    public void EnemyKindsRunTheirPatterns()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -537,7 +537,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void E7_OffscreenBordersLayerProjectilesAndDestroyLeavingEnemies()
+    public void OffscreenBordersLayerProjectilesAndDestroyLeavingEnemies()
     {
         Audio();
         LoadLevel();

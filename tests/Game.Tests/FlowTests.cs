@@ -8,7 +8,7 @@ using Xunit;
 public class FlowTests : EngineTest
 {
     [Fact]
-    public void M8_IntroMovesOnWithTheVideoEndFireAndExit()
+    public void IntroMovesOnWithTheVideoEndFireAndExit()
     {
         List<GameObject> shown = new List<GameObject> { new GameObject("StoryVideo"), new GameObject("Title"), new GameObject("Menu") };
         shown[1].SetActive(false);

@@ -17,7 +17,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void M2_OptionsAreChangedOnTheCopyAppliedAndReverted()
+    public void OptionsAreChangedOnTheCopyAppliedAndReverted()
     {
         Audio().gameObject.AddComponent<MasterAudioExtensions_Runtime>();
         CamerasShaker();
@@ -92,7 +92,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void M3_TheQuitDialogOpensChoosesAndQuits()
+    public void TheQuitDialogOpensChoosesAndQuits()
     {
         Audio();
         MusicManager music = Music();
@@ -161,7 +161,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void M4_PauseStopsTheLevelAndHoldingDownQuitsToTheRecap()
+    public void PauseStopsTheLevelAndHoldingDownQuitsToTheRecap()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -252,7 +252,7 @@ public class MenuTests : EngineTest
     static T Screen<T>(Transform spawner) { return spawner.GetComponentInChildren<T>(); }
 
     [Fact]
-    public void M1_TheMainMenuOpensTheLogsTheOptionsAndLaunches()
+    public void TheMainMenuOpensTheLogsTheOptionsAndLaunches()
     {
         WorldLogWorld();
         ElitesLogWorld();
@@ -351,7 +351,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void M5_TheLevelLoaderLaunchesLoadsRestartsAndGoesOn()
+    public void TheLevelLoaderLaunchesLoadsRestartsAndGoesOn()
     {
         Audio();
         CamerasShaker();
@@ -445,7 +445,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void M6_TheLevelStartsEndsAndShowsItsRecap()
+    public void TheLevelStartsEndsAndShowsItsRecap()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -511,7 +511,7 @@ public class MenuTests : EngineTest
 public class RestartModeTests : EngineTest
 {
     [Fact]
-    public void M7_AfterADeathTimeRunsFastUntilTheFirstSpawnerFires()
+    public void AfterADeathTimeRunsFastUntilTheFirstSpawnerFires()
     {
         GameObject ship = LoadLevel();
         Audio();

@@ -59,7 +59,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void O1_APendingMoonScoreIsRegisteredOnTheElitesLog()
+    public void APendingMoonScoreIsRegisteredOnTheElitesLog()
     {
         ElitesLog log = RegisterMoonScore(10);
         Assert.Contains("Score Posted Sucessfully...", Host.Logs);
@@ -73,7 +73,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void O1_OnAnEmptyBoardTheMoonScoreTakesTheFirstRank()
+    public void OnAnEmptyBoardTheMoonScoreTakesTheFirstRank()
     {
         ElitesLog log = RegisterMoonScore(0);
         Assert.Equal(ElitesLog.ElitesLog_Phase.Screen_4, log.phase);
@@ -85,7 +85,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void O1_AFailedRequestShowsTheFailureScreenAndFireRetries()
+    public void AFailedRequestShowsTheFailureScreenAndFireRetries()
     {
         Submit("p1", "ACE", 900);
         ElitesLog log = ElitesLogScene();

@@ -7,7 +7,7 @@ using Xunit;
 public class PlayerTests : EngineTest
 {
     [Fact]
-    public void P1_ShipMovesAtItsSpeedAlongTheNormalizedInput()
+    public void ShipMovesAtItsSpeedAlongTheNormalizedInput()
     {
         MovementModule ship = Spawn<MovementModule>("Aircraft", m =>
         {
@@ -61,7 +61,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void P2_FireShootsWavesOfBulletsAndMissilesThatMove()
+    public void FireShootsWavesOfBulletsAndMissilesThatMove()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -117,7 +117,7 @@ public class PlayerTests : EngineTest
     static GameObject ShipPart(string path) { return GameObject.Find("Aircraft/" + path); }
 
     [Fact]
-    public void P3_TouchingAProviderSwitchesTheGunnerAndTellsTheAchievements()
+    public void TouchingAProviderSwitchesTheGunnerAndTellsTheAchievements()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -174,7 +174,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void P4_HitsLowerHealthFlashAndProtectUntilTheShipDies()
+    public void HitsLowerHealthFlashAndProtectUntilTheShipDies()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -228,7 +228,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void P5_ShieldPickupsHomeOnTheShipAndTurnTheShieldOn()
+    public void ShieldPickupsHomeOnTheShipAndTurnTheShieldOn()
     {
         GameObject ship = LoadLevel();
         PlayerShield shield = ShipPart("Shields").GetComponent<PlayerShield>();
@@ -264,7 +264,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void P6_EngineThrustAndLeanFollowTheShip()
+    public void EngineThrustAndLeanFollowTheShip()
     {
         Audio();
         GameObject ship = LoadLevel();
@@ -362,7 +362,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void P7_FocusModeShowsWhileShootingWhenTheOptionIsOn()
+    public void FocusModeShowsWhileShootingWhenTheOptionIsOn()
     {
         LoadLevel();
         OptionsUserPreferences options = Spawn<OptionsUserPreferences>("Options");

@@ -19,7 +19,7 @@ public class ScoreTests : EngineTest
     static ScorePointController[] Points() { return GameObject.Find("ScorePointsAccumulator").GetComponentsInChildren<ScorePointController>(); }
 
     [Fact]
-    public void S1_TheMultiplierFallsAndEmittedPointsCarryIt()
+    public void TheMultiplierFallsAndEmittedPointsCarryIt()
     {
         Audio();
         LoadLevel().transform.position = new Vector3(0f, -100f, 0f);
@@ -58,7 +58,7 @@ public class ScoreTests : EngineTest
     }
 
     [Fact]
-    public void S2_PointsHomeOnTheShipAndAddTheirWorthToTheScore()
+    public void PointsHomeOnTheShipAndAddTheirWorthToTheScore()
     {
         Audio();
         PlayerPrefs.SetInt("HighScore", 10);
@@ -89,7 +89,7 @@ public class ScoreTests : EngineTest
     }
 
     [Fact]
-    public void S3_ScoresAreKeptInPlayerPrefsByTheirRules()
+    public void ScoresAreKeptInPlayerPrefsByTheirRules()
     {
         PlayerPrefs.SetInt("HighScore", 120);
         PlayerPrefs.SetInt("ElitesLogScore", 200);

@@ -6,7 +6,7 @@ using Xunit;
 public class UtilityTests : EngineTest
 {
     [Fact]
-    public void U1_TimedActivationDeactivationAndDestruction()
+    public void TimedActivationDeactivationAndDestruction()
     {
         GameObject target = new GameObject("Target");
         target.SetActive(false);
@@ -55,7 +55,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void U3_TransformHelpersMoveFollowLockAndMeasure()
+    public void TransformHelpersMoveFollowLockAndMeasure()
     {
         GameObject target = new GameObject("Target");
         target.transform.position = new Vector3(10, 0, 0);
@@ -121,7 +121,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void U3_DragTransformFollowsTheMouseWhileTheButtonIsHeld()
+    public void DragTransformFollowsTheMouseWhileTheButtonIsHeld()
     {
         Camera camera = Spawn<Camera>("Main Camera", c => c.tag = "MainCamera");
         camera.transform.position = new Vector3(0, 0, -10);
@@ -138,7 +138,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void U4_DebugDisplaysLogFramesAndStamps()
+    public void DebugDisplaysLogFramesAndStamps()
     {
         Spawn<StartTimeCounter>("Counter");
         Spawn<TimeStamper>("Stamper", s => { s.logStamp = true; s.stampKey = KeyCode.Q; });
@@ -163,7 +163,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void U5_GizmoShapesAreLinesAndRangeIncludesItsBounds()
+    public void GizmoShapesAreLinesAndRangeIncludesItsBounds()
     {
         GizmosExtra.GizmosDrawCircle(Vector3.zero, Vector3.forward, 2f, 4);
         Assert.Equal(4, Gizmos.lines.Count);
@@ -182,7 +182,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void M9_SteamSwitchSetsTheManagerActive()
+    public void SteamSwitchSetsTheManagerActive()
     {
         GameObject manager = new GameObject("SteamManager");
         SteamEnabler enabler = Spawn<SteamEnabler>("SteamEnabler", s => s.steamManager_GO = manager);
@@ -196,7 +196,7 @@ public class UtilityTests : EngineTest
 public class EventTests : EngineTest
 {
     [Fact]
-    public void U2_EventsFireOnTimeOnKeysAndOnTouch()
+    public void EventsFireOnTimeOnKeysAndOnTouch()
     {
         Audio();
         Systems();
