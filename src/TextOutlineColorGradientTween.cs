@@ -66,14 +66,14 @@ public class TextOutlineColorGradientTween : MonoBehaviour
         {
             // Applying the colour here means the outline shows its starting gradient colour before
             // the first Update runs.
-            Color currentPosition = gradient.Evaluate(gradientEvaluateNumber);
+            Color gradientColor = gradient.Evaluate(gradientEvaluateNumber);
             if (ignoreGradientAlpha == true)
             {
-                targetOutline.effectColor = new Color(currentPosition.r, currentPosition.g, currentPosition.b, targetOutline.effectColor.a);
+                targetOutline.effectColor = new Color(gradientColor.r, gradientColor.g, gradientColor.b, targetOutline.effectColor.a);
             }
             else
             {
-                targetOutline.effectColor = currentPosition;
+                targetOutline.effectColor = gradientColor;
             }
         }
     }
@@ -101,14 +101,14 @@ public class TextOutlineColorGradientTween : MonoBehaviour
 
         if (tweening == true)
         {
-            Color currentPosition = gradient.Evaluate(gradientEvaluateNumber);
+            Color gradientColor = gradient.Evaluate(gradientEvaluateNumber);
             if (ignoreGradientAlpha == true)
             {
-                targetOutline.effectColor = new Color(currentPosition.r, currentPosition.g, currentPosition.b, targetOutline.effectColor.a);
+                targetOutline.effectColor = new Color(gradientColor.r, gradientColor.g, gradientColor.b, targetOutline.effectColor.a);
             }
             else
             {
-                targetOutline.effectColor = currentPosition;
+                targetOutline.effectColor = gradientColor;
             }
         }
     }
