@@ -17,14 +17,14 @@ public class MissileController : MonoBehaviour
     float lifeDistance;
     bool offScreenDestroy;
 
-    Rigidbody2D GOrigidbody2D;
+    Rigidbody2D selfRigidbody;
 
     // Start is called before the first frame update
     void Start()
     {
         sourcePosition = transform.position;
 
-        GOrigidbody2D = GetComponent<Rigidbody2D>(); //shortcut
+        selfRigidbody = GetComponent<Rigidbody2D>(); //shortcut
 
         propulsionDirection = new Vector2(Mathf.Cos(HelperFunctions.DegToRad(propulsionAngle)), Mathf.Sin(HelperFunctions.DegToRad(propulsionAngle)));
     }
@@ -42,7 +42,7 @@ public class MissileController : MonoBehaviour
     {
         float effectiveSpeed = speed * Time.deltaTime;
 
-        GOrigidbody2D.MovePosition(GOrigidbody2D.position + effectiveSpeed * propulsionDirection);
+        selfRigidbody.MovePosition(selfRigidbody.position + effectiveSpeed * propulsionDirection);
     }
 
     public void SetPropulsionAngle(float requestedAngle)
