@@ -67,8 +67,12 @@ public class ScorePointController : MonoBehaviour
 
             if (distanceBetween <= nearPlayerDistance)
             {
-                if (scorePointsAccumulator == null && GameObject.Find("ScoreSucker"))
-                    scorePointsAccumulator = GameObject.Find("ScoreSucker").GetComponent<ScorePointsAccumulator>();
+                if (scorePointsAccumulator == null)
+                {
+                    GameObject scoreSucker = GameObject.Find("ScoreSucker");
+                    if (scoreSucker)
+                        scorePointsAccumulator = scoreSucker.GetComponent<ScorePointsAccumulator>();
+                }
 
                 if (scorePointsAccumulator != null)
                 {
